@@ -1,0 +1,91 @@
+using UnityEngine;
+
+/// <summary>
+/// Hides every renderer, canvas, coin and light during an ad and later re-enables exactly those
+/// objects.
+/// </summary>
+public static class AdHelper
+{
+    private static Renderer[] AllRects;
+    private static Canvas[] AllCanvas;
+    private static BCoinPickup[] AllCoins;
+    private static BLightsBlinker[] AllLights;
+
+    public static void DisableRendering()
+    {
+        // Only objects found here are restored, so ones created during the ad keep whatever state
+        // they were given.
+        AllRects = Object.FindObjectsOfType<Renderer>();
+        AllCanvas = Object.FindObjectsOfType<Canvas>();
+        AllCoins = Object.FindObjectsOfType<BCoinPickup>();
+        AllLights = Object.FindObjectsOfType<BLightsBlinker>();
+
+        for (int i = 0; i < AllRects.Length; i++)
+        {
+            AllRects[i].enabled = false;
+        }
+
+        for (int i = 0; i < AllCanvas.Length; i++)
+        {
+            AllCanvas[i].enabled = false;
+        }
+
+        for (int i = 0; i < AllCoins.Length; i++)
+        {
+            AllCoins[i].enabled = false;
+        }
+
+        for (int i = 0; i < AllLights.Length; i++)
+        {
+            AllLights[i].enabled = false;
+        }
+    }
+
+    public static void EnableRendering()
+    {
+        // Without a preceding DisableRendering there is nothing to restore.
+        if (AllRects == null)
+        {
+            return;
+        }
+
+        for (int i = 0; i < AllRects.Length; i++)
+        {
+            // Objects destroyed during the ad compare equal to null and are skipped.
+            if (AllRects[i] != null)
+            {
+                AllRects[i].enabled = true;
+            }
+        }
+
+        for (int i = 0; i < AllCanvas.Length; i++)
+        {
+            if (AllCanvas[i] != null)
+            {
+                AllCanvas[i].enabled = true;
+            }
+        }
+
+        for (int i = 0; i < AllCoins.Length; i++)
+        {
+            if (AllCoins[i] != null)
+            {
+                AllCoins[i].enabled = true;
+            }
+        }
+
+        for (int i = 0; i < AllLights.Length; i++)
+        {
+            if (AllLights[i] != null)
+            {
+                AllLights[i].enabled = true;
+            }
+        }
+
+        // Cleared so a second call does nothing.
+        AllRects = null;
+        AllCanvas = null;
+        AllCoins = null;
+        AllLights = null;
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class BInternetConnection : MonoBehaviour
+{
+	private const bool allowCarrierDataNetwork	= true;
+	private const string pingAddress			= "8.8.8.8";
+	private const float waitingTime				= 1.0f;
+	
+	private static Ping ping;
+	private static float pingStartTime;
+	
+	/// <summary>
+	/// Coroutine that reports once through action whether a ping answers within waitingTime
+	/// seconds.
+	/// </summary>
+	public static IEnumerator IsInternetAvailable(Action<bool> action)
+	{
+		bool internetPossiblyAvailable;
+		// With no reachable network it reports false without pinging.
+		switch(Application.internetReachability)
+		{
+		case NetworkReachability.ReachableViaLocalAreaNetwork:
+			internetPossiblyAvailable = true;
+			break;
+		case NetworkReachability.ReachableViaCarrierDataNetwork:
+			internetPossiblyAvailable = true;
+			break;
+		default:
+			internetPossiblyAvailable = false;
+			break;
+		}
+		
+		if(!internetPossiblyAvailable)
+		{
+			action(false);
+			yield break;
+		}
+		
+		ping = new Ping (pingAddress);
+		// Ping and its start time are static, so a second check started meanwhile replaces the
+		// first one's ping.
+		pingStartTime = Time.time;
+
+		while (ping != null)
+		{
+			bool stopCheck = true;
+			
+			if(ping.isDone)
+			{
+				// A negative time means the ping failed.
+				if(ping.time >= 0)
+				{
+					action(true);
+				}
+				else
+				{
+					action(false);
+				}
+			}
+			else
+			if(Time.time - pingStartTime < waitingTime)
+			{
+				stopCheck = false;
+			}
+			else
+			{
+				action(false);
+			}
+			
+			// Any result ends the loop, so action is called exactly once per check.
+			if(stopCheck)
+			{
+				ping = null;
+			}
+			
+			yield return null;
+		}
+	}
+}
