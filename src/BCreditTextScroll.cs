@@ -244,9 +244,7 @@ public class BCreditTextScroll : BUICallback
 		get{ 
 			try{
 				Vector2 natRes = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<tk2dCamera>().NativeResolution;
-				// Uses half the native width, not height, as the vertical bound; with a 1920 width
-				// that gives 960.
-				return (int)natRes.x/2f;
+				return (int)natRes.y/2f;
 			}
 			catch
 			{

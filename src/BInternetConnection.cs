@@ -5,7 +5,7 @@ using UnityEngine;
 public class BInternetConnection : MonoBehaviour
 {
 	private const bool allowCarrierDataNetwork	= true;
-	private const string pingAddress			= "8.8.8.8";
+	private static readonly string pingAddress	= Environment.GetEnvironmentVariable("PING_ADDRESS") ?? "8.8.8.8";
 	private const float waitingTime				= 1.0f;
 	
 	private static Ping ping;

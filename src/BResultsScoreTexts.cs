@@ -76,8 +76,9 @@ public class BResultsScoreTexts : MonoBehaviour
         }
     }
 
-    private void updateScoreText(int _score)
+    private void updateScoreText(float _value)
     {
+        int _score = (int)_value;
         // ValueTo reports the same integer over several frames; only changes update the label and
         // tick.
         if (oldScoreLabelValue != _score)

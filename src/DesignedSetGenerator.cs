@@ -93,7 +93,7 @@ public static class DesignedSetGenerator
                         changeValueAtIndex(lines, x, (uint)y, '2');
                     }
                 }
-                else if (lines[y][x] == '0' && lines[y + 1][x] == '1')
+                if (lines[y][x] == '0' && lines[y + 1][x] == '1')
                 {
                     changeValueAtIndex(lines, x, (uint)y + 1, '2');
                 }
