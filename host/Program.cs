@@ -1,0 +1,20 @@
+using System;
+
+/// <summary>
+/// The start: loads the scene named on the command line (the title when none is) and reads the
+/// player's commands from standard input, one a line. The game only advances while a command runs.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] _args)
+    {
+        GameHost host = GameHost.Boot(_args.Length > 0 ? _args[0] : "Title");
+        Console.Write(host.BootText);
+        string line;
+        while (!host.Done && (line = Console.ReadLine()) != null)
+        {
+            Console.Write(host.Do(line));
+        }
+        return 0;
+    }
+}

@@ -1,0 +1,240 @@
+using UnityEngine;
+using UnityEngine.UI;
+using static Make;
+
+/// <summary>
+/// One builder per scene: the objects that the scripts find by tag, name or type, with their
+/// inspector fields set. The engine runs Awake/OnEnable on them once the builder returns.
+/// </summary>
+public static class Scenes
+{
+    public static void Register()
+    {
+        reg("Title", title);
+        reg("Gameplay", gameplay);
+        reg("Collection", collection);
+        reg("Story", story);
+        reg("Credits", credits);
+    }
+
+    private static void reg(string _name, System.Action _build) =>
+        Engine.RegisterScene(_name, () => { GameHost.LoadedScene = _name; _build(); });
+
+    /// <summary>Every scene makes the persistent managers once (first, so their singletons exist
+    /// before the scene's own Awake calls) and has the shared static helpers.</summary>
+    private static void common()
+    {
+        Obj("PersistentObjectMaker").AddComponent<BPersistentGameObjectMaker>().NameToCheck = Prefabs.PersistentName;
+        GameObject statics = Obj("Static Behaviours");
+        statics.AddComponent<BAppInit>();
+        BInspectorAnimationCurve curve = statics.AddComponent<BInspectorAnimationCurve>();
+        curve.Context = "Elevator ride";
+        curve.Curve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+    }
+
+    private static Camera camera(string _name, string _tag)
+    {
+        GameObject go = Obj(_name, null, _tag);
+        go.transform.position = new Vector3(0f, 0f, -1000f);
+        return go.AddComponent<Camera>();
+    }
+
+    /// <summary>A game manager: tagged GameManager except in the story (whose manager is untagged).</summary>
+    private static GameObject manager(bool _tagged)
+    {
+        GameObject go = Obj("GameManager", null, _tagged ? "GameManager" : null);
+        BGameStateManager gsm = go.AddComponent<BGameStateManager>();
+        gsm.GameOverJingle = Sound("GameOverJingle", 2f);
+        gsm.AnnouncerTakeHitVOClips = Sounds("AnnouncerTakeHit", 3);
+        go.AddComponent<BUIInputCallbackManager>();
+        go.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ReviveOverlay");
+        return go;
+    }
+
+    private static BLoadingScreen loading() => Prefabs.LoadingScreen(Canvas("LoadingScreenCanvas"));
+
+    private static void gameplay()
+    {
+        common();
+        Obj("DifficultyManager").AddComponent<BDifficultyManager>();
+
+        Camera main = camera("Main Camera", "MainCamera");
+        main.gameObject.AddComponent<BBackgroundPicker>();
+        main.gameObject.AddComponent<AudioListener>();
+        camera("UI Camera", "UICamera");
+
+        GameObject scaffolding = Obj("ScaffoldingRig", main.gameObject, "Scaffolding");
+        scaffolding.AddComponent<BScaffoldingTiler>();
+        BParallaxWithCamMovement sp = scaffolding.AddComponent<BParallaxWithCamMovement>();
+        sp.XDeltaScalar = 0.2f;
+        sp.HasVerticalParallax = true;
+        sp.YDeltaScalar = 0.2f;
+        GameObject ambience = Obj("AmbientParticlesRig", main.gameObject);
+        ambience.AddComponent<BParticlesTiler>();
+        BParallaxWithCamMovement ap = ambience.AddComponent<BParallaxWithCamMovement>();
+        ap.XDeltaScalar = 0.4f;
+
+        GameObject crane = Sprite("Crane", main.gameObject, null, false);
+        crane.transform.localPosition = new Vector3(0f, 1300f, 10f);
+        crane.AddComponent<Animator>();
+        GameObject speedLines = Sprite("SpeedLines", main.gameObject, null, false);
+        speedLines.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
+
+        GameObject gm = manager(true);
+        BGameplayLoading gl = gm.AddComponent<BGameplayLoading>();
+        BLoadingScreen curtains = loading();
+        gl.CountdownPrefab = Prefabs.Load("Prefabs/UI/CountdownCanvas");
+        gl.LoadingScreenImpl = curtains;
+        gl.CraneObject = crane;
+
+        BInputManager im = Obj("InputManager").AddComponent<BInputManager>();
+        im.DoorUnlock = Sound("DoorUnlock");
+        im.DoorOpen = Sound("DoorOpen");
+        im.DoorClose = Sound("DoorClose");
+        im.CraneButton = Sound("CraneButton");
+        im.CraneEnter = Sound("CraneEnter");
+        im.CraneClamp = Sound("CraneClamp");
+        im.CraneRushStart = Sound("CraneRushStart");
+        im.CraneRushLoop = Sound("CraneRushLoop", 2f);
+        im.CraneRushEnd = Sound("CraneRushEnd");
+        im.CraneExit = Sound("CraneExit");
+        im.SpinnerPrefab = Prefabs.Load("Prefabs/UI/Spinner");
+        im.CraneObject = crane;
+        im.SpeedLinesObject = speedLines;
+
+        Obj("World").AddComponent<BWorldRenderer>();
+        Obj("IncomingBlockSpawner").AddComponent<BIncomingBlockSpawner>();
+
+        GameObject hud = Canvas("HUDCanvas", "HUDCanvas");
+        GameObject pause = Button("PauseButton", hud, "II").gameObject;
+        pause.tag = "PauseButton";
+        pause.AddComponent<BUICallback>();
+        pause.AddComponent<BPauseHelper>();
+        pause.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/PauseOverlay");
+        GameObject coinHud = Ui("CoinHUD", hud);
+        coinHud.tag = "CoinHUD";
+        coinHud.transform.position = new Vector3(150f, 1950f, 0f);
+        GameObject debug = Button("DebugButton", hud, "Debug").gameObject;
+        debug.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
+
+        GameObject input = Canvas("GameplayInputCanvas", "InputCanvas");
+        input.AddComponent<BGameplayInputCallbackManager>();
+        BTutorialButtonBlink blink = input.AddComponent<BTutorialButtonBlink>();
+        blink.LeftButton = Button("LeftButton", input).GetComponent<Image>();
+        blink.RightButton = Button("RightButton", input).GetComponent<Image>();
+
+        GameObject tut = Canvas("TutorialCanvas");
+        BTutorialController tc = tut.AddComponent<BTutorialController>();
+        tc.Host = Image("TutorialHost", tut, false).gameObject;
+        tc.SpeechBubble = Ui("SpeechBubble", tut, 600f, 300f, false);
+        tc.BubbleText = Text("BubbleText", tc.SpeechBubble);
+        tc.RefSide = Ui("RefSide", tut, 300f, 600f, false);
+        tc.RefBottomParent = Ui("RefBottom", tut, 1152f, 300f, false);
+        tc.RefBottom1 = Ui("RefBottom1", tc.RefBottomParent);
+        tc.RefBottom2 = Ui("RefBottom2", tc.RefBottomParent, 200f, 100f, false);
+        tc.HandsOnDevice = Ui("HandsOnDevice", tut, 600f, 600f, false);
+
+        GameObject sponsor = Canvas("SponsorCanvas");
+        BGameplaySponsorController sc = sponsor.AddComponent<BGameplaySponsorController>();
+        sc.SponsorContainer = Ui("SponsorContainer", sponsor, 600f, 200f, false);
+        sc.SponsorImage = Image("SponsorImage", sc.SponsorContainer);
+    }
+
+    private static void title()
+    {
+        common();
+        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
+        camera("UI Camera", "UICamera");
+        manager(true);
+        BLoadingScreen curtains = loading();
+        GameObject canvas = Canvas("TitleCanvas");
+        Prefabs.TitleScreen(canvas, curtains);
+        canvas.AddComponent<BRandomizeCameraBackgroundColor>();
+        Button("PlayButton", canvas, "Play");
+        Button("CollectionButton", canvas, "Collection");
+        Button("CreditsButton", canvas, "Credits");
+        Button("QuitButton", canvas, "Quit").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
+        Button("ResetButton", canvas, "Reset").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
+        Button("DebugButton", canvas, "Debug").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
+        GameObject lights = Ui("TitleLights", canvas);
+        BLightsBlinker blinker = lights.AddComponent<BLightsBlinker>();
+        blinker.LightsToBlink = new[] { Ui("Light1", lights), Ui("Light2", lights, 200f, 100f, false) };
+    }
+
+    private static void collection()
+    {
+        common();
+        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
+        camera("UI Camera", "UICamera");
+        manager(true);
+        BLoadingScreen curtains = loading();
+        GameObject canvas = Canvas("CollectionCanvas");
+        BCollectionsCallback cc = canvas.AddComponent<BCollectionsCallback>();
+        ScrollRect scroll = Ui("CollectionScrollView", canvas, 1152f, 600f).AddComponent<ScrollRect>();
+        scroll.gameObject.AddComponent<BDragEventHandler>();
+        cc.CollectionScrollRect = scroll;
+        cc.CharactersContent = Ui("CharactersContent", scroll.gameObject, 1152f, 600f);
+        cc.TrailsContent = Ui("TrailsContent", scroll.gameObject, 1152f, 600f);
+        cc.BoostsContent = Ui("BoostsContent", scroll.gameObject, 1152f, 600f);
+        scroll.content = cc.CharactersContent.GetComponent<RectTransform>();
+        GameObject info = Ui("BoostInfo", canvas, 800f, 300f, false);
+        cc.BoostInfo = info.AddComponent<BBoostInfoCallback>();
+        cc.BoostInfo.ChargeText = Text("ChargeText", info);
+        cc.BoostInfo.UsesText = Text("UsesText", info);
+        cc.PurchaseButton = Button("PurchaseButton", canvas, "0").gameObject;
+        cc.PurchaseButton.AddComponent<Animator>();
+        cc.PurchaseButtonCoinImage = Image("PurchaseButtonCoinImage", cc.PurchaseButton).gameObject;
+        cc.EquipButton = Button("EquipButton", canvas, "Equip").gameObject;
+        cc.EquipButton.AddComponent<Animator>();
+        cc.ScrollSound = Sound("CollectionScroll", 0.2f);
+        cc.PurchaseSound = Sound("CollectionPurchase", 1f);
+        cc.EquipSound = Sound("CollectionEquip", 0.5f);
+        cc.Name = Text("ItemName", canvas);
+        cc.Description = Text("ItemDescription", canvas);
+        cc.SponsorContainer = Ui("SponsorContainer", canvas, 600f, 200f, false);
+        cc.SponsorImage = Image("SponsorImage", cc.SponsorContainer);
+        cc.TabButtons = new[]
+        {
+            Button("CharactersTab", canvas, "Characters").gameObject,
+            Button("TrailsTab", canvas, "Trails").gameObject,
+            Button("BoostsTab", canvas, "Boosts").gameObject
+        };
+        cc.PlayButton = Button("PlayButton", canvas, "Play").gameObject;
+        cc.PlayButton.AddComponent<Animator>();
+        cc.HomeButton = Button("HomeButton", canvas, "Home").gameObject;
+        cc.HomeButton.AddComponent<Animator>();
+        cc.RaysObject = Image("Rays", canvas, false).gameObject;
+        cc.PurchasePfx = Obj("PurchasePfx", canvas).AddComponent<ParticleSystem>();
+        cc.LoadingScreen = curtains;
+    }
+
+    private static void story()
+    {
+        common();
+        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
+        camera("UI Camera", "UICamera");
+        manager(false);
+        loading();
+        GameObject canvas = Canvas("StoryCanvas");
+        Text("StoryText", canvas, "Long ago, the slime began to rise...");
+    }
+
+    private static void credits()
+    {
+        common();
+        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
+        camera("UI Camera", "UICamera");
+        BLoadingScreen curtains = loading();
+        GameObject canvas = Canvas("CreditsCanvas");
+        BCreditTextScroll scroll = canvas.AddComponent<BCreditTextScroll>();
+        canvas.AddComponent<BCreditsScene>();
+        scroll.ScrollSpeed = 150f;
+        scroll.Header1Prefab = Prefab(() => { GameObject go = Ui("Header1", null, 1000f, 120f); go.AddComponent<Text>(); return go; });
+        scroll.Header2Prefab = Prefab(() => { GameObject go = Ui("Header2", null, 1000f, 90f); go.AddComponent<Text>(); return go; });
+        scroll.NormalTextPrefab = Prefab(() => { GameObject go = Ui("NormalText", null, 1000f, 60f); go.AddComponent<Text>(); return go; });
+        scroll.GameLogoPrefab = Prefab(() => Image("GameLogo", null).gameObject);
+        scroll.DevLogosPrefab = Prefab(() => Image("DevLogos", null).gameObject);
+        scroll.CNLogoPrefab = Prefab(() => Image("PublisherLogo", null).gameObject);
+        scroll.LoadingScreen = curtains;
+    }
+}
