@@ -49,7 +49,9 @@ public class GameHost
     {
         TextWriter console = Console.Out;
         StringWriter captured = new StringWriter();
+        TextWriter errors = Console.Error;
         Console.SetOut(captured);
+        Console.SetError(captured);
         output = captured;
         try
         {
@@ -62,6 +64,7 @@ public class GameHost
         finally
         {
             Console.SetOut(console);
+            Console.SetError(errors);
         }
         if (Engine.QuitRequested) Done = true;
         return captured.ToString();
@@ -193,9 +196,9 @@ public class GameHost
             say("[environment] " + lastEnv + " -> " + EnvironmentManager.CurrentEnvironment);
             lastEnv = EnvironmentManager.CurrentEnvironment;
         }
-        HashSet<string> overlays = new HashSet<string>(UnityEngine.Object.FindObjectsOfType<Transform>()
-            .Where(t => t.parent == null && (t.name.Contains("Overlay") || t.name.Contains("Canvas")))
-            .Select(t => t.name));
+        HashSet<string> overlays = new HashSet<string>(liveObjects()
+            .Where(g => g.transform.parent == null && (g.name.Contains("Overlay") || g.name.Contains("Canvas")))
+            .Select(g => g.name));
         foreach (string name in overlays.Except(lastOverlays)) say("[opened] " + name);
         foreach (string name in lastOverlays.Except(overlays)) say("[closed] " + name);
         lastOverlays = overlays;
@@ -203,8 +206,11 @@ public class GameHost
 
     /// <summary>The newest live active object with that name, or with that name plus "(Clone)".</summary>
     public static GameObject FindLive(string _name) =>
-        UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-            .LastOrDefault(g => g.name == _name || g.name == _name + "(Clone)");
+        liveObjects().LastOrDefault(g => g.name == _name || g.name == _name + "(Clone)");
+
+    /// <summary>The live active objects that carry a component, in creation order.</summary>
+    private static IEnumerable<GameObject> liveObjects() =>
+        UnityEngine.Object.FindObjectsOfType<Component>().Select(c => c.gameObject).Distinct();
 
     /// <summary>What a button, toggle or dropdown wired to that method does when used.</summary>
     private void click(string _object, string _method, string _arg)

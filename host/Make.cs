@@ -25,7 +25,7 @@ public static class Make
     }
 
     /// <summary>A root UI canvas (with a CanvasGroup for fades).</summary>
-    public static GameObject Canvas(string _name, string _tag = null)
+    public static GameObject CanvasObj(string _name, string _tag = null)
     {
         GameObject go = Ui(_name, null, 1152f, 2048f);
         if (_tag != null) go.tag = _tag;
@@ -34,37 +34,37 @@ public static class Make
         return go;
     }
 
-    public static Text Text(string _name, GameObject _parent, string _text = "")
+    public static Text Label(string _name, GameObject _parent, string _text = "")
     {
         Text t = Ui(_name, _parent).AddComponent<Text>();
         t.text = _text;
         return t;
     }
 
-    public static Image Image(string _name, GameObject _parent, bool _active = true)
+    public static Image Picture(string _name, GameObject _parent, bool _active = true)
     {
         Image i = Ui(_name, _parent, 200f, 200f, _active).AddComponent<Image>();
-        i.sprite = Sprite(200, 200);
+        i.sprite = BlankSprite(200, 200);
         return i;
     }
 
     /// <summary>A button with an image and a label (its wiring is the `click` command).</summary>
-    public static Button Button(string _name, GameObject _parent, string _label = null)
+    public static Button Btn(string _name, GameObject _parent, string _label = null)
     {
         GameObject go = Ui(_name, _parent);
         go.AddComponent<Image>();
         Button b = go.AddComponent<Button>();
-        if (_label != null) Text(_name + "Text", go, _label);
+        if (_label != null) Label(_name + "Text", go, _label);
         return b;
     }
 
-    public static Toggle Toggle(string _name, GameObject _parent) => Ui(_name, _parent).AddComponent<Toggle>();
+    public static Toggle Switch(string _name, GameObject _parent) => Ui(_name, _parent).AddComponent<Toggle>();
 
-    public static Sprite Sprite(int _w, int _h) =>
-        UnityEngine.Sprite.Create(new Texture2D(_w, _h), new Rect(0, 0, _w, _h), new Vector2(0.5f, 0.5f));
+    public static Sprite BlankSprite(int _w, int _h) =>
+        Sprite.Create(new Texture2D(_w, _h), new Rect(0, 0, _w, _h), new Vector2(0.5f, 0.5f));
 
     /// <summary>A world sprite: blank tk2dSprite with its mesh renderer.</summary>
-    public static GameObject Sprite(string _name, GameObject _parent = null, string _tag = null, bool _active = true)
+    public static GameObject SpriteObj(string _name, GameObject _parent = null, string _tag = null, bool _active = true)
     {
         GameObject go = Obj(_name, _parent, _tag, _active);
         go.AddComponent<MeshRenderer>();

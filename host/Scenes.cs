@@ -51,7 +51,7 @@ public static class Scenes
         return go;
     }
 
-    private static BLoadingScreen loading() => Prefabs.LoadingScreen(Canvas("LoadingScreenCanvas"));
+    private static BLoadingScreen loading() => Prefabs.LoadingScreen(CanvasObj("LoadingScreenCanvas"));
 
     private static void gameplay()
     {
@@ -74,10 +74,10 @@ public static class Scenes
         BParallaxWithCamMovement ap = ambience.AddComponent<BParallaxWithCamMovement>();
         ap.XDeltaScalar = 0.4f;
 
-        GameObject crane = Sprite("Crane", main.gameObject, null, false);
+        GameObject crane = SpriteObj("Crane", main.gameObject, null, false);
         crane.transform.localPosition = new Vector3(0f, 1300f, 10f);
         crane.AddComponent<Animator>();
-        GameObject speedLines = Sprite("SpeedLines", main.gameObject, null, false);
+        GameObject speedLines = SpriteObj("SpeedLines", main.gameObject, null, false);
         speedLines.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
 
         GameObject gm = manager(true);
@@ -105,8 +105,8 @@ public static class Scenes
         Obj("World").AddComponent<BWorldRenderer>();
         Obj("IncomingBlockSpawner").AddComponent<BIncomingBlockSpawner>();
 
-        GameObject hud = Canvas("HUDCanvas", "HUDCanvas");
-        GameObject pause = Button("PauseButton", hud, "II").gameObject;
+        GameObject hud = CanvasObj("HUDCanvas", "HUDCanvas");
+        GameObject pause = Btn("PauseButton", hud, "II").gameObject;
         pause.tag = "PauseButton";
         pause.AddComponent<BUICallback>();
         pause.AddComponent<BPauseHelper>();
@@ -114,30 +114,30 @@ public static class Scenes
         GameObject coinHud = Ui("CoinHUD", hud);
         coinHud.tag = "CoinHUD";
         coinHud.transform.position = new Vector3(150f, 1950f, 0f);
-        GameObject debug = Button("DebugButton", hud, "Debug").gameObject;
+        GameObject debug = Btn("DebugButton", hud, "Debug").gameObject;
         debug.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
 
-        GameObject input = Canvas("GameplayInputCanvas", "InputCanvas");
+        GameObject input = CanvasObj("GameplayInputCanvas", "InputCanvas");
         input.AddComponent<BGameplayInputCallbackManager>();
         BTutorialButtonBlink blink = input.AddComponent<BTutorialButtonBlink>();
-        blink.LeftButton = Button("LeftButton", input).GetComponent<Image>();
-        blink.RightButton = Button("RightButton", input).GetComponent<Image>();
+        blink.LeftButton = Btn("LeftButton", input).GetComponent<Image>();
+        blink.RightButton = Btn("RightButton", input).GetComponent<Image>();
 
-        GameObject tut = Canvas("TutorialCanvas");
+        GameObject tut = CanvasObj("TutorialCanvas");
         BTutorialController tc = tut.AddComponent<BTutorialController>();
-        tc.Host = Image("TutorialHost", tut, false).gameObject;
+        tc.Host = Picture("TutorialHost", tut, false).gameObject;
         tc.SpeechBubble = Ui("SpeechBubble", tut, 600f, 300f, false);
-        tc.BubbleText = Text("BubbleText", tc.SpeechBubble);
+        tc.BubbleText = Label("BubbleText", tc.SpeechBubble);
         tc.RefSide = Ui("RefSide", tut, 300f, 600f, false);
         tc.RefBottomParent = Ui("RefBottom", tut, 1152f, 300f, false);
         tc.RefBottom1 = Ui("RefBottom1", tc.RefBottomParent);
         tc.RefBottom2 = Ui("RefBottom2", tc.RefBottomParent, 200f, 100f, false);
         tc.HandsOnDevice = Ui("HandsOnDevice", tut, 600f, 600f, false);
 
-        GameObject sponsor = Canvas("SponsorCanvas");
+        GameObject sponsor = CanvasObj("SponsorCanvas");
         BGameplaySponsorController sc = sponsor.AddComponent<BGameplaySponsorController>();
         sc.SponsorContainer = Ui("SponsorContainer", sponsor, 600f, 200f, false);
-        sc.SponsorImage = Image("SponsorImage", sc.SponsorContainer);
+        sc.SponsorImage = Picture("SponsorImage", sc.SponsorContainer);
     }
 
     private static void title()
@@ -147,15 +147,15 @@ public static class Scenes
         camera("UI Camera", "UICamera");
         manager(true);
         BLoadingScreen curtains = loading();
-        GameObject canvas = Canvas("TitleCanvas");
+        GameObject canvas = CanvasObj("TitleCanvas");
         Prefabs.TitleScreen(canvas, curtains);
         canvas.AddComponent<BRandomizeCameraBackgroundColor>();
-        Button("PlayButton", canvas, "Play");
-        Button("CollectionButton", canvas, "Collection");
-        Button("CreditsButton", canvas, "Credits");
-        Button("QuitButton", canvas, "Quit").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
-        Button("ResetButton", canvas, "Reset").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
-        Button("DebugButton", canvas, "Debug").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
+        Btn("PlayButton", canvas, "Play");
+        Btn("CollectionButton", canvas, "Collection");
+        Btn("CreditsButton", canvas, "Credits");
+        Btn("QuitButton", canvas, "Quit").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
+        Btn("ResetButton", canvas, "Reset").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
+        Btn("DebugButton", canvas, "Debug").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
         GameObject lights = Ui("TitleLights", canvas);
         BLightsBlinker blinker = lights.AddComponent<BLightsBlinker>();
         blinker.LightsToBlink = new[] { Ui("Light1", lights), Ui("Light2", lights, 200f, 100f, false) };
@@ -168,7 +168,7 @@ public static class Scenes
         camera("UI Camera", "UICamera");
         manager(true);
         BLoadingScreen curtains = loading();
-        GameObject canvas = Canvas("CollectionCanvas");
+        GameObject canvas = CanvasObj("CollectionCanvas");
         BCollectionsCallback cc = canvas.AddComponent<BCollectionsCallback>();
         ScrollRect scroll = Ui("CollectionScrollView", canvas, 1152f, 600f).AddComponent<ScrollRect>();
         scroll.gameObject.AddComponent<BDragEventHandler>();
@@ -179,31 +179,31 @@ public static class Scenes
         scroll.content = cc.CharactersContent.GetComponent<RectTransform>();
         GameObject info = Ui("BoostInfo", canvas, 800f, 300f, false);
         cc.BoostInfo = info.AddComponent<BBoostInfoCallback>();
-        cc.BoostInfo.ChargeText = Text("ChargeText", info);
-        cc.BoostInfo.UsesText = Text("UsesText", info);
-        cc.PurchaseButton = Button("PurchaseButton", canvas, "0").gameObject;
+        cc.BoostInfo.ChargeText = Label("ChargeText", info);
+        cc.BoostInfo.UsesText = Label("UsesText", info);
+        cc.PurchaseButton = Btn("PurchaseButton", canvas, "0").gameObject;
         cc.PurchaseButton.AddComponent<Animator>();
-        cc.PurchaseButtonCoinImage = Image("PurchaseButtonCoinImage", cc.PurchaseButton).gameObject;
-        cc.EquipButton = Button("EquipButton", canvas, "Equip").gameObject;
+        cc.PurchaseButtonCoinImage = Picture("PurchaseButtonCoinImage", cc.PurchaseButton).gameObject;
+        cc.EquipButton = Btn("EquipButton", canvas, "Equip").gameObject;
         cc.EquipButton.AddComponent<Animator>();
         cc.ScrollSound = Sound("CollectionScroll", 0.2f);
         cc.PurchaseSound = Sound("CollectionPurchase", 1f);
         cc.EquipSound = Sound("CollectionEquip", 0.5f);
-        cc.Name = Text("ItemName", canvas);
-        cc.Description = Text("ItemDescription", canvas);
+        cc.Name = Label("ItemName", canvas);
+        cc.Description = Label("ItemDescription", canvas);
         cc.SponsorContainer = Ui("SponsorContainer", canvas, 600f, 200f, false);
-        cc.SponsorImage = Image("SponsorImage", cc.SponsorContainer);
+        cc.SponsorImage = Picture("SponsorImage", cc.SponsorContainer);
         cc.TabButtons = new[]
         {
-            Button("CharactersTab", canvas, "Characters").gameObject,
-            Button("TrailsTab", canvas, "Trails").gameObject,
-            Button("BoostsTab", canvas, "Boosts").gameObject
+            Btn("CharactersTab", canvas, "Characters").gameObject,
+            Btn("TrailsTab", canvas, "Trails").gameObject,
+            Btn("BoostsTab", canvas, "Boosts").gameObject
         };
-        cc.PlayButton = Button("PlayButton", canvas, "Play").gameObject;
+        cc.PlayButton = Btn("PlayButton", canvas, "Play").gameObject;
         cc.PlayButton.AddComponent<Animator>();
-        cc.HomeButton = Button("HomeButton", canvas, "Home").gameObject;
+        cc.HomeButton = Btn("HomeButton", canvas, "Home").gameObject;
         cc.HomeButton.AddComponent<Animator>();
-        cc.RaysObject = Image("Rays", canvas, false).gameObject;
+        cc.RaysObject = Picture("Rays", canvas, false).gameObject;
         cc.PurchasePfx = Obj("PurchasePfx", canvas).AddComponent<ParticleSystem>();
         cc.LoadingScreen = curtains;
     }
@@ -215,8 +215,8 @@ public static class Scenes
         camera("UI Camera", "UICamera");
         manager(false);
         loading();
-        GameObject canvas = Canvas("StoryCanvas");
-        Text("StoryText", canvas, "Long ago, the slime began to rise...");
+        GameObject canvas = CanvasObj("StoryCanvas");
+        Label("StoryText", canvas, "Long ago, the slime began to rise...");
     }
 
     private static void credits()
@@ -225,16 +225,16 @@ public static class Scenes
         camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
         camera("UI Camera", "UICamera");
         BLoadingScreen curtains = loading();
-        GameObject canvas = Canvas("CreditsCanvas");
+        GameObject canvas = CanvasObj("CreditsCanvas");
         BCreditTextScroll scroll = canvas.AddComponent<BCreditTextScroll>();
         canvas.AddComponent<BCreditsScene>();
         scroll.ScrollSpeed = 150f;
         scroll.Header1Prefab = Prefab(() => { GameObject go = Ui("Header1", null, 1000f, 120f); go.AddComponent<Text>(); return go; });
         scroll.Header2Prefab = Prefab(() => { GameObject go = Ui("Header2", null, 1000f, 90f); go.AddComponent<Text>(); return go; });
         scroll.NormalTextPrefab = Prefab(() => { GameObject go = Ui("NormalText", null, 1000f, 60f); go.AddComponent<Text>(); return go; });
-        scroll.GameLogoPrefab = Prefab(() => Image("GameLogo", null).gameObject);
-        scroll.DevLogosPrefab = Prefab(() => Image("DevLogos", null).gameObject);
-        scroll.CNLogoPrefab = Prefab(() => Image("PublisherLogo", null).gameObject);
+        scroll.GameLogoPrefab = Prefab(() => Picture("GameLogo", null).gameObject);
+        scroll.DevLogosPrefab = Prefab(() => Picture("DevLogos", null).gameObject);
+        scroll.CNLogoPrefab = Prefab(() => Picture("PublisherLogo", null).gameObject);
         scroll.LoadingScreen = curtains;
     }
 }

@@ -113,14 +113,7 @@ public class BAudioManager : MonoBehaviour
     /// </summary>
     public AudioSource CreateAndPlayAudio(AudioClip clip, bool loop = false, float volume = 1f, AudioType type = AudioType.Sfx, float delay = 0f)
     {
-        GameObject holder = new GameObject(clip != null ? clip.name : "Audio");
-        holder.transform.parent = type == AudioType.Music ? musicHolder : sfxHolder;
-
-        AudioSource source = holder.AddComponent<AudioSource>();
-        source.clip = clip;
-        source.loop = loop;
-        source.volume = volume;
-        source.mute = isMuted(type);
+        AudioSource source = createSource(clip, loop, volume, type);
 
         if (delay > 0f)
         {
@@ -133,16 +126,16 @@ public class BAudioManager : MonoBehaviour
 
         if (!loop)
         {
-            Destroy(holder, delay + (clip != null ? clip.length : 0f));
+            Destroy(source.gameObject, delay + (clip != null ? clip.length : 0f));
         }
         return source;
     }
 
     /// <summary>
     /// Replaces the current song. With an intro, the intro plays first and the looping song starts
-    /// once _introPercent of the intro has played (the rest of the intro overlaps it); that wait
-    /// stops while the music is paused. A new song starts at full volume, also after a pause menu
-    /// that was left without resuming.
+    /// once _introPercent of the intro has played (the rest of the intro overlaps it). The intro's
+    /// clock, which also removes the intro when it ends, stops while the music is paused. A new
+    /// song starts at full volume, also after a pause menu that was left without resuming.
     /// </summary>
     public IEnumerator PlayMusic(AudioClip _song, AudioClip _intro = null, float _introPercent = 0f, float _volume = 1f)
     {
@@ -155,35 +148,52 @@ public class BAudioManager : MonoBehaviour
         musicVolume = _volume;
         musicVolumeFactor = 1f;
 
-        if (_intro != null && _introPercent > 0f)
+        if (_intro == null || _introPercent <= 0f)
         {
-            introSource = CreateAndPlayAudio(_intro, false, musicVolume * musicVolumeFactor, AudioType.Music);
-
-            float played = 0f;
-            float last = Time.realtimeSinceStartup;
-            while (played < _intro.length * _introPercent)
-            {
-                yield return null;
-                if (request != musicRequest)
-                {
-                    yield break;
-                }
-
-                float now = Time.realtimeSinceStartup;
-                if (!musicPaused)
-                {
-                    played += now - last;
-                }
-                last = now;
-            }
+            startSong(_song);
+            yield break;
         }
 
-        musicSource = CreateAndPlayAudio(_song, true, musicVolume * musicVolumeFactor, AudioType.Music);
+        AudioSource intro = createSource(_intro, false, musicVolume, AudioType.Music);
+        intro.Play();
+        introSource = intro;
+
+        float played = 0f;
+        float last = Time.realtimeSinceStartup;
+        while (played < _intro.length)
+        {
+            // After StopMusic the song no longer starts, but the intro still plays out.
+            if (request == musicRequest && musicSource == null && played >= _intro.length * _introPercent)
+            {
+                startSong(_song);
+            }
+
+            yield return null;
+            // A newer song or StopIntroMusic has removed the intro.
+            if (introSource != intro)
+            {
+                yield break;
+            }
+
+            float now = Time.realtimeSinceStartup;
+            if (!musicPaused)
+            {
+                played += now - last;
+            }
+            last = now;
+        }
+
+        if (request == musicRequest && musicSource == null)
+        {
+            startSong(_song);
+        }
+        removeSource(intro, 0f);
+        introSource = null;
     }
 
     /// <summary>
     /// Fades the song out over _fadeTime seconds (0: at once) and drops a song still waiting for its
-    /// intro; the intro itself is stopped by StopIntroMusic.
+    /// intro; the intro plays on until its end or StopIntroMusic.
     /// </summary>
     public void StopMusic(float _fadeTime)
     {
@@ -308,6 +318,28 @@ public class BAudioManager : MonoBehaviour
     public void PlayElevatorBurstSFX()
     {
         CreateAndPlayAudio(ElevatorBurstSFX);
+    }
+
+    private void startSong(AudioClip _song)
+    {
+        musicSource = createSource(_song, true, musicVolume * musicVolumeFactor, AudioType.Music);
+        musicSource.Play();
+    }
+
+    /// <summary>
+    /// A child of the channel's holder, so the channel's mute reaches it.
+    /// </summary>
+    private AudioSource createSource(AudioClip _clip, bool _loop, float _volume, AudioType _type)
+    {
+        GameObject holder = new GameObject(_clip != null ? _clip.name : "Audio");
+        holder.transform.parent = _type == AudioType.Music ? musicHolder : sfxHolder;
+
+        AudioSource source = holder.AddComponent<AudioSource>();
+        source.clip = _clip;
+        source.loop = _loop;
+        source.volume = _volume;
+        source.mute = isMuted(_type);
+        return source;
     }
 
     private bool isMuted(AudioType _type)

@@ -52,14 +52,21 @@ public static class OverlayInstantiater
         }
 
         GameObject panel = panelOf(overlay);
-        // A screen script on the overlay itself outlives its panel and removes itself later: the
-        // revive offer still plays its effects after the offer has left. Otherwise the whole
-        // overlay goes, which is what ends a pause menu (its OnDestroy restores time).
-        GameObject toRemove = panel != overlay && overlay.GetComponent<BUICallback>() != null ? panel : overlay;
+        // The revive offer goes on after it is dismissed (it plays the revive effects, then
+        // destroys itself), so only its panel is removed. Every other overlay goes as a whole,
+        // which is what ends a pause menu: its OnDestroy restores time.
+        GameObject toRemove = overlay;
+        if (overlay.GetComponent<BReviveCallback>() != null)
+        {
+            toRemove = panel != overlay ? panel : null;
+        }
 
         if (_immediate)
         {
-            Object.Destroy(toRemove);
+            if (toRemove != null)
+            {
+                Object.Destroy(toRemove);
+            }
             return;
         }
 
@@ -74,6 +81,11 @@ public static class OverlayInstantiater
             "time", TransitionOutTime,
             "easetype", iTween.EaseType.easeInBack,
             "ignoretimescale", true));
+
+        if (toRemove == null)
+        {
+            return;
+        }
 
         // The removal waits on a script of the overlay itself, never on the tween (tweens are
         // paused under the pause menu and the iTween component leaves when done).

@@ -32,14 +32,10 @@ namespace UnityEngine
             System.Array.Sort(keys, (_a, _b) => _a.time.CompareTo(_b.time));
         }
 
-        /// <summary>Straight from value0 at time0 to value1 at time1.</summary>
-        public static AnimationCurve Linear(float _timeStart, float _valueStart, float _timeEnd, float _valueEnd) =>
-            new AnimationCurve(new Keyframe(_timeStart, _valueStart), new Keyframe(_timeEnd, _valueEnd));
-
         /// <summary>From value0 at time0 to value1 at time1, slow at both ends (smoothstep).</summary>
         public static AnimationCurve EaseInOut(float _timeStart, float _valueStart, float _timeEnd, float _valueEnd)
         {
-            AnimationCurve curve = Linear(_timeStart, _valueStart, _timeEnd, _valueEnd);
+            AnimationCurve curve = new AnimationCurve(new Keyframe(_timeStart, _valueStart), new Keyframe(_timeEnd, _valueEnd));
             curve.eased = true;
             return curve;
         }

@@ -8,23 +8,11 @@ namespace UnityEngine
     /// </summary>
     public static class Mathf
     {
-        public const float PI = MathF.PI;
-
         public static float Abs(float _f) => Math.Abs(_f);
 
         public static int Abs(int _value) => Math.Abs(_value);
 
-        public static float Sin(float _f) => MathF.Sin(_f);
-
-        public static float Cos(float _f) => MathF.Cos(_f);
-
-        public static float Pow(float _f, float _p) => MathF.Pow(_f, _p);
-
-        public static float Sqrt(float _f) => MathF.Sqrt(_f);
-
-        public static float Min(float _a, float _b) => _a < _b ? _a : _b;
-
-        public static float Max(float _a, float _b) => _a > _b ? _a : _b;
+        public static int Min(int _a, int _b) => _a < _b ? _a : _b;
 
         /// <summary>Largest of the values; 0 when there are none.</summary>
         public static int Max(params int[] _values)

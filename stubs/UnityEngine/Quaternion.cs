@@ -33,19 +33,6 @@ namespace UnityEngine
             return qy * qx * qz;
         }
 
-        /// <summary>The angles in degrees (each 0 to 360) that Euler turns back into this rotation.</summary>
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float sinX = Math.Clamp(-2f * (y * z - w * x), -1f, 1f);
-                float ax = MathF.Asin(sinX);
-                float ay = MathF.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-                float az = MathF.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-                return new Vector3(degrees(ax), degrees(ay), degrees(az));
-            }
-        }
-
         /// <summary>Applies b first, then a.</summary>
         public static Quaternion operator *(Quaternion _a, Quaternion _b) => new Quaternion(
             _a.w * _b.x + _a.x * _b.w + _a.y * _b.z - _a.z * _b.y,
@@ -58,12 +45,6 @@ namespace UnityEngine
             float half = _degrees * MathF.PI / 360f;
             float s = MathF.Sin(half);
             return new Quaternion(_ax * s, _ay * s, _az * s, MathF.Cos(half));
-        }
-
-        private static float degrees(float _radians)
-        {
-            float d = _radians * 180f / MathF.PI;
-            return d < 0f ? d + 360f : d;
         }
     }
 }

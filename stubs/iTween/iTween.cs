@@ -25,6 +25,9 @@ public class iTween : MonoBehaviour
     /// <summary>Every live tween, for <see cref="Pause"/> and <see cref="Resume"/>.</summary>
     private static readonly List<iTween> tweens = new List<iTween>();
 
+    /// <summary>Slack for float sums of frame times when deciding that a time has passed.</summary>
+    private const float timeTolerance = 1e-4f;
+
     private Hashtable args;
     private string type;
     private string method;
@@ -403,36 +406,41 @@ public class iTween : MonoBehaviour
         {
             return;
         }
-        if (!isRunning)
+        // The tween's clock starts with its first Update and it ends in the frame the clock
+        // reaches delay + time, so a WaitForSeconds of that length started beside the call
+        // resumes after it has ended (coroutines resume after Update).
+        if (isRunning)
+        {
+            runningTime += deltaTime;
+        }
+        else
         {
             delayTimer += deltaTime;
-            if (delayTimer < delay)
+            if (delayTimer < delay - timeTolerance)
             {
                 return;
             }
+            runningTime = Math.Max(0f, delayTimer - delay);
             tweenStart();
             if (disposed)
             {
                 return;
             }
         }
-        if (reverse ? percentage > 0f : percentage < 1f)
+        percentage = time > 0f ? runningTime / time : 1f;
+        if (reverse)
         {
-            apply();
-            if (type == "value")
-            {
-                callBack("onupdate");
-            }
-            runningTime += deltaTime;
-            percentage = time > 0f ? runningTime / time : 1f;
-            if (reverse)
-            {
-                percentage = 1f - percentage;
-            }
+            percentage = 1f - percentage;
         }
-        else
+        if (runningTime >= time - timeTolerance)
         {
             tweenComplete();
+            return;
+        }
+        apply();
+        if (type == "value")
+        {
+            callBack("onupdate");
         }
     }
 

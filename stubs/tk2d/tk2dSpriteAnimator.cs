@@ -136,7 +136,9 @@ public class tk2dSpriteAnimator : MonoBehaviour
             clipTime = length > 0f ? clipTime % length : 0f;
             return false;
         }
-        if (clipTime < length)
+        // The slack absorbs float sums of frame times, so a clip ends in the frame in which a
+        // WaitForSeconds of its length, started beside Play, resumes (coroutines run after Update).
+        if (clipTime < length - 1e-4f)
         {
             return false;
         }
