@@ -16,7 +16,17 @@ using UnityEngine.UI;
 public class GameHost
 {
     /// <summary>The scene the last load built (set by the scene builders).</summary>
-    public static string LoadedScene { get; internal set; }
+    public static string LoadedScene { get; private set; }
+
+    private static int sceneLoads;
+    private int lastSceneLoads = -1;
+
+    /// <summary>Called by each scene builder as it starts.</summary>
+    internal static void SceneLoading(string _name)
+    {
+        LoadedScene = _name;
+        sceneLoads++;
+    }
 
     /// <summary>True after `quit` or when the game called Application.Quit.</summary>
     public bool Done { get; private set; }
@@ -25,7 +35,6 @@ public class GameHost
     private uint lastScore, lastCoins;
     private int lastKeys;
     private GameEnvironment lastEnv;
-    private string lastScene;
     private HashSet<string> lastOverlays = new HashSet<string>();
     private TextWriter output;
 
@@ -39,6 +48,16 @@ public class GameHost
         GameHost host = new GameHost();
         host.BootText = host.Do("scene " + _scene);
         return host;
+    }
+
+    private GameHost()
+    {
+        // Game statics outlive a boot; changes are reported from what they hold now.
+        lastState = BGameStateManager.CurrentGameState;
+        lastScore = ScoreManager.CurrentScore;
+        lastCoins = Player.CoinCount;
+        lastKeys = Player.KeyCount;
+        lastEnv = EnvironmentManager.CurrentEnvironment;
     }
 
     /// <summary>What loading the first scene printed.</summary>
@@ -126,6 +145,8 @@ public class GameHost
         }
     }
 
+    private static readonly FieldInfo pingField = typeof(BInternetConnection).GetField("ping", BindingFlags.NonPublic | BindingFlags.Static);
+
     private static float frameRate => Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
 
     /// <summary>What a menu button that loads a scene does: the game state its scene expects, then the load.</summary>
@@ -158,18 +179,27 @@ public class GameHost
     {
         for (int i = 0; i < _count && !Engine.QuitRequested; i++)
         {
+            System.Diagnostics.Stopwatch frame = System.Diagnostics.Stopwatch.StartNew();
             Engine.Step();
             report();
+            // Frames run as fast as they can, but a network check answers in real time: while one is
+            // out, frames keep the device's pace so the game's one-second budget is one real second.
+            if (pingField.GetValue(null) is Ping ping && !ping.isDone)
+            {
+                int left = (int)(1000f / frameRate - frame.ElapsedMilliseconds);
+                if (left > 0) System.Threading.Thread.Sleep(left);
+            }
         }
         if (Engine.QuitRequested) say("[quit] the game quit");
     }
 
     private void report()
     {
-        if (LoadedScene != lastScene)
+        bool newScene = sceneLoads != lastSceneLoads;
+        if (newScene)
         {
             say("[scene] " + LoadedScene);
-            lastScene = LoadedScene;
+            lastSceneLoads = sceneLoads;
         }
         if (BGameStateManager.CurrentGameState != lastState)
         {
@@ -199,8 +229,12 @@ public class GameHost
         HashSet<string> overlays = new HashSet<string>(liveObjects()
             .Where(g => g.transform.parent == null && (g.name.Contains("Overlay") || g.name.Contains("Canvas")))
             .Select(g => g.name));
-        foreach (string name in overlays.Except(lastOverlays)) say("[opened] " + name);
-        foreach (string name in lastOverlays.Except(overlays)) say("[closed] " + name);
+        // A new scene's own canvases are part of the scene, not overlays opening.
+        if (!newScene)
+        {
+            foreach (string name in overlays.Except(lastOverlays)) say("[opened] " + name);
+            foreach (string name in lastOverlays.Except(overlays)) say("[closed] " + name);
+        }
         lastOverlays = overlays;
     }
 
@@ -212,23 +246,48 @@ public class GameHost
     private static IEnumerable<GameObject> liveObjects() =>
         UnityEngine.Object.FindObjectsOfType<Component>().Select(c => c.gameObject).Distinct();
 
-    /// <summary>What a button, toggle or dropdown wired to that method does when used.</summary>
+    /// <summary>What a button, toggle or dropdown wired to that method does when used: the method is
+    /// looked for on the object's components, then on its parents' (a button wired to its screen's
+    /// script). A control that is not interactable does nothing.</summary>
     private void click(string _object, string _method, string _arg)
     {
         GameObject go = FindLive(_object);
         if (go == null) { say("no active object named " + _object); return; }
-        foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
+        Selectable control = go.GetComponent<Selectable>();
+        if (control != null && !control.interactable) { say(go.name + " is not interactable: nothing happens"); return; }
+        for (Transform t = go.transform; t != null; t = t.parent)
         {
-            MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(x => x.Name == _method && x.GetParameters().Length == (_arg == null ? 0 : 1));
-            if (m == null) continue;
-            object[] args = _arg == null ? new object[0] : new[] { convert(_arg, m.GetParameters()[0].ParameterType, go) };
-            say("click " + go.name + " " + c.GetType().Name + "." + _method + (_arg == null ? "" : "(" + _arg + ")"));
-            object result = m.Invoke(c, args);
-            if (m.ReturnType != typeof(void)) say("-> " + result);
-            return;
+            foreach (Component c in t.gameObject.GetComponents<Component>())
+            {
+                if (invoke(go, c, _method, _arg)) return;
+            }
         }
-        say("no component of " + go.name + " has a public " + _method + (_arg == null ? "()" : "(arg)"));
+        say("no component of " + go.name + " or its parents has a public " + _method + (_arg == null ? "()" : "(arg)"));
+    }
+
+    private bool invoke(GameObject _clicked, Component _c, string _method, string _arg)
+    {
+        string what = _clicked.name + " -> " + _c.name + "." + _c.GetType().Name + "." + _method;
+        MethodInfo[] methods = _c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance);
+        // A handler whose one argument the player does not give (a drag's PointerEventData) gets a blank one.
+        MethodInfo m = methods.FirstOrDefault(x => x.Name == _method && x.GetParameters().Length == (_arg == null ? 0 : 1))
+            ?? methods.FirstOrDefault(x => x.Name == _method && _arg == null && x.GetParameters().Length == 1
+                && x.GetParameters()[0].ParameterType.GetConstructor(Type.EmptyTypes) != null);
+        if (m != null)
+        {
+            Type p = m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
+            object[] args = p == null ? new object[0] : new[] { _arg == null ? Activator.CreateInstance(p) : convert(_arg, p, _clicked) };
+            say("click " + what + (_arg == null ? "" : "(" + _arg + ")"));
+            object result = m.Invoke(_c, args);
+            if (m.ReturnType != typeof(void)) say("-> " + result);
+            return true;
+        }
+        // A slider or scroll view sets a value: `click CollectionScrollView horizontalNormalizedPosition 0.5`.
+        PropertyInfo prop = _arg == null ? null : _c.GetType().GetProperty(_method, BindingFlags.Public | BindingFlags.Instance);
+        if (prop == null || !prop.CanWrite) return false;
+        prop.SetValue(_c, convert(_arg, prop.PropertyType, _clicked));
+        say("set " + what + " = " + _arg);
+        return true;
     }
 
     private static object convert(string _arg, Type _type, GameObject _go)

@@ -90,6 +90,7 @@ public static class Prefabs
         go("Prefabs/UI/ResetConfirmOverlay", () => overlay<BResetConfirmCallback>("ResetConfirmOverlay", "YesButton", "NoButton"));
         go("Prefabs/UI/AgreementOverlay", () => overlay<BFirstTimePPToUCallback>("AgreementOverlay", "AcceptButton", "PrivacyPolicyButton", "TermsOfUseButton"));
         go("Prefabs/UI/DebugOverlay", debug);
+        go("Prefabs/UI/SponsorBadgeOverlay", () => overlay<BSponsorBadgeOverlayCallback>("SponsorBadgeOverlay", "AcceptGiftButton"));
     }
 
     private static GameObject persistent()

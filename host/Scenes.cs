@@ -18,7 +18,7 @@ public static class Scenes
     }
 
     private static void reg(string _name, System.Action _build) =>
-        Engine.RegisterScene(_name, () => { GameHost.LoadedScene = _name; _build(); });
+        Engine.RegisterScene(_name, () => { GameHost.SceneLoading(_name); _build(); });
 
     /// <summary>Every scene makes the persistent managers once (first, so their singletons exist
     /// before the scene's own Awake calls) and has the shared static helpers.</summary>
@@ -36,6 +36,7 @@ public static class Scenes
     {
         GameObject go = Obj(_name, null, _tag);
         go.transform.position = new Vector3(0f, 0f, -1000f);
+        if (_tag == "MainCamera") go.AddComponent<tk2dCamera>().NativeResolution = new Vector2(Screen.width, Screen.height);
         return go.AddComponent<Camera>();
     }
 
@@ -119,9 +120,13 @@ public static class Scenes
 
         GameObject input = CanvasObj("GameplayInputCanvas", "InputCanvas");
         input.AddComponent<BGameplayInputCallbackManager>();
-        BTutorialButtonBlink blink = input.AddComponent<BTutorialButtonBlink>();
-        blink.LeftButton = Btn("LeftButton", input).GetComponent<Image>();
-        blink.RightButton = Btn("RightButton", input).GetComponent<Image>();
+        Btn("LeftButton", input);
+        Btn("RightButton", input);
+        // The blink removes its own object outside the tutorial, so it sits apart from the buttons.
+        GameObject highlights = Ui("TutorialButtonBlink", input);
+        BTutorialButtonBlink blink = highlights.AddComponent<BTutorialButtonBlink>();
+        blink.LeftButton = Picture("LeftHighlight", highlights);
+        blink.RightButton = Picture("RightHighlight", highlights);
 
         GameObject tut = CanvasObj("TutorialCanvas");
         BTutorialController tc = tut.AddComponent<BTutorialController>();
@@ -156,6 +161,7 @@ public static class Scenes
         Btn("QuitButton", canvas, "Quit").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
         Btn("ResetButton", canvas, "Reset").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
         Btn("DebugButton", canvas, "Debug").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
+        Btn("SponsorBadgeButton", canvas, "Sponsor").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/SponsorBadgeOverlay");
         GameObject lights = Ui("TitleLights", canvas);
         BLightsBlinker blinker = lights.AddComponent<BLightsBlinker>();
         blinker.LightsToBlink = new[] { Ui("Light1", lights), Ui("Light2", lights, 200f, 100f, false) };
@@ -181,7 +187,10 @@ public static class Scenes
         cc.BoostInfo = info.AddComponent<BBoostInfoCallback>();
         cc.BoostInfo.ChargeText = Label("ChargeText", info);
         cc.BoostInfo.UsesText = Label("UsesText", info);
-        cc.PurchaseButton = Btn("PurchaseButton", canvas, "0").gameObject;
+        // The price label sits on the button itself: it is written while the button is hidden.
+        cc.PurchaseButton = Ui("PurchaseButton", canvas);
+        cc.PurchaseButton.AddComponent<Button>();
+        cc.PurchaseButton.AddComponent<Text>();
         cc.PurchaseButton.AddComponent<Animator>();
         cc.PurchaseButtonCoinImage = Picture("PurchaseButtonCoinImage", cc.PurchaseButton).gameObject;
         cc.EquipButton = Btn("EquipButton", canvas, "Equip").gameObject;

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Coin or key visual that bobs in place. It is collected once the player has hopped into its
-/// cell and the figure has come within a block of it: the coin or key count rises, a coin pops
-/// with a sound, and the pickup leaves the world.
+/// cell and the figure has landed there: the coin or key count rises, a coin pops with a sound,
+/// and the pickup leaves the world.
 /// </summary>
 public class BPickup : MonoBehaviour
 {
@@ -80,10 +80,17 @@ public class BPickup : MonoBehaviour
 
         Block block = lookUp ? lookUp.BlockRef : null;
 
-        // The player takes the cell when the hop starts; the pickup waits until the figure arrives.
-        if (block == null
-            || Player.PlayerBlock.x != block.x || Player.PlayerBlock.y != block.y
-            || (Player.PlayerBlock.TransformHandle.position - transform.position).magnitude > GameplayCameraSettings.BlockSize)
+        // The player takes the cell when the hop starts; the pickup waits until the figure has
+        // nearly reached its spot in that cell.
+        if (block == null || Player.PlayerBlock.x != block.x || Player.PlayerBlock.y != block.y)
+        {
+            return;
+        }
+
+        Vector3 offset = Player.PlayerBlock.TransformHandle.position - PlayerBlock.PlayerToWorldSpace(block.x, block.y);
+        offset.z = 0f;
+
+        if (offset.magnitude > GameplayCameraSettings.BlockSize / 4f)
         {
             return;
         }
@@ -102,15 +109,8 @@ public class BPickup : MonoBehaviour
 
         BAudioManager.Instance.CreateAndPlayAudio(pickupSound, false);
 
-        // The cell may already hold the player; only the pickup itself is taken out of the grid.
-        if (World.Instance[block.x, block.y] == block)
-        {
-            World.Instance.RemoveBlock(block);
-        }
-        else
-        {
-            Destroy(gameObject);
-        }
+        // The player's hop already took the cell; removing the pickup destroys this visual.
+        World.Instance.RemoveBlock(block);
     }
 
     private void pop()
