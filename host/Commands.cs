@@ -94,15 +94,19 @@ public class GameHost
     private void run(string[] _w)
     {
         if (_w.Length == 0) return;
-        string arg1 = _w.Length > 1 ? _w[1] : null;
-        switch (_w[0].ToLowerInvariant())
+        string cmd = _w[0].ToLowerInvariant(), arg1 = _w.Length > 1 ? _w[1] : null;
+        switch (cmd)
         {
             case "left":
             case "right":
                 BGameplayInputCallbackManager input = UnityEngine.Object.FindObjectOfType<BGameplayInputCallbackManager>();
                 if (input == null) { say("no gameplay buttons here"); return; }
-                say(_w[0] + (BGameStateManager.PlayerAllowedToPlay ? "" : " (ignored in " + BGameStateManager.CurrentGameState + ")"));
-                if (_w[0] == "left") input.OnLeftButtonClicked(); else input.OnRightButtonClicked();
+                say(cmd + (BGameStateManager.PlayerAllowedToPlay ? "" : " (ignored in " + BGameStateManager.CurrentGameState + ")"));
+                // Each button also stops its tutorial blink.
+                BTutorialButtonBlink blink = UnityEngine.Object.FindObjectOfType<BTutorialButtonBlink>();
+                if (cmd == "left") input.OnLeftButtonClicked(); else input.OnRightButtonClicked();
+                if (blink != null && cmd == "left") blink.StopBlinkLeft();
+                if (blink != null && cmd == "right") blink.StopBlinkRight();
                 frames(1);
                 break;
             case "click":
@@ -123,8 +127,8 @@ public class GameHost
                 break;
             case "pause":
             case "resume":
-                say(_w[0] == "pause" ? "app paused (lost focus)" : "app resumed");
-                Engine.SetApplicationPause(_w[0] == "pause");
+                say(cmd == "pause" ? "app paused (lost focus)" : "app resumed");
+                Engine.SetApplicationPause(cmd == "pause");
                 frames(1);
                 break;
             case "scene":

@@ -112,24 +112,6 @@ public static class Prefabs
         return p;
     }
 
-    /// <summary>The curtains: a loading screen with its two halves, open once a scene has loaded.</summary>
-    public static BLoadingScreen LoadingScreen(GameObject _canvas)
-    {
-        BLoadingScreen l = _canvas.AddComponent<BLoadingScreen>();
-        l.LeftCurtain = Picture("LeftCurtain", _canvas).transform;
-        l.RightCurtain = Picture("RightCurtain", _canvas).transform;
-        l.LeftCurtain.localPosition = new Vector3(-288f, 0f, 0f);
-        l.RightCurtain.localPosition = new Vector3(288f, 0f, 0f);
-        return l;
-    }
-
-    /// <summary>The title's screen script, with the agreement overlay it opens on a first start.</summary>
-    public static void TitleScreen(GameObject _canvas, BLoadingScreen _loading)
-    {
-        _canvas.AddComponent<BWidgetLauncher>().WidgetPrefab = Load("Prefabs/UI/AgreementOverlay");
-        _canvas.AddComponent<BTitleCallback>().AgreementWidgetLauncher = _canvas.GetComponent<BWidgetLauncher>();
-    }
-
     private static void environment(GameEnvironment _env)
     {
         string folder = "Prefabs/Environments/" + _env + "/";
@@ -213,10 +195,11 @@ public static class Prefabs
     private static GameObject background(GameEnvironment _env)
     {
         GameObject b = SpriteObj(_env + "Background");
+        // Held by the camera, the backdrop drifts slightly against its climb.
         BParallaxWithCamMovement p = b.AddComponent<BParallaxWithCamMovement>();
-        p.HasHorizontalParallax = false;
+        p.XDeltaScalar = 0.05f;
         p.HasVerticalParallax = true;
-        p.YDeltaScalar = -0.9f;
+        p.YDeltaScalar = 0.05f;
         GameObject lights = Obj("Lights", b);
         lights.AddComponent<BLightsBlinker>().LightsToBlink = new[] { SpriteObj("LightA", lights), SpriteObj("LightB", lights, null, false) };
         GameObject decor = Obj("Decor", b);

@@ -8,6 +8,8 @@ public static class Program
 {
     public static int Main(string[] _args)
     {
+        // The player sees what the sign-in, achievement and ad services report (the game hides it by default).
+        BDebugCallback.HideSDKLogs = false;
         GameHost host = GameHost.Boot(_args.Length > 0 ? _args[0] : "Title");
         Console.Write(host.BootText);
         string line;

@@ -52,7 +52,18 @@ public static class Scenes
         return go;
     }
 
-    private static BLoadingScreen loading() => Prefabs.LoadingScreen(CanvasObj("LoadingScreenCanvas"));
+    /// <summary>The curtains: open, except in gameplay, which opens them once the world is built.</summary>
+    private static BLoadingScreen loading(bool _open = true)
+    {
+        GameObject canvas = CanvasObj("LoadingScreenCanvas");
+        BLoadingScreen l = canvas.AddComponent<BLoadingScreen>();
+        l.StartOpen = _open;
+        l.LeftCurtain = Picture("LeftCurtain", canvas).transform;
+        l.RightCurtain = Picture("RightCurtain", canvas).transform;
+        l.LeftCurtain.localPosition = new Vector3(-288f, 0f, 0f);
+        l.RightCurtain.localPosition = new Vector3(288f, 0f, 0f);
+        return l;
+    }
 
     private static void gameplay()
     {
@@ -81,9 +92,11 @@ public static class Scenes
         GameObject speedLines = SpriteObj("SpeedLines", main.gameObject, null, false);
         speedLines.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
 
+        // The world renderer starts first: its Start marks loading before the loading script checks it.
+        Obj("World").AddComponent<BWorldRenderer>();
         GameObject gm = manager(true);
         BGameplayLoading gl = gm.AddComponent<BGameplayLoading>();
-        BLoadingScreen curtains = loading();
+        BLoadingScreen curtains = loading(false);
         gl.CountdownPrefab = Prefabs.Load("Prefabs/UI/CountdownCanvas");
         gl.LoadingScreenImpl = curtains;
         gl.CraneObject = crane;
@@ -102,9 +115,6 @@ public static class Scenes
         im.SpinnerPrefab = Prefabs.Load("Prefabs/UI/Spinner");
         im.CraneObject = crane;
         im.SpeedLinesObject = speedLines;
-
-        Obj("World").AddComponent<BWorldRenderer>();
-        Obj("IncomingBlockSpawner").AddComponent<BIncomingBlockSpawner>();
 
         GameObject hud = CanvasObj("HUDCanvas", "HUDCanvas");
         GameObject pause = Btn("PauseButton", hud, "II").gameObject;
@@ -151,13 +161,12 @@ public static class Scenes
         camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
         camera("UI Camera", "UICamera");
         manager(true);
-        BLoadingScreen curtains = loading();
+        loading();
         GameObject canvas = CanvasObj("TitleCanvas");
-        Prefabs.TitleScreen(canvas, curtains);
+        BWidgetLauncher agreement = canvas.AddComponent<BWidgetLauncher>();
+        agreement.WidgetPrefab = Prefabs.Load("Prefabs/UI/AgreementOverlay");
+        canvas.AddComponent<BTitleCallback>().AgreementWidgetLauncher = agreement;
         canvas.AddComponent<BRandomizeCameraBackgroundColor>();
-        Btn("PlayButton", canvas, "Play");
-        Btn("CollectionButton", canvas, "Collection");
-        Btn("CreditsButton", canvas, "Credits");
         Btn("QuitButton", canvas, "Quit").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
         Btn("ResetButton", canvas, "Reset").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
         Btn("DebugButton", canvas, "Debug").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");

@@ -103,9 +103,12 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>The first T on this object or an active descendant, depth first.</summary>
+        /// <summary>The first T on this object (searched even when inactive, as in the engine) or an
+        /// active descendant, depth first.</summary>
         public T GetComponentInChildren<T>()
         {
+            T[] own = GetComponents<T>();
+            if (own.Length > 0 || !activeInHierarchy) return own.Length > 0 ? own[0] : default;
             T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default;
         }
