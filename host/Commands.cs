@@ -43,6 +43,9 @@ public class GameHost
     public static GameHost Boot(string _scene = "Title")
     {
         Engine.Reset();
+        // A program starts with the loading flag set (the gameplay scene's loading script checks it
+        // before the world sets it); an earlier boot in this process may have left it cleared.
+        BGameplayLoading.isLoading = true;
         Scenes.Register();
         Prefabs.Register();
         GameHost host = new GameHost();

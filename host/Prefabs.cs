@@ -79,7 +79,12 @@ public static class Prefabs
         go("Prefabs/UI/ResultsOverlayCanvas", () => results("ResultsOverlayCanvas"));
         go("Prefabs/UI/ResultsOverlayCanvasANDROID", () => results("ResultsOverlayCanvasANDROID"));
         go("Prefabs/UI/WinAPrizeOverlayCanvas", winAPrize);
-        go("Prefabs/UI/BuyPrizeConfirmOverlay", () => overlay<BUICallback>("BuyPrizeConfirmOverlay", "YesButton", "NoButton"));
+        go("Prefabs/UI/BuyPrizeConfirmOverlay", () =>
+        {
+            GameObject o = overlay<BBuyPrizeConfirmCallback>("BuyPrizeConfirmOverlay", "YesButton", "NoButton");
+            Switch("DontAskAgainToggle", o.transform.GetChild(0).gameObject);
+            return o;
+        });
         go("Prefabs/UI/GiftOverlay", () =>
         {
             GameObject o = overlay<BGiftEvent>("GiftOverlay", "OkButton");
@@ -125,20 +130,26 @@ public static class Prefabs
         go(folder + "ElevatorTop", () => elevatorPart("ElevatorTop"));
         go(folder + "Spike", () =>
         {
-            GameObject s = SpriteObj(_env + "Spike");
-            Box(s, block, block, true);
+            // The pit is a child at the block's centre (its extend tween goes to local y 0); its box is
+            // a block tall, so raised spikes reach the player standing on the block.
+            GameObject b = SpriteObj(_env + "Spike");
+            GameObject s = SpriteObj("Spikes", b);
+            Box(s, block, GameplayCameraSettings.BlockSize, true);
+            s.GetComponent<BoxCollider2D>().enabled = false; // on only while extended
             Anim(s, Clip("DownHold", 12, 1, true), Clip("Rattle", 12, 6, true), Clip("Extend", 24, 4), Clip("UpHold", 12, 1, true), Clip("Retract", 24, 4));
             BSpikesHazard h = s.AddComponent<BSpikesHazard>();
             h.RattleSound = Sound("sfx_spike_rattle", 1f);
             h.ExtendSound = Sound("sfx_spike_extend", 0.3f);
             h.RetractSound = Sound("sfx_spike_retract", 0.3f);
             h.HitSound = Sound("sfx_spike_hit", 0.5f);
-            return s;
+            return b;
         });
         go(folder + "Turret", () =>
         {
             GameObject t = SpriteObj(_env + "Turret");
-            Box(t, block, block, true);
+            // A block tall, so the beam reaches the player standing on the turret.
+            Box(t, block, GameplayCameraSettings.BlockSize, true);
+            t.GetComponent<BoxCollider2D>().enabled = false; // on only while the beam is out
             BTurretHazard h = t.AddComponent<BTurretHazard>();
             h.Beam = SpriteObj("Beam", t);
             h.Cloud = SpriteObj("Cloud", t);

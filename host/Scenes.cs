@@ -69,6 +69,11 @@ public static class Scenes
     {
         common();
         Obj("DifficultyManager").AddComponent<BDifficultyManager>();
+        // The loading script starts first: its Start picks the environment that the world's caches
+        // and the scenery then load (the loading flag it checks was set by the last run's clean-up).
+        GameObject gm = manager(true);
+        BGameplayLoading gl = gm.AddComponent<BGameplayLoading>();
+        Obj("HazardSpawner").AddComponent<BProjectileTrainSpawner>();
 
         Camera main = camera("Main Camera", "MainCamera");
         main.gameObject.AddComponent<BBackgroundPicker>();
@@ -92,10 +97,7 @@ public static class Scenes
         GameObject speedLines = SpriteObj("SpeedLines", main.gameObject, null, false);
         speedLines.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
 
-        // The world renderer starts first: its Start marks loading before the loading script checks it.
         Obj("World").AddComponent<BWorldRenderer>();
-        GameObject gm = manager(true);
-        BGameplayLoading gl = gm.AddComponent<BGameplayLoading>();
         BLoadingScreen curtains = loading(false);
         gl.CountdownPrefab = Prefabs.Load("Prefabs/UI/CountdownCanvas");
         gl.LoadingScreenImpl = curtains;

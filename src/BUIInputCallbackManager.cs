@@ -10,10 +10,12 @@ public class BUIInputCallbackManager : MonoBehaviour
     /// <summary>
     /// Called with the curtains shut. The world is cleaned up here, once, because every way off the
     /// results screen (restart, home, collection and the collection's play) starts the next run
-    /// from this state.
+    /// from this state. The run's coins and keys are saved first: home returns to the title, which
+    /// reloads the save, and after a revive nothing else on the way may have saved them.
     /// </summary>
     public void InitGameOverContainer()
     {
+        SaveLoadManager.Save();
         GameObject resultsScreen = BResultsCallback.SpawnResultsScreen();
         StartCoroutine(endRunAndOpenCurtains(resultsScreen.GetComponentInChildren<BResultsCallback>()));
     }
