@@ -43,9 +43,6 @@ public class GameHost
     public static GameHost Boot(string _scene = "Title")
     {
         Engine.Reset();
-        // A program starts with the loading flag set (the gameplay scene's loading script checks it
-        // before the world sets it); an earlier boot in this process may have left it cleared.
-        BGameplayLoading.isLoading = true;
         Scenes.Register();
         Prefabs.Register();
         GameHost host = new GameHost();
@@ -162,7 +159,12 @@ public class GameHost
         switch (_name)
         {
             case "Title": BGameStateManager.CurrentGameState = GameState.Title; break;
-            case "Gameplay": BGameStateManager.CurrentGameState = GameState.Loading; break;
+            case "Gameplay":
+                // The loading flag as the last run's clean-up (or the program's start) leaves it: the
+                // scene's loading script checks it before its world sets it.
+                BGameplayLoading.isLoading = true;
+                BGameStateManager.CurrentGameState = GameState.Loading;
+                break;
             case "Collection": BGameStateManager.CurrentGameState = GameState.Collection; break;
             case "Story": BGameStateManager.CurrentGameState = GameState.Story; break;
         }

@@ -12,6 +12,8 @@ public class BDifficultyManager : MonoBehaviour
     public static BDifficultyManager Instance { get; private set; }
 
     /// <summary>
+    /// Slopes (rows per column) stay at most 1, the one row a hop climbs, or the path soon rises
+    /// out of the player's reach; the high-risk chunks use the steepest, 1.
     /// The first level spawns no hazards, so a first run only has to climb, break and ride;
     /// spikes come with the second world, turrets with the third and slime trains with the fourth.
     /// </summary>
@@ -19,7 +21,7 @@ public class BDifficultyManager : MonoBehaviour
     {
         new Difficulty
         {
-            Generation = new DifficultyGeneration { MinAddHeight = 1, MaxAddHeight = 2, MinSlope = 1f, MaxSlope = 1.5f, MinRowsBeforeFork = 5, MaxRowsBeforeFork = 8, Forks = 4 },
+            Generation = new DifficultyGeneration { MinAddHeight = 1, MaxAddHeight = 2, MinSlope = 0.6f, MaxSlope = 0.9f, MinRowsBeforeFork = 5, MaxRowsBeforeFork = 8, Forks = 4 },
             AllowedHazards = new DifficultyHazards(false, false, false),
             HighRiskHighRewardChance = new FloatRange(0.1f, 0.3f),
             ElevatorChance = new FloatRange(0.03f, 0.06f),
@@ -32,7 +34,7 @@ public class BDifficultyManager : MonoBehaviour
         },
         new Difficulty
         {
-            Generation = new DifficultyGeneration { MinAddHeight = 1, MaxAddHeight = 3, MinSlope = 1f, MaxSlope = 2f, MinRowsBeforeFork = 5, MaxRowsBeforeFork = 9, Forks = 5 },
+            Generation = new DifficultyGeneration { MinAddHeight = 1, MaxAddHeight = 3, MinSlope = 0.65f, MaxSlope = 0.95f, MinRowsBeforeFork = 5, MaxRowsBeforeFork = 9, Forks = 5 },
             AllowedHazards = new DifficultyHazards(true, false, false),
             HighRiskHighRewardChance = new FloatRange(0.15f, 0.4f),
             ElevatorChance = new FloatRange(0.04f, 0.07f),
@@ -45,7 +47,7 @@ public class BDifficultyManager : MonoBehaviour
         },
         new Difficulty
         {
-            Generation = new DifficultyGeneration { MinAddHeight = 1, MaxAddHeight = 3, MinSlope = 1.25f, MaxSlope = 2.25f, MinRowsBeforeFork = 6, MaxRowsBeforeFork = 10, Forks = 5 },
+            Generation = new DifficultyGeneration { MinAddHeight = 1, MaxAddHeight = 3, MinSlope = 0.7f, MaxSlope = 1f, MinRowsBeforeFork = 6, MaxRowsBeforeFork = 10, Forks = 5 },
             AllowedHazards = new DifficultyHazards(true, true, false, 1.2f),
             HighRiskHighRewardChance = new FloatRange(0.2f, 0.5f),
             ElevatorChance = new FloatRange(0.05f, 0.08f),
@@ -58,7 +60,7 @@ public class BDifficultyManager : MonoBehaviour
         },
         new Difficulty
         {
-            Generation = new DifficultyGeneration { MinAddHeight = 1, MaxAddHeight = 4, MinSlope = 1.5f, MaxSlope = 2.5f, MinRowsBeforeFork = 6, MaxRowsBeforeFork = 10, Forks = 5 },
+            Generation = new DifficultyGeneration { MinAddHeight = 1, MaxAddHeight = 4, MinSlope = 0.75f, MaxSlope = 1f, MinRowsBeforeFork = 6, MaxRowsBeforeFork = 10, Forks = 5 },
             AllowedHazards = new DifficultyHazards(true, true, true, 1.4f, 1.2f, 1f),
             HighRiskHighRewardChance = new FloatRange(0.25f, 0.55f),
             ElevatorChance = new FloatRange(0.05f, 0.09f),
@@ -71,7 +73,7 @@ public class BDifficultyManager : MonoBehaviour
         },
         new Difficulty
         {
-            Generation = new DifficultyGeneration { MinAddHeight = 2, MaxAddHeight = 4, MinSlope = 1.5f, MaxSlope = 3f, MinRowsBeforeFork = 7, MaxRowsBeforeFork = 11, Forks = 5 },
+            Generation = new DifficultyGeneration { MinAddHeight = 2, MaxAddHeight = 4, MinSlope = 0.8f, MaxSlope = 1f, MinRowsBeforeFork = 7, MaxRowsBeforeFork = 11, Forks = 5 },
             AllowedHazards = new DifficultyHazards(true, true, true, 1.6f, 1.4f, 1.2f),
             HighRiskHighRewardChance = new FloatRange(0.3f, 0.6f),
             ElevatorChance = new FloatRange(0.06f, 0.1f),

@@ -96,7 +96,9 @@ public class BSceneManager : MonoBehaviour
     /// <summary>
     /// A run still in progress (its world renderer alive, as on the debug restart) is cleaned up
     /// behind the black screen before the load, so the next run starts from scratch. Paths that
-    /// already cleaned up have destroyed the renderer by the time the fade-out ends.
+    /// already cleaned up have destroyed the renderer by the time the fade-out ends. The gameplay
+    /// scene starts behind its own shut curtains and opens them itself, so once it has loaded the
+    /// black screen is lifted; the other scenes fade themselves in.
     /// </summary>
     private IEnumerator fadeOutAndLoad(string _scene)
     {
@@ -108,6 +110,12 @@ public class BSceneManager : MonoBehaviour
         }
 
         SceneManager.LoadScene(_scene);
+
+        if (_scene == "Gameplay")
+        {
+            yield return null;
+            setAlpha(0f);
+        }
     }
 
     private IEnumerator fadeAround(CoroutineType _duringFade, CoroutineType _onComplete)

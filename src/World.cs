@@ -25,6 +25,12 @@ public class World
 	public HashSet<Block> AllBlocksSet { get; } = new HashSet<Block>();
 
 	/// <summary>
+	/// The door whose cell the player holds, out of the grid meanwhile. It goes back when the
+	/// player moves on unless it was entered, so a door reached without a key can be opened later.
+	/// </summary>
+	private DoorBlock coveredDoor;
+
+	/// <summary>
 	/// The block in that cell, or null when it is empty.
 	/// </summary>
 	public Block this[int _x, uint _y]
@@ -92,8 +98,9 @@ public class World
 
 	/// <summary>
 	/// Moves the block to another cell. What held that cell (a pickup, door or portal the player
-	/// steps into) leaves the grid but keeps its visual, which its own handling removes. With
-	/// _moveTransform false the visual stays where it is, for callers that animate it themselves.
+	/// steps into) leaves the grid but keeps its visual, which its own handling removes; a door
+	/// not entered comes back when the player moves on. With _moveTransform false the visual
+	/// stays where it is, for callers that animate it themselves.
 	/// </summary>
 	public void MoveBlockTo(Block _block, int _x, uint _y, bool _moveTransform)
 	{
@@ -105,6 +112,15 @@ public class World
 		}
 		relocate(_block, _x, _y, _moveTransform);
 		attach(_block);
+
+		if (_block is PlayerBlock)
+		{
+			if (coveredDoor != null && !coveredDoor.HasBeenEntered && !Exists(coveredDoor.x, coveredDoor.y))
+			{
+				attach(coveredDoor);
+			}
+			coveredDoor = displaced as DoorBlock;
+		}
 	}
 
 	/// <summary>
@@ -176,6 +192,7 @@ public class World
 		}
 		Blocks.Clear();
 		AllBlocksSet.Clear();
+		coveredDoor = null;
 	}
 
 	/// <summary>

@@ -11,20 +11,6 @@ public class GameplayJobTests
     private static World world => World.Instance;
     private static PlayerBlock me => Player.PlayerBlock;
 
-    /// <summary>
-    /// Each test is a new start of the program, but the game keeps its run in statics: the run an
-    /// earlier test left is cleared as BGameStateManager.CleanUpGameplayWorld clears one.
-    /// </summary>
-    public GameplayJobTests()
-    {
-        World.Instance.DestroyWorld();
-        ScoreManager.Reset();
-        Player.Reset();
-        BGameplayLoading.isLoading = true;
-        ChunkGenerator.SemanticZeroPoint = 0;
-        PrefabCache.ClearCache();
-    }
-
     private static void near(Vector3 _expected, Vector3 _actual) =>
         Assert.True((_expected - _actual).magnitude < 0.5f, "expected " + _expected + ", was " + _actual);
 
@@ -42,8 +28,13 @@ public class GameplayJobTests
         for (uint y = _from; y <= _to; y++) world.RemoveBlock(world[_x, y]);
     }
 
-    private static string tap(GameHost _host, string _dir, float _wait = 1.2f) =>
-        _host.Do(_dir) + _host.Do("wait " + _wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+    /// <summary>A tap, then a wait long enough for its hop or break; nothing may throw meanwhile.</summary>
+    private static string tap(GameHost _host, string _dir, float _wait = 1.2f)
+    {
+        string text = _host.Do(_dir) + _host.Do("wait " + _wait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        Assert.DoesNotContain("[exception]", text);
+        return text;
+    }
 
     [Fact]
     public void Job1_StartRun_BuildsWorldBringsPlayerInAndCountsDown()
@@ -61,7 +52,7 @@ public class GameplayJobTests
         Assert.Null(world[-1, 0]);
         Assert.Equal((0, 4u), (me.x, me.y));
         // The chunk tree with its crates, coins and portals rises well above the base.
-        Assert.True(world.AllBlocksSet.Max(b => b.y) > 40);
+        Assert.True(world.AllBlocksSet.Max(b => b.y) > 30);
         Assert.Contains(world.AllBlocksSet, b => b is CrateBlock);
         Assert.Contains(world.AllBlocksSet, b => b is CoinBlock);
         Assert.Contains(world.AllBlocksSet, b => b is PortalBlock);
@@ -269,6 +260,20 @@ public class GameplayJobTests
     }
 
     [Fact]
+    public void Generation_PathRisesAtMostTheOneRowAHopClimbs()
+    {
+        TestGame.Playing();
+        // A hop climbs one row, so a chunk's line may rise at most one row per column.
+        foreach (ChunkGenerator.Chunk c in world.AllBlocksSet.Select(b => b.ChunkHandle).Where(c => c != null).Distinct())
+            Assert.True(c.End.y - c.Start.y <= System.Math.Abs(c.End.x - c.Start.x), "chunk " + c);
+        for (int level = 2; level <= 5; level++)
+        {
+            BDifficultyManager.Instance.IncreaseBaseDifficulty();
+            Assert.True(BDifficultyManager.Instance.CurrentDifficulty.Generation.MaxSlope <= 1f, "level " + level);
+        }
+    }
+
+    [Fact]
     public void Score_DropThenClimbBackCountsOnce_BestKept()
     {
         Player.Reset();
@@ -300,7 +305,7 @@ public class GameplayJobTests
         w.MoveBlockTo(mover, 1, 5, false);
         Assert.Same(mover, w[1, 5]);
         Assert.False(w.Exists(0, 5));
-        Assert.Single(w.AllBlocksSet);
+        Assert.Same(mover, w.AllBlocksSet.Single());
         Assert.NotNull(coin.TransformHandle);
         // The pickup no longer holds its cell, so removing it leaves the mover there.
         w.RemoveBlock(coin);
@@ -312,7 +317,7 @@ public class GameplayJobTests
         Assert.Same(mover, w[1, 5]);
         w.AddBlock(other);
         Assert.Same(other, w[1, 5]);
-        Assert.Single(w.AllBlocksSet);
+        Assert.Same(other, w.AllBlocksSet.Single());
 
         var a = new BreakableBlock(1, 6);
         var b = new BreakableBlock(1, 7);
@@ -368,7 +373,7 @@ public class GameplayJobTests
         var high = new ChunkGenerator.Chunk(3, 6, 5, 12) { Parent = low };
         low.NextRight = high;
         var emptyLow = new ChunkGenerator.Chunk(-1, 2, -3, 4);
-        var emptyHigh = new ChunkGenerator.Chunk(-1, 5, -3, 9);
+        var emptyHigh = new ChunkGenerator.Chunk(-1, 5, -3, 6); // reaches the row: kept
         foreach (var c in new[] { low, high, emptyLow, emptyHigh }) gen.Chunks.Add(c);
         w.AddBlock(new BreakableBlock(0, 0));
         w.AddBlock(new BreakableBlock(0, 2) { ChunkHandle = low });

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -37,10 +38,17 @@ public class MenuJobTests : IDisposable
 
     private static string savePath => Path.Combine(Application.persistentDataPath, "save.json");
 
-    /// <summary>Centres item _index of _count in the current list, as a drag does.</summary>
-    private static string scrollTo(GameHost _host, int _index, int _count) =>
-        _host.Do("click CollectionScrollView horizontalNormalizedPosition " + (_index / (float)(_count - 1)).ToString(System.Globalization.CultureInfo.InvariantCulture))
-        + _host.Do("wait 0.5");
+    /// <summary>Drags the list to near item _index of _count and lets go: it snaps to that item.</summary>
+    private static void scrollTo(GameHost _host, int _index, int _count)
+    {
+        float at = _index / (float)(_count - 1);
+        at += at > 0.5f ? -0.1f : 0.1f;
+        _host.Do("click CollectionScrollView OnDrag");
+        _host.Do("click CollectionScrollView horizontalNormalizedPosition " + at.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        _host.Do("click CollectionScrollView OnEndDrag");
+        _host.Do("wait 0.5");
+        Assert.Equal(_index / (float)(_count - 1), live("CollectionScrollView").GetComponent<ScrollRect>().horizontalNormalizedPosition, 3);
+    }
 
     [Fact]
     public void Job14_CollectionBuysRefusesEquipsAndShowsBoostInfo()
@@ -90,6 +98,8 @@ public class MenuJobTests : IDisposable
         ScoreManager.BestScore = 42;
         BGameStateManager.ResetRoundsSinceLastReviveOpportunity();
         int revive = BGameStateManager.RoundsSinceLastReviveOppurtunty;
+        GiftSpawner.ResetRoundsSinceLastEarnOpportunity();
+        int earn = GiftSpawner.RoundsSinceLastEarnOpportunity;
         GiftSpawner.ResetTimeSinceLastFreeGift();
 
         scramble();
@@ -100,15 +110,18 @@ public class MenuJobTests : IDisposable
         Assert.Equal(42u, ScoreManager.BestScore);
         Assert.False(ChunkGenerator.GenerateTutorial);
         Assert.Equal(revive, BGameStateManager.RoundsSinceLastReviveOppurtunty);
+        Assert.Equal(earn, GiftSpawner.RoundsSinceLastEarnOpportunity);
         Assert.Equal(1, GiftSpawner.FreeGiftWaitTier);
 
+        BGameCenterManager.SurvivedGrass = true;
+        GameCenterSaveLoadManager.Save();
         host.Do("wait 1");
         host.Do("click ResetButton LaunchWidget");
         host.Do("wait 1");
         host.Do("click YesButton ResetDataForReal");
         host.Do("wait 3");
         scramble();
-        GameHost.Boot("Title");
+        Assert.DoesNotContain("ach_survivedslimeslopes", GameHost.Boot("Title").Do("wait 1.5"));
         Assert.Equal(0u, Player.CoinCount);
         Assert.Equal(new[] { default(Skin) }, Player.UnlockedSkins);
         Assert.Equal(default(Skin), Player.CurrentSkin);
@@ -136,12 +149,14 @@ public class MenuJobTests : IDisposable
     private static void scramble()
     {
         Player.CoinCount = 5;
-        Player.UnlockedSkins = new System.Collections.Generic.List<Skin> { Skin.Climber };
+        Player.UnlockedSkins = new List<Skin> { Skin.Climber };
         Player.CurrentSkin = Skin.Climber;
         ScoreManager.BestScore = 7;
         ChunkGenerator.GenerateTutorial = !ChunkGenerator.GenerateTutorial;
         BGameStateManager.RoundsSinceLastReviveOppurtunty = 9;
+        GiftSpawner.RoundsSinceLastEarnOpportunity = 9;
         GiftSpawner.FreeGiftWaitTier = 3;
+        BGameCenterManager.SurvivedGrass = false;
     }
 
     [Fact]
@@ -151,7 +166,7 @@ public class MenuJobTests : IDisposable
         BGameCenterManager.SurvivedIce = true;
         GameCenterSaveLoadManager.Save();
         BGameCenterManager.SurvivedIce = false;
-        Player.UnlockedSkins = new System.Collections.Generic.List<Skin> { Skin.Blocky, Skin.Hopper };
+        Player.UnlockedSkins = new List<Skin> { Skin.Blocky, Skin.Hopper };
         SaveLoadManager.Save();
 
         GameHost host = GameHost.Boot("Title");
@@ -209,7 +224,7 @@ public class MenuJobTests : IDisposable
         GameHost host = TestGame.Start("Credits");
         host.Do("wait 1.6");
         Transform canvas = live("CreditsCanvas").transform;
-        Transform first = canvas.GetChild(canvas.childCount - 1);
+        Transform first = canvas.GetChild(0);
         float half = Screen.height / 2f;
         // The first line starts with its top at the bottom edge, out of sight.
         Assert.True(first.localPosition.y < -half, "first line at " + first.localPosition.y);
@@ -249,6 +264,17 @@ public class MenuJobTests : IDisposable
         Assert.Contains("[scene] Gameplay", restart);
         Assert.Equal(pick, EnvironmentManager.CurrentEnvironment);
         Assert.False(World.InSpecial);
+        // The fade-out before the restart is lifted: the new run is not played on a black screen.
+        Assert.Equal(0f, BSceneManager.Instance.GetComponent<CanvasGroup>().alpha);
+
+        host.Do("click DebugButton LaunchWidget");
+        host.Do("wait 0.5");
+        foreach (string c in new[] { "SkipAdsToggle SetShouldSkipAds true", "AlwaysEarnOppToggle SetShouldAlwaysEarnOpp true", "ZeroOutGiftWaitButton ZeroOutWaitTimeForGift", "CloseButton CloseWidget" })
+            host.Do("click " + c);
+        host.Do("wait 65");
+        // At the results the free gift is ready now, and the earn offer is there and pays without an ad.
+        Assert.True(live("FreeGiftButton").GetComponent<Button>().interactable);
+        Assert.Contains("[opened] GiftOverlay", host.Do("click EarnButton PlayEarnAd") + host.Do("wait 0.5"));
     }
 
     private static GameObject banner() => UnityEngine.Object.FindObjectOfType<BGameplaySponsorController>().SponsorContainer;
@@ -272,6 +298,7 @@ public class MenuJobTests : IDisposable
         BCollectionsCallback collection = UnityEngine.Object.FindObjectOfType<BCollectionsCallback>();
         Assert.True(collection.SponsorContainer.activeSelf);
         Assert.Equal(512, collection.SponsorImage.sprite.texture.width);
+        Assert.Equal(256, collection.BoostsContent.transform.GetChild((int)BoostBadge.CoinBoost).GetComponent<Image>().sprite.texture.width);
 
         // The badge gift is given as the run's countdown ends.
         BSponsorshipManager.RoundsTilCanSeeGameplaySponsorship = 1;
@@ -289,20 +316,18 @@ public class MenuJobTests : IDisposable
         host.Do("resume");
         Assert.Empty(LocalNotifications.Pending);
 
-        host.Do("click ResumeButton ResumeGame");
-        host.Do("wait 1");
-        host.Do("scene Gameplay");
-        host.Do("wait 19");
+        host.Do("click RestartButton RestartGame");
+        host.Do("wait 20");
         Assert.True(banner().activeSelf);
         Assert.Equal(3, BSponsorshipManager.RoundsTilCanSeeGameplaySponsorship);
     }
 
-    private static System.Collections.Generic.List<T> all<T>() => Enum.GetValues(typeof(T)).Cast<T>().ToList();
+    private static List<T> all<T>() => Enum.GetValues(typeof(T)).Cast<T>().ToList();
 
     [Fact]
     public void GiftChoiceNeverGivesWhatIsOwned()
     {
-        GameHost.Boot("Title");
+        TestGame.Start();
         Player.UnlockedSkins = all<Skin>().Where(k => k != Skin.Ghost).ToList();
         Player.UnlockedTrails = all<Trail>();
         Player.UnlockedBadges = all<BoostBadge>().Select(b => new BoostBadgeEquipable(b)).ToList();
@@ -328,7 +353,7 @@ public class MenuJobTests : IDisposable
         Assert.Equal(GiftSpawner.GiftItem.Coin100, GiftSpawner.GetItemForFreeGift());
 
         // With a debug unlock flag on, that kind counts as owned.
-        Player.UnlockedSkins = new System.Collections.Generic.List<Skin> { default(Skin) };
+        Player.UnlockedSkins = new List<Skin> { default(Skin) };
         new GameObject("Debug").AddComponent<BDebugCallback>().SetUnlockCharacters(true);
         Assert.False(GiftDecider.AnySkinsRemaining);
     }
@@ -336,8 +361,7 @@ public class MenuJobTests : IDisposable
     [Fact]
     public void FreeGiftTiersAndEarnCounter()
     {
-        TestGame.NewSaveFolder();
-        GameHost.Boot("Title");
+        TestGame.Start();
         Assert.Equal(0, GiftSpawner.FreeGiftWaitTier);
         for (int claim = 1; claim <= 5; claim++)
         {
@@ -375,9 +399,8 @@ public class MenuJobTests : IDisposable
         {
             // A new badge saves at once, so the file is written after the statics are set.
             scramble();
-            Player.UnlockedBadges = new System.Collections.Generic.List<BoostBadgeEquipable> { new BoostBadgeEquipable(BoostBadge.CoinBoost) };
+            Player.UnlockedBadges = new List<BoostBadgeEquipable> { new BoostBadgeEquipable(BoostBadge.CoinBoost) };
             Player.HasSeenAgreement = true;
-            BGameCenterManager.SurvivedLava = false;
             TestGame.NewSaveFolder();
             if (contents != null) File.WriteAllText(savePath, contents);
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "gamecenter.json"), "[]");
@@ -392,19 +415,17 @@ public class MenuJobTests : IDisposable
             Assert.Equal(0, BGameStateManager.RoundsSinceLastReviveOppurtunty);
             Assert.Equal(0, GiftSpawner.FreeGiftWaitTier);
             Assert.False(GiftSpawner.TimeSinceLastFreeGift < DateTime.UtcNow.AddMinutes(-1), "a new player waits for the first free gift");
-            // The first-run agreement comes up and sign-in still works.
+            // The first-run agreement comes up, and sign-in gets past the unreadable achievements file.
             string title = host.Do("wait 1.5");
             Assert.Contains("[opened] AgreementOverlay", title);
-            Assert.Contains("Authenticated", title);
-            Assert.False(BGameCenterManager.SurvivedLava);
+            Assert.Contains("ach_everythingunlocked", title);
         }
     }
 
     [Fact]
     public void BoostBadgeChargeSurvivesSaveAndLoad()
     {
-        TestGame.NewSaveFolder();
-        GameHost.Boot("Title");
+        TestGame.Start();
         Player.UnlockBadge(BoostBadge.IronFist);
         Player.UnlockBadge(BoostBadge.CoinBoost);
         Player.EquipBadgeIfUnlocked(BoostBadge.IronFist);
@@ -430,7 +451,7 @@ public class MenuJobTests : IDisposable
     /// <summary>A restart of the game: the statics lose their values, the title loads the save.</summary>
     private static void reload()
     {
-        Player.UnlockedBadges = new System.Collections.Generic.List<BoostBadgeEquipable>();
+        Player.UnlockedBadges = new List<BoostBadgeEquipable>();
         Player.CurrentBoostBadge = null;
         GameHost.Boot("Title");
     }

@@ -11,12 +11,6 @@ using Xunit;
 /// </summary>
 public class RunEndTests
 {
-    public RunEndTests()
-    {
-        // A round flag of an earlier test's unfinished run must not leak into this one.
-        BGameStateManager.hasSeenReviveThisRound = false;
-    }
-
     private static GameObject live(string _name) => GameHost.FindLive(_name);
 
     private static string text(string _name) => live(_name).GetComponent<Text>().text;
@@ -77,6 +71,9 @@ public class RunEndTests
         Assert.Contains("[state] Purgatory -> Gameplay", t);
         Assert.NotNull(Player.PlayerBlock.PlayerGameObject.GetComponent<BInvulnerable>());
         Assert.Equal("Idle", Player.PlayerBlock.PlayerAnimator.CurrentClip.name);
+        // What the ad hid is back.
+        Assert.True(live("HUDCanvas").GetComponent<Canvas>().enabled);
+        Assert.True(Player.PlayerBlock.PlayerGameObject.GetComponent<Renderer>().enabled);
         Assert.True(Player.HasSeenFirstReviveOpp);
         Assert.InRange(BGameStateManager.RoundsSinceLastReviveOppurtunty, 1, 2);
 
@@ -122,6 +119,7 @@ public class RunEndTests
         Assert.Contains("[opened] GiftOverlay", t);
         Assert.True(Player.CoinCount == coins + 100 || unlockedCount == owned + 1);
         h.Do("click OkButton Dismiss");
+        h.Do("wait 0.2");
         // The prize banner asks for the 200 coins it lacks.
         Assert.Equal((200 - Player.CoinCount).ToString(), text("CointCountText"));
 
@@ -152,14 +150,15 @@ public class RunEndTests
         Assert.Single(UnityEngine.Object.FindObjectsOfType<BPauseCallback>());
         h.Do("click MuteSfxButton ToggleMuteSfx");
         h.Do("click MuteMusicButton ToggleMuteMusic");
-        Assert.True(BAudioManager.SfxMuted);
-        Assert.True(BAudioManager.MusicMuted);
+        Assert.True(BAudioManager.SfxMuted && BAudioManager.MusicMuted);
+        Assert.Equal(0.5f, live("MuteSfxButton").GetComponent<Image>().color.a);
         Assert.Contains("[closed] PauseOverlay", h.Do("click ResumeButton ResumeGame") + h.Do("wait 0.5"));
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Camera.main.transform.position.y > camY);
 
-        Assert.Contains("[opened] PauseOverlay", h.Do("key escape"));
+        Assert.Contains("[opened] PauseOverlay", h.Do("key escape") + h.Do("wait 0.1"));
         Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(0.5f, live("MuteMusicButton").GetComponent<Image>().color.a);
         Assert.Contains("[closed] PauseOverlay", h.Do("key escape") + h.Do("wait 0.5"));
         Assert.Equal(1f, Time.timeScale);
 
@@ -169,6 +168,8 @@ public class RunEndTests
         Assert.Equal(GameState.Gameplay, BGameStateManager.CurrentGameState);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0u, ScoreManager.CurrentScore);
+        AudioSource[] music = BAudioManager.Instance.transform.Find("Music").GetComponentsInChildren<AudioSource>();
+        Assert.True(music.Length > 0 && music.All(s => s.mute));
 
         h.Do("key escape");
         t = h.Do("click QuitButton QuitGame") + h.Do("wait 3");
@@ -234,12 +235,14 @@ public class RunEndTests
     }
 
     [Fact]
-    public void ResultsHomeAndCollection_EachLeaveTheRunCleanedUp()
+    public void ResultsHomeAndCollection_FadeToCleanScenes_AndTheNextRunIsNew()
     {
         GameHost h = TestGame.Playing();
+        CanvasGroup black = BSceneManager.Instance.GetComponent<CanvasGroup>();
         dieBehind(h);
         string t = h.Do("click HomeButton GoHome") + h.Do("wait 3");
         Assert.Contains("[scene] Title", t);
+        Assert.Equal(0f, black.alpha);
         Assert.Empty(World.Instance.AllBlocksSet);
         Assert.Null(Player.PlayerBlock);
 
@@ -249,6 +252,7 @@ public class RunEndTests
         Assert.Equal((0, 4u), (Player.PlayerBlock.x, Player.PlayerBlock.y));
         dieBehind(h);
         Assert.Contains("[scene] Collection", h.Do("click CollectionButton GoToCollection") + h.Do("wait 3"));
+        Assert.Equal(0f, black.alpha);
         Assert.Empty(World.Instance.AllBlocksSet);
         h.Do("wait 2");
         h.Do("click PlayButton RestartGame");

@@ -29,6 +29,7 @@ public static class TestGame
     public static GameHost Start(string _scene = null, bool _tutorialDone = true)
     {
         NewSaveFolder();
+        clearLastRun();
         GameHost host = GameHost.Boot("Title");
         if (_tutorialDone)
         {
@@ -40,6 +41,23 @@ public static class TestGame
             host.Do("scene " + _scene);
         }
         return host;
+    }
+
+    /// <summary>
+    /// The game's statics outlive a boot in one test process, as they would not in a new program: an
+    /// earlier test's run is cleared the way BGameStateManager.CleanUpGameplayWorld clears it.
+    /// </summary>
+    private static void clearLastRun()
+    {
+        World.DestroySpecialRoomWorld().MoveNext();
+        World.Instance.DestroyWorld();
+        BHazardSpawner.Reset();
+        ScoreManager.Reset();
+        Player.Reset();
+        BGameplayLoading.isLoading = true;
+        ChunkGenerator.SemanticZeroPoint = 0;
+        PrefabCache.ClearCache();
+        BGameStateManager.hasSeenReviveThisRound = false;
     }
 
     /// <summary>A run under way: the Gameplay scene loaded and played until the countdown is over.</summary>

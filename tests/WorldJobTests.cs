@@ -13,18 +13,6 @@ public class WorldJobTests
 {
     private static PlayerBlock me => Player.PlayerBlock;
 
-    /// <summary>Clears the run an earlier test left in the game's statics, as CleanUpGameplayWorld does.</summary>
-    public WorldJobTests()
-    {
-        World.Instance.DestroyWorld();
-        BHazardSpawner.Reset();
-        ScoreManager.Reset();
-        Player.Reset();
-        BGameplayLoading.isLoading = true;
-        ChunkGenerator.SemanticZeroPoint = 0;
-        PrefabCache.ClearCache();
-    }
-
     /// <summary>Puts a block with its visual in its cell, replacing what was there.</summary>
     private static T put<T>(T _block) where T : Block
     {
@@ -95,6 +83,29 @@ public class WorldJobTests
     }
 
     [Fact]
+    public void DoorWithoutKey_StaysShutAndOpensWhenComeBackToWithAKey()
+    {
+        GameHost host = TestGame.Playing();
+        int doorX = me.x + 1;
+        groundRightWith(new DoorBlock(doorX, me.y));
+        Player.KeyCount = 0;
+
+        host.Do("right");
+        host.Do("wait 0.6");
+        Assert.Equal(doorX, me.x);
+        Assert.Equal(GameState.Gameplay, BGameStateManager.CurrentGameState);
+        host.Do("left");
+        host.Do("wait 0.6");
+        Assert.IsType<DoorBlock>(World.Instance[doorX, me.y]);
+
+        Player.KeyCount = 1;
+        host.Do("right");
+        host.Do("wait 0.5");
+        Assert.Equal(0, Player.KeyCount);
+        Assert.Equal(GameState.Transition, BGameStateManager.CurrentGameState);
+    }
+
+    [Fact]
     public void Job7_Portal_SpinsCranesToNewEnvironmentAtHigherDifficulty()
     {
         GameHost host = TestGame.Playing();
@@ -146,9 +157,13 @@ public class WorldJobTests
         GameHost host = TestGame.Playing();
         try
         {
-            // A spike block one row up, free above, to hop onto; slime trains on from the debug panel.
+            // A spike block one row up, free above, to hop onto, a turret in sight and spikes out of
+            // sight; slime trains on from the debug panel.
             SpikeBlock spike = put(new SpikeBlock(me.x + 1, me.y));
             World.Instance.RemoveBlock(World.Instance[me.x + 1, me.y + 1]);
+            GameObject beam = put(new TurretBlock(me.x - 1, me.y)).TransformHandle.Find("Beam").gameObject;
+            bool beamSeen = false;
+            tk2dSpriteAnimator farSpikes = put(new SpikeBlock(me.x + 30, me.y)).TransformHandle.GetComponentInChildren<tk2dSpriteAnimator>();
             host.Do("click DebugButton LaunchWidget");
             host.Do("click AllHazardsToggle SetAllHazards true");
             host.Do("click CloseButton CloseWidget");
@@ -157,22 +172,27 @@ public class WorldJobTests
 
             host.Do("right");
             List<string> clips = new List<string>();
-            waitUntil(host, () => { clips.Add(spikes.CurrentClip?.name); return !me.ShieldActive; }, 4f, 1f / 60);
+            waitUntil(host, () => { clips.Add(spikes.CurrentClip?.name); beamSeen |= beam.activeSelf; return !me.ShieldActive; }, 4f, 1f / 60);
             Assert.False(me.ShieldActive, "spikes never hit");
             Assert.True(clips.IndexOf("Rattle") >= 0 && clips.IndexOf("Rattle") < clips.IndexOf("Extend"), string.Join(",", clips.Distinct()));
             Assert.True(Player.LostShieldThisRound);
             Assert.NotNull(me.PlayerGameObject.GetComponent<BInvulnerable>());
             Assert.Equal(GameState.Gameplay, BGameStateManager.CurrentGameState);
 
-            GameObject train = GameHost.FindLive("SlimeTrain");
-            Assert.NotNull(train);
-            Assert.Equal(30, train.transform.childCount);
-            float trainX = train.transform.position.x;
-
-            waitUntil(host, () => BGameStateManager.CurrentGameState != GameState.Gameplay, 5f);
+            // Meanwhile a slime train comes (the spawner ticks every 3-6 s) and sweeps its row.
+            HashSet<float> trainXs = new HashSet<float>();
+            waitUntil(host, () =>
+            {
+                GameObject train = GameHost.FindLive("SlimeTrain");
+                if (train != null && train.transform.childCount == 30) trainXs.Add(train.transform.position.x);
+                beamSeen |= beam.activeSelf;
+                return BGameStateManager.CurrentGameState != GameState.Gameplay;
+            }, 5f);
             Assert.Equal(GameState.Purgatory, BGameStateManager.CurrentGameState);
             Assert.False(BCameraCreepAndFollow.WillPlayerBeOffScreen(me.TransformHandle.position), "fell behind instead");
-            Assert.NotEqual(trainX, train.transform.position.x);
+            Assert.True(trainXs.Count >= 2, "no slime train swept by");
+            Assert.True(beamSeen, "the turret never fired");
+            Assert.Null(farSpikes.CurrentClip);
         }
         finally
         {
@@ -204,7 +224,7 @@ public class WorldJobTests
         Assert.Equal(9, scaffolding.childCount);
         Assert.Equal(9, Enumerable.Range(0, 9).Select(i => scaffolding.GetChild(i).localPosition).Distinct().Count());
         // The backdrop's decor is combined into one mesh; its pieces are switched off.
-        Assert.False(GameHost.FindLive("DecorPiece1") != null);
+        Assert.Null(GameHost.FindLive("DecorPiece1"));
 
         // The lights toggle every half second; a hop leads the camera aside and the creep lifts it.
         GameObject lightA = bg.transform.Find("Lights/LightA").gameObject;
@@ -220,17 +240,16 @@ public class WorldJobTests
         Assert.InRange(blinks, 2, 3);
         Vector3 moved = camT.position - cam0;
         Assert.True(Mathf.Abs(moved.x) > 1f && moved.y > 1f, "camera did not move: " + moved);
-        Assert.Equal(-0.2f * moved.y, scaffolding.localPosition.y - scaff0.y, 2);
-        Assert.Equal(-0.2f * moved.x, scaffolding.localPosition.x - scaff0.x, 2);
-        Assert.Equal(-0.4f * moved.x, particles.localPosition.x - part0.x, 2);
+        // Against the camera by the rig's scalar (read in Update, so up to a frame behind).
+        Assert.InRange((scaffolding.localPosition.y - scaff0.y) / moved.y, -0.22f, -0.18f);
+        Assert.InRange((scaffolding.localPosition.x - scaff0.x) / moved.x, -0.22f, -0.18f);
+        Assert.InRange((particles.localPosition.x - part0.x) / moved.x, -0.44f, -0.36f);
         Assert.Equal(part0.y, particles.localPosition.y, 2);
     }
 
     [Fact]
     public void DesignedRoom_EveryColumnTopIsWalkable_BaseIsSolid_FullWorldLeftAlone()
     {
-        TestGame.NewSaveFolder();
-        GameHost.Boot("Title");
         for (int seed = 0; seed < 40; seed++)
         {
             UnityEngine.Random.seed = seed;
@@ -320,11 +339,17 @@ public class WorldJobTests
             return ball;
         };
 
+        // Riding an elevator, then invulnerable: no hit at all, the ball stays.
+        Player.InElevator = true;
+        GameObject riding = ballOnPlayer();
+        host.Do("wait 0.1");
+        Player.InElevator = false;
         BInvulnerable guard = me.PlayerGameObject.AddComponent<BInvulnerable>();
         GameObject first = ballOnPlayer();
         host.Do("wait 0.1");
         Assert.True(me.ShieldActive);
-        Assert.True(first != null, "a blocked hit still used up the ball");
+        Assert.True(riding != null && first != null, "a blocked hit still used up the ball");
+        UnityEngine.Object.Destroy(riding);
         UnityEngine.Object.Destroy(first);
         UnityEngine.Object.Destroy(guard);
         host.Do("wait 0.1");
