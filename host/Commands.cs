@@ -35,6 +35,7 @@ public class GameHost
     private uint lastScore, lastCoins;
     private int lastKeys;
     private GameEnvironment lastEnv;
+    private string lastCell = "none";
     private HashSet<string> lastOverlays = new HashSet<string>();
     private TextWriter output;
 
@@ -229,6 +230,12 @@ public class GameHost
         {
             say("[keys] " + lastKeys + " -> " + Player.KeyCount);
             lastKeys = Player.KeyCount;
+        }
+        string cell = Player.PlayerBlock == null ? "none" : Player.PlayerBlock.x + "," + Player.PlayerBlock.y;
+        if (cell != lastCell)
+        {
+            say("[player] " + lastCell + " -> " + cell);
+            lastCell = cell;
         }
         if (EnvironmentManager.CurrentEnvironment != lastEnv)
         {
