@@ -38,6 +38,19 @@ public class GameHost
     private string lastCell = "none";
     private HashSet<string> lastOverlays = new HashSet<string>();
     private TextWriter output;
+    private readonly Watch watch = new Watch();
+    private World lastWorld;
+    private bool worldShown, lastShield, lastInvulnerable, lastInElevator;
+    private PlayerBlock lastShieldOwner;
+    private int lastBottomRow = -1;
+    private float lastFade, lastClipTime;
+    private string lastClip;
+    private HashSet<string> propsShown = new HashSet<string>();
+    private HashSet<string> popups = new HashSet<string>();
+    private Dictionary<Text, (string value, int frames, int age, string printed)> popupTexts = new Dictionary<Text, (string, int, int, string)>();
+    private (string value, int frames, string printed) popupButtons;
+    private float lastCurtains = -1f;
+    private Dictionary<BreakableBlock, uint> breakables = new Dictionary<BreakableBlock, uint>();
 
     /// <summary>Starts clean (every object, asset and scene from an earlier boot is dropped), registers the
     /// scenes and prefabs, and loads the scene, as the engine does at start.</summary>
@@ -124,7 +137,7 @@ public class GameHost
             case "wait":
                 if (!float.TryParse(arg1, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) { say("usage: wait <seconds>"); return; }
                 say("wait " + seconds.ToString(CultureInfo.InvariantCulture) + " s");
-                frames(Math.Max(1, (int)Math.Round(seconds * frameRate)));
+                frames(Math.Max(1, (int)Math.Round(seconds * Application.targetFrameRate)));
                 break;
             case "pause":
             case "resume":
@@ -152,8 +165,6 @@ public class GameHost
 
     private static readonly FieldInfo pingField = typeof(BInternetConnection).GetField("ping", BindingFlags.NonPublic | BindingFlags.Static);
 
-    private static float frameRate => Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
-
     /// <summary>What a menu button that loads a scene does: the game state its scene expects, then the load.</summary>
     private void loadScene(string _name)
     {
@@ -176,11 +187,10 @@ public class GameHost
     /// <summary>One line: game state, score, best, coins, keys, player cell, environment, time scale.</summary>
     public static string State()
     {
-        PlayerBlock p = Player.PlayerBlock;
         return string.Format(CultureInfo.InvariantCulture,
             "state={0} score={1} best={2} coins={3} keys={4} player={5} env={6} timeScale={7} scene={8}",
             BGameStateManager.CurrentGameState, ScoreManager.CurrentScore, ScoreManager.BestScore, Player.CoinCount,
-            Player.KeyCount, p == null ? "none" : p.x + "," + p.y, EnvironmentManager.CurrentEnvironment, Time.timeScale,
+            Player.KeyCount, playerCell(), EnvironmentManager.CurrentEnvironment, Time.timeScale,
             LoadedScene);
     }
 
@@ -196,12 +206,22 @@ public class GameHost
             // out, frames keep the device's pace so the game's one-second budget is one real second.
             if (pingField.GetValue(null) is Ping ping && !ping.isDone)
             {
-                int left = (int)(1000f / frameRate - frame.ElapsedMilliseconds);
+                int left = (int)(1000f / Application.targetFrameRate - frame.ElapsedMilliseconds);
                 if (left > 0) System.Threading.Thread.Sleep(left);
             }
         }
         if (Engine.QuitRequested) say("[quit] the game quit");
     }
+
+    /// <summary>Says "[what] last -> now" when the value changed, and keeps the new one.</summary>
+    private void change<T>(string _what, ref T _last, T _now)
+    {
+        if (EqualityComparer<T>.Default.Equals(_last, _now)) return;
+        say("[" + _what + "] " + _last + " -> " + _now);
+        _last = _now;
+    }
+
+    private static string playerCell() => Player.PlayerBlock == null ? "none" : Player.PlayerBlock.x + "," + Player.PlayerBlock.y;
 
     private void report()
     {
@@ -211,48 +231,139 @@ public class GameHost
             say("[scene] " + LoadedScene);
             lastSceneLoads = sceneLoads;
         }
-        if (BGameStateManager.CurrentGameState != lastState)
-        {
-            say("[state] " + lastState + " -> " + BGameStateManager.CurrentGameState);
-            lastState = BGameStateManager.CurrentGameState;
-        }
-        if (ScoreManager.CurrentScore != lastScore)
-        {
-            say("[score] " + lastScore + " -> " + ScoreManager.CurrentScore);
-            lastScore = ScoreManager.CurrentScore;
-        }
-        if (Player.CoinCount != lastCoins)
-        {
-            say("[coins] " + lastCoins + " -> " + Player.CoinCount);
-            lastCoins = Player.CoinCount;
-        }
-        if (Player.KeyCount != lastKeys)
-        {
-            say("[keys] " + lastKeys + " -> " + Player.KeyCount);
-            lastKeys = Player.KeyCount;
-        }
-        string cell = Player.PlayerBlock == null ? "none" : Player.PlayerBlock.x + "," + Player.PlayerBlock.y;
-        if (cell != lastCell)
-        {
-            say("[player] " + lastCell + " -> " + cell);
-            lastCell = cell;
-        }
-        if (EnvironmentManager.CurrentEnvironment != lastEnv)
-        {
-            say("[environment] " + lastEnv + " -> " + EnvironmentManager.CurrentEnvironment);
-            lastEnv = EnvironmentManager.CurrentEnvironment;
-        }
+        change("state", ref lastState, BGameStateManager.CurrentGameState);
+        change("score", ref lastScore, ScoreManager.CurrentScore);
+        change("coins", ref lastCoins, Player.CoinCount);
+        change("keys", ref lastKeys, Player.KeyCount);
+        change("player", ref lastCell, playerCell());
+        change("environment", ref lastEnv, EnvironmentManager.CurrentEnvironment);
+        reportWorld();
         HashSet<string> overlays = new HashSet<string>(liveObjects()
             .Where(g => g.transform.parent == null && (g.name.Contains("Overlay") || g.name.Contains("Canvas")))
             .Select(g => g.name));
         // A new scene's own canvases are part of the scene, not overlays opening.
         if (!newScene)
         {
-            foreach (string name in overlays.Except(lastOverlays)) say("[opened] " + name);
-            foreach (string name in lastOverlays.Except(overlays)) say("[closed] " + name);
+            foreach (string name in overlays.Except(lastOverlays)) { say("[opened] " + name); popups.Add(name); }
+            foreach (string name in lastOverlays.Except(overlays)) { say("[closed] " + name); popups.Remove(name); }
         }
+        else popups.Clear();
         lastOverlays = overlays;
+        reportPopups();
+        foreach (string line in watch.Changes()) say(line);
     }
+
+    private static readonly FieldInfo hitsField = typeof(BreakableBlock).GetField("breakCount", BindingFlags.NonPublic | BindingFlags.Instance);
+    private static readonly FieldInfo curtainsField = typeof(BLoadingScreen).GetField("closedAmount", BindingFlags.NonPublic | BindingFlags.Instance);
+
+    /// <summary>What a player sees of the world: a new world (or room) as the player lands in it, the crane
+    /// and curtains, and each block hit or broken.</summary>
+    private void reportWorld()
+    {
+        World world = World.Instance;
+        if (world != lastWorld || world.AllBlocksSet.Count == 0)
+        {
+            lastWorld = world;
+            worldShown = false;
+            breakables.Clear();
+        }
+        PlayerBlock p = Player.PlayerBlock;
+        if (!worldShown && p != null && ReferenceEquals(world[p.x, p.y], p))
+        {
+            worldShown = true;
+            say("[world] " + (World.InSpecial ? "secret room: " : "") + string.Join(", ", world.AllBlocksSet.Where(b => b != p)
+                .GroupBy(kind).OrderByDescending(g => g.Count()).Select(g => g.Count() + " " + g.Key)));
+        }
+        if (worldShown)
+        {
+            foreach (KeyValuePair<BreakableBlock, uint> was in breakables)
+            {
+                BreakableBlock b = was.Key;
+                if (b.IsBroken && !ReferenceEquals(world[b.x, b.y], b))
+                {
+                    int fell = 0;
+                    while (world[b.x, (uint)(b.y + fell)] is Block above && above != p) fell++;
+                    say("[break] " + (b is CrateBlock ? "crate" : "block") + " at " + b.x + "," + b.y + " broke" + (fell > 0 ? ", " + fell + " above fell a row" : ""));
+                }
+                else if ((uint)hitsField.GetValue(b) < was.Value) say("[hit] crystal at " + b.x + "," + b.y + ", hits left " + hitsField.GetValue(b));
+            }
+            breakables = world.AllBlocksSet.OfType<BreakableBlock>().ToDictionary<BreakableBlock, BreakableBlock, uint>(b => b, b => (uint)hitsField.GetValue(b), ReferenceEqualityComparer.Instance);
+        }
+        foreach (string prop in new[] { "Crane", "Spinner", "SlimeTrain" })
+        {
+            GameObject shown = FindLive(prop);
+            if ((shown != null) == propsShown.Contains(prop)) continue;
+            if (!propsShown.Add(prop)) { propsShown.Remove(prop); say("[" + prop.ToLowerInvariant() + "] gone"); }
+            else if (prop == "SlimeTrain") say("[slimetrain] rolls along row " + Math.Round((shown.transform.position.y - PlayerBlock.PlayerToWorldSpace(0, 0).y) / GameplayCameraSettings.BlockSize));
+            else say(prop == "Crane" ? "[crane] comes for the player" : "[spinner] spins for the next world");
+        }
+        bool shield = p != null && p.ShieldActive;
+        if (p != null && p == lastShieldOwner && lastShield && !shield) say("[shield] broken");
+        lastShield = shield;
+        lastShieldOwner = p;
+        bool invulnerable = p != null && p.PlayerGameObject != null && p.PlayerGameObject.GetComponent<BInvulnerable>() != null;
+        if (invulnerable != lastInvulnerable) say(invulnerable ? "[invulnerable] on" : "[invulnerable] off");
+        lastInvulnerable = invulnerable;
+        tk2dSpriteAnimator anim = p == null ? null : p.PlayerAnimator;
+        string clip = anim == null || anim.CurrentClip == null ? null : anim.CurrentClip.name;
+        float clipTime = clip == null ? 0f : anim.ClipTimeSeconds;
+        if (clip != null && clip != "Idle" && (clip != lastClip || clipTime < lastClipTime))
+        {
+            say("[anim] " + clip + ", facing " + (p.PlayerGameObject.GetComponent<tk2dSprite>().FlipX ? "left" : "right"));
+        }
+        lastClip = clip;
+        lastClipTime = clipTime;
+        if (Player.InElevator != lastInElevator) say(Player.InElevator ? "[elevator] rides up, slime column growing" : "[elevator] ride over");
+        lastInElevator = Player.InElevator;
+        // The row at the bottom edge of the view: it rises as the camera creeps and follows.
+        int bottom = p == null || Camera.main == null ? -1
+            : (int)Math.Floor((Camera.main.ScreenToWorldPoint(Vector3.zero).y - Block.BlockSpaceToWorldSpace(0, 0).y) / GameplayCameraSettings.BlockSize);
+        if (bottom != lastBottomRow && bottom >= 0) say("[camera] bottom edge at row " + bottom);
+        lastBottomRow = bottom;
+        BLoadingScreen curtains = UnityEngine.Object.FindObjectOfType<BLoadingScreen>();
+        float closed = curtains == null ? -1f : (float)curtainsField.GetValue(curtains);
+        if ((closed == 0f || closed == 1f) && closed != lastCurtains && curtains.LeftCurtain != null)
+        {
+            say(closed == 0f ? "[curtains] open" : "[curtains] shut");
+        }
+        if (closed == 0f || closed == 1f) lastCurtains = closed;
+        CanvasGroup fade = BSceneManager.Instance == null ? null : BSceneManager.Instance.GetComponent<CanvasGroup>();
+        float faded = fade == null ? 0f : fade.alpha;
+        if ((faded == 0f || faded == 1f) && faded != lastFade) say(faded == 1f ? "[fade] to black" : "[fade] back in");
+        if (faded == 0f || faded == 1f) lastFade = faded;
+    }
+
+    /// <summary>What an opened overlay shows: each text once it settles (a ticking one once, a second after
+    /// it appears) and the buttons it offers.</summary>
+    private void reportPopups()
+    {
+        List<GameObject> roots = liveObjects().Where(g => g.transform.parent == null && popups.Contains(g.name)).ToList();
+        if (roots.Count == 0) popupTexts.Clear();
+        foreach (Text t in roots.SelectMany(r => r.GetComponentsInChildren<Text>())
+            .Where(t => !string.IsNullOrEmpty(t.text) && t.transform.parent.GetComponent<Button>() == null))
+        {
+            popupTexts.TryGetValue(t, out var was);
+            var now = was.value == t.text ? (was.value, was.frames + 1, was.age + 1, was.printed) : (t.text, 0, was.age + 1, was.printed);
+            if (now.Item4 != now.Item1 && (now.Item2 >= 75 || now.Item4 == null && now.Item3 >= 60))
+            {
+                say("[text] " + t.name + ": " + t.text.Replace("\n", " / "));
+                now.Item4 = now.Item1;
+            }
+            popupTexts[t] = now;
+        }
+        string buttons = string.Join(", ", roots.SelectMany(r => r.GetComponentsInChildren<Button>()).Where(b => b.interactable).Select(b => b.name));
+        popupButtons = buttons == popupButtons.value ? (buttons, popupButtons.frames + 1, popupButtons.printed) : (buttons, 0, popupButtons.printed);
+        if (popupButtons.frames == 90 && buttons != popupButtons.printed)
+        {
+            if (buttons != "") say("[buttons] " + buttons);
+            popupButtons.printed = buttons;
+        }
+    }
+
+    private static string kind(Block _b) =>
+        _b is CrateBlock ? "crates" : _b is BreakableBlock b ? ((uint)hitsField.GetValue(b) > 1 ? "crystals" : "breakable")
+        : _b is CoinBlock ? "coins" : _b is KeyBlock ? "keys" : _b is DoorBlock ? "doors" : _b is PortalBlock ? "portals"
+        : _b is ElevatorBlock ? "elevators" : _b is SpikeBlock ? "spikes" : _b is TurretBlock ? "turrets" : "solid";
 
     /// <summary>The newest live active object with that name, or with that name plus "(Clone)".</summary>
     public static GameObject FindLive(string _name) =>

@@ -24,13 +24,12 @@ public static class Make
         return go;
     }
 
-    /// <summary>A root UI canvas (with a CanvasGroup for fades).</summary>
+    /// <summary>A root UI canvas.</summary>
     public static GameObject CanvasObj(string _name, string _tag = null)
     {
         GameObject go = Ui(_name, null, 1152f, 2048f);
         if (_tag != null) go.tag = _tag;
         go.AddComponent<Canvas>();
-        go.AddComponent<CanvasGroup>();
         return go;
     }
 
@@ -41,22 +40,12 @@ public static class Make
         return t;
     }
 
-    public static Image Picture(string _name, GameObject _parent, bool _active = true)
-    {
-        Image i = Ui(_name, _parent, 200f, 200f, _active).AddComponent<Image>();
-        i.sprite = BlankSprite(200, 200);
-        return i;
-    }
+    /// <summary>An image element; the scripts set its sprite before they read it.</summary>
+    public static Image Picture(string _name, GameObject _parent, bool _active = true) =>
+        Ui(_name, _parent, 200f, 200f, _active).AddComponent<Image>();
 
-    /// <summary>A button with an image and a label (its wiring is the `click` command).</summary>
-    public static Button Btn(string _name, GameObject _parent, string _label = null)
-    {
-        GameObject go = Ui(_name, _parent);
-        go.AddComponent<Image>();
-        Button b = go.AddComponent<Button>();
-        if (_label != null) Label(_name + "Text", go, _label);
-        return b;
-    }
+    /// <summary>A button (its wiring is the `click` command).</summary>
+    public static Button Btn(string _name, GameObject _parent) => Ui(_name, _parent).AddComponent<Button>();
 
     public static Toggle Switch(string _name, GameObject _parent) => Ui(_name, _parent).AddComponent<Toggle>();
 
@@ -100,10 +89,10 @@ public static class Make
     /// <summary>Builds a prefab (not live) with the given builder.</summary>
     public static GameObject Prefab(System.Func<GameObject> _build) => Engine.BuildAsset(_build);
 
-    /// <summary>A 2D box that takes part in trigger overlaps.</summary>
-    public static void Box(GameObject _go, float _w, float _h, bool _body)
+    /// <summary>A 2D box with a body, so it takes part in trigger overlaps.</summary>
+    public static void Box(GameObject _go, float _w, float _h)
     {
         _go.AddComponent<BoxCollider2D>().size = new Vector2(_w, _h);
-        if (_body) _go.AddComponent<Rigidbody2D>();
+        _go.AddComponent<Rigidbody2D>();
     }
 }

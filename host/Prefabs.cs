@@ -48,7 +48,7 @@ public static class Prefabs
         go("Prefabs/Pickups/Key", () => pickup("Key", false));
         go("Prefabs/Pickups/Coin_Static", () => SpriteObj("Coin_Static"));
         go("Prefabs/Effects/ShieldPrefab", () => SpriteObj("Shield", null, "Shield"));
-        go("Prefabs/Effects/RevivePfx", () => { GameObject p = Obj("RevivePfx"); p.AddComponent<ParticleSystem>(); return p; });
+        go("Prefabs/Effects/RevivePfx", () => Obj("RevivePfx"));
         sound("Audio/sfx_coinpickup", 0.3f);
 
         foreach (Skin skin in Enum.GetValues(typeof(Skin)))
@@ -79,23 +79,14 @@ public static class Prefabs
         go("Prefabs/UI/ResultsOverlayCanvas", () => results("ResultsOverlayCanvas"));
         go("Prefabs/UI/ResultsOverlayCanvasANDROID", () => results("ResultsOverlayCanvasANDROID"));
         go("Prefabs/UI/WinAPrizeOverlayCanvas", winAPrize);
-        go("Prefabs/UI/BuyPrizeConfirmOverlay", () =>
-        {
-            GameObject o = overlay<BBuyPrizeConfirmCallback>("BuyPrizeConfirmOverlay", "YesButton", "NoButton");
-            Switch("DontAskAgainToggle", o.transform.GetChild(0).gameObject);
-            return o;
-        });
-        go("Prefabs/UI/GiftOverlay", () =>
-        {
-            GameObject o = overlay<BGiftEvent>("GiftOverlay", "OkButton");
-            o.GetComponent<BGiftEvent>().GiftText = Label("GiftText", o.transform.GetChild(0).gameObject);
-            return o;
-        });
-        go("Prefabs/UI/QuitConfirmOverlay", () => overlay<BQuitConfirmCallback>("QuitConfirmOverlay", "YesButton", "NoButton"));
-        go("Prefabs/UI/ResetConfirmOverlay", () => overlay<BResetConfirmCallback>("ResetConfirmOverlay", "YesButton", "NoButton"));
-        go("Prefabs/UI/AgreementOverlay", () => overlay<BFirstTimePPToUCallback>("AgreementOverlay", "AcceptButton", "PrivacyPolicyButton", "TermsOfUseButton"));
+        go("Prefabs/UI/BuyPrizeConfirmOverlay", () => overlay<BBuyPrizeConfirmCallback>("BuyPrizeConfirmOverlay",
+            (_, panel) => Switch("DontAskAgainToggle", panel), "YesButton", "NoButton"));
+        go("Prefabs/UI/GiftOverlay", () => overlay<BGiftEvent>("GiftOverlay", (g, panel) => g.GiftText = Label("GiftText", panel), "OkButton"));
+        go("Prefabs/UI/QuitConfirmOverlay", () => overlay<BQuitConfirmCallback>("QuitConfirmOverlay", null, "YesButton", "NoButton"));
+        go("Prefabs/UI/ResetConfirmOverlay", () => overlay<BResetConfirmCallback>("ResetConfirmOverlay", null, "YesButton", "NoButton"));
+        go("Prefabs/UI/AgreementOverlay", () => overlay<BFirstTimePPToUCallback>("AgreementOverlay", null, "AcceptButton", "PrivacyPolicyButton", "TermsOfUseButton"));
         go("Prefabs/UI/DebugOverlay", debug);
-        go("Prefabs/UI/SponsorBadgeOverlay", () => overlay<BSponsorBadgeOverlayCallback>("SponsorBadgeOverlay", "AcceptGiftButton"));
+        go("Prefabs/UI/SponsorBadgeOverlay", () => overlay<BSponsorBadgeOverlayCallback>("SponsorBadgeOverlay", null, "AcceptGiftButton"));
     }
 
     private static GameObject persistent()
@@ -134,7 +125,7 @@ public static class Prefabs
             // a block tall, so raised spikes reach the player standing on the block.
             GameObject b = SpriteObj(_env + "Spike");
             GameObject s = SpriteObj("Spikes", b);
-            Box(s, block, GameplayCameraSettings.BlockSize, true);
+            Box(s, block, GameplayCameraSettings.BlockSize);
             s.GetComponent<BoxCollider2D>().enabled = false; // on only while extended
             Anim(s, Clip("DownHold", 12, 1, true), Clip("Rattle", 12, 6, true), Clip("Extend", 24, 4), Clip("UpHold", 12, 1, true), Clip("Retract", 24, 4));
             BSpikesHazard h = s.AddComponent<BSpikesHazard>();
@@ -148,7 +139,7 @@ public static class Prefabs
         {
             GameObject t = SpriteObj(_env + "Turret");
             // A block tall, so the beam reaches the player standing on the turret.
-            Box(t, block, GameplayCameraSettings.BlockSize, true);
+            Box(t, block, GameplayCameraSettings.BlockSize);
             t.GetComponent<BoxCollider2D>().enabled = false; // on only while the beam is out
             BTurretHazard h = t.AddComponent<BTurretHazard>();
             h.Beam = SpriteObj("Beam", t);
@@ -162,7 +153,7 @@ public static class Prefabs
         go(folder + "Slime", () =>
         {
             GameObject s = SpriteObj(_env + "SlimeBall");
-            Box(s, 80f, 80f, true);
+            Box(s, 80f, 80f);
             s.AddComponent<BProjectileHazard>().HitSound = Sound("sfx_slime_hit", 0.5f);
             return s;
         });
@@ -175,7 +166,6 @@ public static class Prefabs
         go(pfx + "AmbientParticles", () =>
         {
             GameObject p = Obj(_env + "AmbientParticles");
-            p.AddComponent<ParticleSystem>();
             BRepositionWhenFarFromCam r = p.AddComponent<BRepositionWhenFarFromCam>();
             r.CheckWidth = r.CheckHeight = true;
             r.WidthToUse = 2000;
@@ -241,15 +231,17 @@ public static class Prefabs
             j.CharMotionType = MotionType.Float;
             j.AltJumpTime = 0.4f;
         }
-        Box(c, 60f, 80f, true);
+        Box(c, 60f, 80f);
         return c;
     }
 
-    /// <summary>A collection item: an image with its info; the UI canvas is added when it is listed.</summary>
+    /// <summary>A collection item with its info: skins and badges fade in by their image, trails by a
+    /// CanvasGroup; the UI canvas is added when it is listed.</summary>
     private static GameObject item(string _name, string _description, uint _cost, bool _image)
     {
-        GameObject i = Picture(_name.Replace(" ", ""), null).gameObject;
-        i.AddComponent<CanvasGroup>().alpha = _image ? 1f : 0.5f;
+        GameObject i = Ui(_name.Replace(" ", ""), null, 200f, 200f);
+        if (_image) i.AddComponent<Image>();
+        else i.AddComponent<CanvasGroup>();
         BCollectionItemInfo info = i.AddComponent<BCollectionItemInfo>();
         info.Name = _name;
         info.Description = _description;
@@ -257,13 +249,15 @@ public static class Prefabs
         return i;
     }
 
-    /// <summary>An overlay: the root holds the screen script, child 0 the panel that tweens in and out.</summary>
-    private static GameObject overlay<T>(string _name, params string[] _buttons) where T : MonoBehaviour
+    /// <summary>An overlay: the root holds the screen script, child 0 the panel that tweens in and out with
+    /// its buttons; _fill, when given, sets the script's fields and adds the rest to the panel.</summary>
+    private static GameObject overlay<T>(string _name, Action<T, GameObject> _fill, params string[] _buttons) where T : MonoBehaviour
     {
         GameObject o = CanvasObj(_name);
-        o.AddComponent<T>();
+        T script = o.AddComponent<T>();
         GameObject panel = Ui("Panel", o, 900f, 900f);
-        foreach (string b in _buttons) Btn(b, panel, b.Replace("Button", ""));
+        foreach (string b in _buttons) Btn(b, panel);
+        _fill?.Invoke(script, panel);
         return o;
     }
 
@@ -271,54 +265,44 @@ public static class Prefabs
     {
         GameObject c = CanvasObj("CountdownCanvas");
         BCountdownCallback cb = c.AddComponent<BCountdownCallback>();
-        cb.canvasGroup = c.GetComponent<CanvasGroup>();
+        cb.canvasGroup = c.AddComponent<CanvasGroup>();
         cb.image = Picture("CountdownImage", c, false);
         cb.sprites = new[] { BlankSprite(400, 200), BlankSprite(200, 200) };
         cb.countdownVO = Sound("CountdownVO", 1.5f);
         return c;
     }
 
-    private static GameObject revive()
+    private static GameObject revive() => overlay<BReviveCallback>("ReviveOverlay", (r, panel) =>
     {
-        GameObject o = overlay<BReviveCallback>("ReviveOverlay", "WatchAdButton", "NoThanksButton");
-        BReviveCallback r = o.GetComponent<BReviveCallback>();
         r.revivePfx = Load("Prefabs/Effects/RevivePfx");
         r.reviveSfx = Sound("sfx_revive", 1f);
         r.AnnouncerReviveVOClips = Sounds("AnnouncerRevive", 3);
-        return o;
-    }
+    }, "WatchAdButton", "NoThanksButton");
 
-    private static GameObject pause()
+    private static GameObject pause() => overlay<BPauseCallback>("PauseOverlay", (p, panel) =>
     {
-        GameObject o = overlay<BPauseCallback>("PauseOverlay", "ResumeButton", "RestartButton", "QuitButton");
-        BPauseCallback p = o.GetComponent<BPauseCallback>();
-        GameObject panel = o.transform.GetChild(0).gameObject;
-        p.MusicImage = Btn("MuteMusicButton", panel).GetComponent<Image>();
-        p.SfxImage = Btn("MuteSfxButton", panel).GetComponent<Image>();
-        return o;
-    }
+        p.MusicImage = Btn("MuteMusicButton", panel).gameObject.AddComponent<Image>();
+        p.SfxImage = Btn("MuteSfxButton", panel).gameObject.AddComponent<Image>();
+    }, "ResumeButton", "RestartButton", "QuitButton");
 
-    private static GameObject results(string _name)
+    private static GameObject results(string _name) => overlay<BResultsCallback>(_name, (r, panel) =>
     {
-        GameObject o = overlay<BResultsCallback>(_name, "RestartButton", "HomeButton", "CollectionButton", "AchievementsButton", "LeaderboardsButton");
-        GameObject panel = o.transform.GetChild(0).gameObject;
-        BResultsCallback r = o.GetComponent<BResultsCallback>();
         r.EarnBanner = Ui("EarnBanner", panel, 900f, 200f);
-        Btn("EarnButton", r.EarnBanner, "Watch");
+        Btn("EarnButton", r.EarnBanner);
         r.EarnCoinImages = new[] { Picture("EarnCoinImage", r.EarnBanner).gameObject };
         r.EarnGiftImages = new[] { Picture("EarnGiftImage", r.EarnBanner).gameObject };
         r.FreeBanner = Ui("FreeBanner", panel, 900f, 200f);
         Label("FreeGiftTimerText", r.FreeBanner);
         Btn("FreeGiftButton", r.FreeBanner);
-        r.FreeGiftIcon = Picture("FreeGiftIcon", r.FreeBanner, false).gameObject;
+        r.FreeGiftIcon = Ui("FreeGiftIcon", r.FreeBanner, 200f, 200f, false);
         r.WinAPrizeBanner = Ui("WinAPrizeBanner", panel, 900f, 200f);
-        r.ReadyBanner = Btn("WinAPrizeReadyButton", r.WinAPrizeBanner, "Win a prize!").gameObject;
+        r.ReadyBanner = Btn("WinAPrizeReadyButton", r.WinAPrizeBanner).gameObject;
         r.NotReadyBanner = Ui("WinAPrizeNotReady", r.WinAPrizeBanner, 900f, 200f, false);
         Label("CointCountText", r.NotReadyBanner);
         Label("MoreCoinsText", r.NotReadyBanner, "more coins needed");
         r.CrowdSmallCheerSound = Sound("CrowdSmallCheer", 3f);
 
-        BResultsScoreTexts s = o.AddComponent<BResultsScoreTexts>();
+        BResultsScoreTexts s = r.gameObject.AddComponent<BResultsScoreTexts>();
         s.ScoreText = Label("ScoreText", panel);
         s.BestText = Label("BestText", panel);
         s.ScoreTickSound = Sound("ScoreTick", 1.5f);
@@ -326,8 +310,7 @@ public static class Prefabs
         s.AnnouncerHighScoreVO = Sound("AnnouncerHighScore", 1.5f);
         s.CrowdCheerSound = Sound("CrowdCheer", 3f);
         s.NewRecordPfx = Obj("NewRecordPfx", panel).AddComponent<ParticleSystem>();
-        return o;
-    }
+    }, "RestartButton", "HomeButton", "CollectionButton", "AchievementsButton", "LeaderboardsButton");
 
     private static GameObject winAPrize()
     {
@@ -335,15 +318,15 @@ public static class Prefabs
         BWinAPrizeEvent w = o.AddComponent<BWinAPrizeEvent>();
         GameObject panel = Ui("Panel", o, 1152f, 2048f);
         panel.AddComponent<Canvas>();
-        w.EventButton = Btn("PrizeButton", panel, "Go!");
-        w.HomeButton = Btn("HomeButton", panel, "Back");
+        w.EventButton = Btn("PrizeButton", panel);
+        w.HomeButton = Btn("HomeButton", panel);
         w.CoinCount = Label("CoinCountText", panel);
         w.CostText = Label("CostText", panel);
         w.MachineObjectToScaleAndShake = Ui("PrizeMachine", panel, 800f, 1200f);
         w.TubeShaft = Ui("TubeShaft", w.MachineObjectToScaleAndShake, 100f, 600f);
         w.TubeSlime = SpriteObj("TubeSlime", w.MachineObjectToScaleAndShake, null, false);
         Anim(w.TubeSlime, Clip("Start", 12, 6), Clip("Hold", 12, 4, true), Clip("End", 12, 6));
-        w.DriftingGifts = new[] { Picture("DriftingGift1", panel).gameObject, Picture("DriftingGift2", panel).gameObject };
+        w.DriftingGifts = new[] { Ui("DriftingGift1", panel, 200f, 200f), Ui("DriftingGift2", panel, 200f, 200f) };
         GameObject lights = Ui("MachineLights", w.MachineObjectToScaleAndShake);
         BLightsBlinker blinker = lights.AddComponent<BLightsBlinker>();
         blinker.PrizeMachine = true;
@@ -356,11 +339,8 @@ public static class Prefabs
         return o;
     }
 
-    private static GameObject debug()
+    private static GameObject debug() => overlay<BDebugCallback>("DebugOverlay", (d, panel) =>
     {
-        GameObject o = overlay<BDebugCallback>("DebugOverlay", "Add100CoinsButton", "ZeroOutGiftWaitButton", "CloseButton");
-        BDebugCallback d = o.GetComponent<BDebugCallback>();
-        GameObject panel = o.transform.GetChild(0).gameObject;
         d.EnvironmentDropdown = Ui("EnvironmentDropdown", panel).AddComponent<Dropdown>();
         foreach (string n in Enum.GetNames(typeof(GameEnvironment))) d.EnvironmentDropdown.options.Add(new Dropdown.OptionData(n));
         d.InvulnerableToggle = Switch("InvulnerableToggle", panel);
@@ -372,6 +352,5 @@ public static class Prefabs
         d.ShowSponsorToggle = Switch("ShowSponsorToggle", panel);
         d.AllHazardsToggle = Switch("AllHazardsToggle", panel);
         Ui("CharSelectDropdown", panel).AddComponent<Dropdown>().gameObject.AddComponent<BDebugCharSelectDropdown>();
-        return o;
-    }
+    }, "Add100CoinsButton", "ZeroOutGiftWaitButton", "CloseButton");
 }

@@ -32,6 +32,14 @@ public static class Scenes
         curve.Curve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
     }
 
+    /// <summary>What every scene but gameplay starts with: the shared objects and the two cameras, the main one listening.</summary>
+    private static void menu()
+    {
+        common();
+        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
+        camera("UI Camera", "UICamera");
+    }
+
     private static Camera camera(string _name, string _tag)
     {
         GameObject go = Obj(_name, null, _tag);
@@ -119,7 +127,7 @@ public static class Scenes
         im.SpeedLinesObject = speedLines;
 
         GameObject hud = CanvasObj("HUDCanvas", "HUDCanvas");
-        GameObject pause = Btn("PauseButton", hud, "II").gameObject;
+        GameObject pause = Btn("PauseButton", hud).gameObject;
         pause.tag = "PauseButton";
         pause.AddComponent<BUICallback>();
         pause.AddComponent<BPauseHelper>();
@@ -127,7 +135,7 @@ public static class Scenes
         GameObject coinHud = Ui("CoinHUD", hud);
         coinHud.tag = "CoinHUD";
         coinHud.transform.position = new Vector3(150f, 1950f, 0f);
-        GameObject debug = Btn("DebugButton", hud, "Debug").gameObject;
+        GameObject debug = Btn("DebugButton", hud).gameObject;
         debug.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
 
         GameObject input = CanvasObj("GameplayInputCanvas", "InputCanvas");
@@ -139,10 +147,12 @@ public static class Scenes
         BTutorialButtonBlink blink = highlights.AddComponent<BTutorialButtonBlink>();
         blink.LeftButton = Picture("LeftHighlight", highlights);
         blink.RightButton = Picture("RightHighlight", highlights);
+        // Unlit until the blink fades them in.
+        blink.LeftButton.color = blink.RightButton.color = Color.clear;
 
         GameObject tut = CanvasObj("TutorialCanvas");
         BTutorialController tc = tut.AddComponent<BTutorialController>();
-        tc.Host = Picture("TutorialHost", tut, false).gameObject;
+        tc.Host = Ui("TutorialHost", tut, 200f, 200f, false);
         tc.SpeechBubble = Ui("SpeechBubble", tut, 600f, 300f, false);
         tc.BubbleText = Label("BubbleText", tc.SpeechBubble);
         tc.RefSide = Ui("RefSide", tut, 300f, 600f, false);
@@ -155,13 +165,17 @@ public static class Scenes
         BGameplaySponsorController sc = sponsor.AddComponent<BGameplaySponsorController>();
         sc.SponsorContainer = Ui("SponsorContainer", sponsor, 600f, 200f, false);
         sc.SponsorImage = Picture("SponsorImage", sc.SponsorContainer);
+        // The banner stays where the world was when it appeared: it moves down as the camera climbs,
+        // until the controller hides it 1500 units down.
+        BParallaxWithCamMovement bp = sc.SponsorContainer.AddComponent<BParallaxWithCamMovement>();
+        bp.HasHorizontalParallax = false;
+        bp.HasVerticalParallax = true;
+        bp.YDeltaScalar = 1f;
     }
 
     private static void title()
     {
-        common();
-        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
-        camera("UI Camera", "UICamera");
+        menu();
         manager(true);
         loading();
         GameObject canvas = CanvasObj("TitleCanvas");
@@ -169,10 +183,10 @@ public static class Scenes
         agreement.WidgetPrefab = Prefabs.Load("Prefabs/UI/AgreementOverlay");
         canvas.AddComponent<BTitleCallback>().AgreementWidgetLauncher = agreement;
         canvas.AddComponent<BRandomizeCameraBackgroundColor>();
-        Btn("QuitButton", canvas, "Quit").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
-        Btn("ResetButton", canvas, "Reset").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
-        Btn("DebugButton", canvas, "Debug").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
-        Btn("SponsorBadgeButton", canvas, "Sponsor").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/SponsorBadgeOverlay");
+        Btn("QuitButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
+        Btn("ResetButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
+        Btn("DebugButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
+        Btn("SponsorBadgeButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/SponsorBadgeOverlay");
         GameObject lights = Ui("TitleLights", canvas);
         BLightsBlinker blinker = lights.AddComponent<BLightsBlinker>();
         blinker.LightsToBlink = new[] { Ui("Light1", lights), Ui("Light2", lights, 200f, 100f, false) };
@@ -180,9 +194,7 @@ public static class Scenes
 
     private static void collection()
     {
-        common();
-        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
-        camera("UI Camera", "UICamera");
+        menu();
         manager(true);
         BLoadingScreen curtains = loading();
         GameObject canvas = CanvasObj("CollectionCanvas");
@@ -193,7 +205,6 @@ public static class Scenes
         cc.CharactersContent = Ui("CharactersContent", scroll.gameObject, 1152f, 600f);
         cc.TrailsContent = Ui("TrailsContent", scroll.gameObject, 1152f, 600f);
         cc.BoostsContent = Ui("BoostsContent", scroll.gameObject, 1152f, 600f);
-        scroll.content = cc.CharactersContent.GetComponent<RectTransform>();
         GameObject info = Ui("BoostInfo", canvas, 800f, 300f, false);
         cc.BoostInfo = info.AddComponent<BBoostInfoCallback>();
         cc.BoostInfo.ChargeText = Label("ChargeText", info);
@@ -203,8 +214,8 @@ public static class Scenes
         cc.PurchaseButton.AddComponent<Button>();
         cc.PurchaseButton.AddComponent<Text>();
         cc.PurchaseButton.AddComponent<Animator>();
-        cc.PurchaseButtonCoinImage = Picture("PurchaseButtonCoinImage", cc.PurchaseButton).gameObject;
-        cc.EquipButton = Btn("EquipButton", canvas, "Equip").gameObject;
+        cc.PurchaseButtonCoinImage = Ui("PurchaseButtonCoinImage", cc.PurchaseButton, 200f, 200f);
+        cc.EquipButton = Btn("EquipButton", canvas).gameObject;
         cc.EquipButton.AddComponent<Animator>();
         cc.ScrollSound = Sound("CollectionScroll", 0.2f);
         cc.PurchaseSound = Sound("CollectionPurchase", 1f);
@@ -215,35 +226,29 @@ public static class Scenes
         cc.SponsorImage = Picture("SponsorImage", cc.SponsorContainer);
         cc.TabButtons = new[]
         {
-            Btn("CharactersTab", canvas, "Characters").gameObject,
-            Btn("TrailsTab", canvas, "Trails").gameObject,
-            Btn("BoostsTab", canvas, "Boosts").gameObject
+            Btn("CharactersTab", canvas).gameObject,
+            Btn("TrailsTab", canvas).gameObject,
+            Btn("BoostsTab", canvas).gameObject
         };
-        cc.PlayButton = Btn("PlayButton", canvas, "Play").gameObject;
+        cc.PlayButton = Btn("PlayButton", canvas).gameObject;
         cc.PlayButton.AddComponent<Animator>();
-        cc.HomeButton = Btn("HomeButton", canvas, "Home").gameObject;
+        cc.HomeButton = Btn("HomeButton", canvas).gameObject;
         cc.HomeButton.AddComponent<Animator>();
-        cc.RaysObject = Picture("Rays", canvas, false).gameObject;
+        cc.RaysObject = Ui("Rays", canvas, 200f, 200f, false);
         cc.PurchasePfx = Obj("PurchasePfx", canvas).AddComponent<ParticleSystem>();
         cc.LoadingScreen = curtains;
     }
 
     private static void story()
     {
-        common();
-        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
-        camera("UI Camera", "UICamera");
+        menu();
         manager(false);
         loading();
-        GameObject canvas = CanvasObj("StoryCanvas");
-        Label("StoryText", canvas, "Long ago, the slime began to rise...");
     }
 
     private static void credits()
     {
-        common();
-        camera("Main Camera", "MainCamera").gameObject.AddComponent<AudioListener>();
-        camera("UI Camera", "UICamera");
+        menu();
         BLoadingScreen curtains = loading();
         GameObject canvas = CanvasObj("CreditsCanvas");
         BCreditTextScroll scroll = canvas.AddComponent<BCreditTextScroll>();

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays every sound: one child object with an AudioSource per sound, grouped under a Sfx and a
-/// Music holder so each channel can be muted. Made once from "Prefabs/AudioManager" by
-/// BPersistentGameObjectMaker and kept across scenes by BPersistentGameObject.
+/// Music holder so each channel can be muted. Lives on the persistent object, so it is kept across
+/// scenes.
 /// </summary>
 public class BAudioManager : MonoBehaviour
 {
@@ -109,24 +109,16 @@ public class BAudioManager : MonoBehaviour
     /// <summary>
     /// Plays the clip on a new source and returns it; a clip that does not loop has its source
     /// destroyed when it ends. The parameter names are part of the API (callers pass volume: by
-    /// name). A delay starts the clip that many seconds later.
+    /// name). The fifth argument is 0 at every call and has no effect.
     /// </summary>
-    public AudioSource CreateAndPlayAudio(AudioClip clip, bool loop = false, float volume = 1f, AudioType type = AudioType.Sfx, float delay = 0f)
+    public AudioSource CreateAndPlayAudio(AudioClip clip, bool loop = false, float volume = 1f, AudioType type = AudioType.Sfx, float _ = 0f)
     {
         AudioSource source = createSource(clip, loop, volume, type);
-
-        if (delay > 0f)
-        {
-            StartCoroutine(playAfter(source, delay));
-        }
-        else
-        {
-            source.Play();
-        }
+        source.Play();
 
         if (!loop)
         {
-            Destroy(source.gameObject, delay + (clip != null ? clip.length : 0f));
+            Destroy(source.gameObject, clip != null ? clip.length : 0f);
         }
         return source;
     }
@@ -367,15 +359,6 @@ public class BAudioManager : MonoBehaviour
         if (_clips != null && _clips.Length > 0)
         {
             CreateAndPlayAudio(_clips[Random.Range(0, _clips.Length)]);
-        }
-    }
-
-    private IEnumerator playAfter(AudioSource _source, float _delay)
-    {
-        yield return new WaitForSeconds(_delay);
-        if (_source != null)
-        {
-            _source.Play();
         }
     }
 

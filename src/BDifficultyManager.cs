@@ -126,7 +126,6 @@ public class BDifficultyManager : MonoBehaviour
         GeneratorValues.Crystal3SpawnChance = GetLerpedValue(difficulty.Crystal3Chance, _rowsAboveBase);
         GeneratorValues.SpikeSpawnChance = GetLerpedValue(difficulty.SpikeChance, _rowsAboveBase);
         GeneratorValues.TurretSpawnChance = GetLerpedValue(difficulty.TurretChance, _rowsAboveBase);
-        GeneratorValues.HRHRChance = GetLerpedValue(difficulty.HighRiskHighRewardChance, _rowsAboveBase);
     }
 
     public void IncreaseBaseDifficulty()

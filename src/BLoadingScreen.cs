@@ -18,7 +18,6 @@ public class BLoadingScreen : MonoBehaviour
 
     private const float curtainTime = 0.5f;
 
-    private bool ready;
     private Vector3 leftClosedPos;
     private Vector3 rightClosedPos;
     /// <summary>
@@ -29,7 +28,10 @@ public class BLoadingScreen : MonoBehaviour
 
     void Awake()
     {
-        init();
+        leftClosedPos = LeftCurtain.localPosition;
+        rightClosedPos = RightCurtain.localPosition;
+        closedAmount = StartOpen ? 0f : 1f;
+        placeCurtains();
     }
 
     public IEnumerator CloseCurtains()
@@ -42,28 +44,12 @@ public class BLoadingScreen : MonoBehaviour
         return moveCurtains(0f);
     }
 
-    private void init()
-    {
-        // Also run from the coroutines, for a screen whose curtains were set after its Awake.
-        if (ready || LeftCurtain == null || RightCurtain == null)
-        {
-            return;
-        }
-        ready = true;
-
-        leftClosedPos = LeftCurtain.localPosition;
-        rightClosedPos = RightCurtain.localPosition;
-        closedAmount = StartOpen ? 0f : 1f;
-        placeCurtains();
-    }
-
     /// <summary>
     /// Ends once the curtains reach the target; a later move takes over and ends this one. A move
     /// that starts part of the way there takes that part of the full time.
     /// </summary>
     private IEnumerator moveCurtains(float _target)
     {
-        init();
         int id = ++moveId;
         float from = closedAmount;
         float duration = curtainTime * Mathf.Abs(_target - from);

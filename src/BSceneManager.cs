@@ -4,9 +4,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Fades the screen to black and back around world swaps and scene loads, through the CanvasGroup
-/// on this object (a full-screen black image). One lives in each scene that fades and starts
-/// clear; a scene reached by a fade-out fades itself back in (BGameStateManager, the title, or the
-/// gameplay curtains). Fades run in real time.
+/// on this object (a full-screen black image). It starts clear; a scene reached by a fade-out fades
+/// itself back in (BGameStateManager, the title, or the gameplay curtains). Fades run in real time.
 /// </summary>
 public class BSceneManager : MonoBehaviour
 {

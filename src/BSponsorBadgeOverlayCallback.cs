@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Sponsor badge overlay: accepting the sponsor's gift grants 200 coins when the next run's
 /// countdown ends.

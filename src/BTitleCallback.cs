@@ -16,7 +16,7 @@ public class BTitleCallback : BUICallback
     {
         // hasSeenTitle is set when a scene leaves for the title with a fade-out, so the title fades
         // back in; the first title of a session opens without one.
-        if (BGameStateManager.hasSeenTitle && BSceneManager.Instance != null)
+        if (BGameStateManager.hasSeenTitle)
         {
             BSceneManager.Instance.StartFadeInOnly(null);
         }

@@ -17,7 +17,7 @@ public class BTrailController : MonoBehaviour
 
     public void PlayMoveTrail(int _dir)
     {
-        if (!trailPrefab || _dir == 0)
+        if (!trailPrefab)
         {
             return;
         }

@@ -8,10 +8,9 @@ using UnityEngine;
 public class BUIInputCallbackManager : MonoBehaviour
 {
     /// <summary>
-    /// Called with the curtains shut. The world is cleaned up here, once, because every way off the
-    /// results screen (restart, home, collection and the collection's play) starts the next run
-    /// from this state. The run's coins and keys are saved first: home returns to the title, which
-    /// reloads the save, and after a revive nothing else on the way may have saved them.
+    /// Called with the curtains shut. Saves the run's coins and keys (the title reloads the save),
+    /// opens the results screen and cleans the run up once, since every way off the results screen
+    /// (restart, home, collection) starts the next run from this state.
     /// </summary>
     public void InitGameOverContainer()
     {
@@ -23,7 +22,6 @@ public class BUIInputCallbackManager : MonoBehaviour
     /// <summary>
     /// The clean-up resets the score, so it waits until the results screen has started: its Start
     /// sets BResultsCallback.Instance, and the score texts read the score in the same frame's Start.
-    /// Coins, unlocks and the best score are not part of the run and stay for the results screen.
     /// </summary>
     private IEnumerator endRunAndOpenCurtains(BResultsCallback _results)
     {

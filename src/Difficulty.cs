@@ -1,10 +1,7 @@
-using System;
-
 /// <summary>
 /// One difficulty level: world shape, allowed hazards, spawn chances that grow with the height
 /// above the base row, camera creep speed and the lowest row for keys.
 /// </summary>
-[Serializable]
 public class Difficulty
 {
     public DifficultyGeneration Generation;

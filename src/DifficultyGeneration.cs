@@ -1,9 +1,6 @@
-using System;
-
 /// <summary>
 /// Shape of the chunk tree for one difficulty level, read by ChunkGenerator.
 /// </summary>
-[Serializable]
 public class DifficultyGeneration
 {
     /// <summary>

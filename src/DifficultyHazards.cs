@@ -1,10 +1,7 @@
-using System;
-
 /// <summary>
 /// Which hazards a difficulty level may generate, and how hard each one is. The debug flag
 /// BDebugCallback.AllHazards allows every hazard whatever the level says.
 /// </summary>
-[Serializable]
 public class DifficultyHazards
 {
     private bool spikes, turret, slime;

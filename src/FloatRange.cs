@@ -1,10 +1,7 @@
-using System;
-
 /// <summary>
 /// A chance that runs from Start at the base row to End higher up the world; see
 /// BDifficultyManager.GetLerpedValue.
 /// </summary>
-[Serializable]
 public class FloatRange
 {
     public float Start;

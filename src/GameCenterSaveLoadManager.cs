@@ -52,7 +52,7 @@ public static class GameCenterSaveLoadManager
             }
             catch (Exception e)
             {
-                Debug.LogWarning("Game Center save unreadable, using defaults: " + e.Message);
+                Debug.LogWarning("Achievement save unreadable, using defaults: " + e.Message);
             }
         }
         if (data == null)

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -38,7 +37,7 @@ public static class GiftDecider
 
     private static List<T> remaining<T>(IEnumerable<T> _owned, bool _allOwned)
     {
-        return _allOwned ? new List<T>() : Enum.GetValues(typeof(T)).Cast<T>().Except(_owned).ToList();
+        return _allOwned ? new List<T>() : EnumUtil.GetValues<T>().Except(_owned).ToList();
     }
 
     private static T pickRandom<T>(List<T> _from)

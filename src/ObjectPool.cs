@@ -85,7 +85,7 @@ public class ObjectPool
 		{
 			Release(create());
 
-			if ((i + 1) % Math.Max(_perFrame, 1) == 0)
+			if ((i + 1) % _perFrame == 0)
 			{
 				yield return null;
 			}

@@ -94,6 +94,11 @@ public static class SaveLoadManager
 
         Directory.CreateDirectory(Application.persistentDataPath);
         File.WriteAllText(path, JsonConvert.SerializeObject(data, settings));
+
+        // The environment achievements earned since (BInputManager relies on this save at the end of a
+        // world transition to keep them), added to those already kept so none is lost before sign-in.
+        GameCenterSaveLoadManager.Load();
+        GameCenterSaveLoadManager.Save();
     }
 
     public static void Load()

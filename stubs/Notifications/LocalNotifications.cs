@@ -8,8 +8,6 @@ public static class LocalNotifications
 {
     public struct Notification
     {
-        public string Title;
-        public string Body;
         public DateTime FireTimeUtc;
     }
 
@@ -25,7 +23,7 @@ public static class LocalNotifications
 
     public static void Schedule(string _title, string _body, DateTime _fireTimeUtc)
     {
-        pending.Add(new Notification { Title = _title, Body = _body, FireTimeUtc = _fireTimeUtc });
+        pending.Add(new Notification { FireTimeUtc = _fireTimeUtc });
         Console.WriteLine("[notification] scheduled \"" + _title + ": " + _body + "\" at " + _fireTimeUtc.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss") + "Z");
     }
 

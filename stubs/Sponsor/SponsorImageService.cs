@@ -14,7 +14,6 @@ namespace Sponsor
         private static readonly Dictionary<string, int[]> sizes = new Dictionary<string, int[]>
         {
             { "collection", new[] { 512, 256 } },
-            { "boost", new[] { 256, 256 } },
             { "gameplay", new[] { 1024, 128 } }
         };
 

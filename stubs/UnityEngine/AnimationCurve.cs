@@ -40,14 +40,9 @@ namespace UnityEngine
             return curve;
         }
 
-        /// <summary>The curve's value at a time; 0 for a curve without keys.</summary>
+        /// <summary>The curve's value at a time.</summary>
         public float Evaluate(float _time)
         {
-            if (keys.Length == 0)
-            {
-                return 0f;
-            }
-
             if (_time <= keys[0].time)
             {
                 return keys[0].value;

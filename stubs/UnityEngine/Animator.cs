@@ -2,14 +2,13 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// Plays animation states; here it only remembers the last trigger set.
+    /// Plays animation states; here a trigger changes nothing.
     /// </summary>
     public class Animator : Behaviour
     {
-        /// <summary>The last trigger passed to SetTrigger (for the host and tests).</summary>
-        public string LastTrigger { get; private set; }
-
-        public void SetTrigger(string _name) => LastTrigger = _name;
+        public void SetTrigger(string _name)
+        {
+        }
     }
 
     /// <summary>

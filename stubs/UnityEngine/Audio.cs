@@ -23,12 +23,6 @@ namespace UnityEngine
             startedAt = Engine.time;
         }
 
-        public void Stop()
-        {
-            playing = false;
-            paused = false;
-        }
-
         public void Pause()
         {
             if (!isPlaying) return;

@@ -7,8 +7,6 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        private Color background;
-
         /// <summary>The first live, enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main
         {
@@ -22,7 +20,7 @@ namespace UnityEngine
 
         public float aspect => (float)Screen.width / Screen.height;
 
-        public Color backgroundColor { get => background; set => background = value; }
+        public Color backgroundColor { get; set; }
 
         /// <summary>Camera position + (x - width / 2, y - height / 2, z).</summary>
         public Vector3 ScreenToWorldPoint(Vector3 _position) =>

@@ -7,8 +7,8 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public bool overrideSorting { get; set; }
-        public float planeDistance { get; set; } = 100f;
-        public string sortingLayerName { get; set; } = "Default";
+        public float planeDistance { get; set; }
+        public string sortingLayerName { get; set; }
         public int sortingOrder { get; set; }
         public Camera worldCamera { get; set; }
     }

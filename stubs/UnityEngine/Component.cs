@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public override string name { get => go.name; set => go.name = value; }
 
-        public string tag { get => go.tag; set => go.tag = value; }
-
         public bool CompareTag(string _tag) => go.CompareTag(_tag);
 
         public T GetComponent<T>() => go.GetComponent<T>();

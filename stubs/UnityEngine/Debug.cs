@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.Debug: prints to standard output unless Engine.Quiet.
+// Stand-in for the engine's UnityEngine.Debug: prints to standard output.
 using System;
 
 namespace UnityEngine
@@ -14,9 +14,6 @@ namespace UnityEngine
 
         public static void LogError(object _message) => write("[log] error: ", _message);
 
-        private static void write(string _prefix, object _message)
-        {
-            if (!Engine.Quiet) Console.WriteLine(_prefix + _message);
-        }
+        private static void write(string _prefix, object _message) => Console.WriteLine(_prefix + _message);
     }
 }

@@ -38,9 +38,6 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>When true, Debug.Log/LogWarning/LogError print nothing.</summary>
-        public static bool Quiet { get; set; }
-
         /// <summary>Registers the builder that SceneManager.LoadScene(_name) runs to create the scene's objects.</summary>
         public static void RegisterScene(string _name, Action _build) => scenes[_name] = _build;
 
@@ -70,19 +67,10 @@ namespace UnityEngine
                     Call(mb, mb.messages.OnApplicationPause, _paused);
         }
 
-        /// <summary>Steps frames for _seconds of unscaled time.</summary>
-        public static void Run(float _seconds)
-        {
-            int n = (int)Math.Ceiling(_seconds * frameRate - 1e-4);
-            for (int i = 0; i < n; i++) Step();
-        }
-
-        private static int frameRate => Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
-
         /// <summary>One frame: time, Start calls, 2D triggers, Update, coroutines, LateUpdate, destroys.</summary>
         public static void Step()
         {
-            float dt = 1f / frameRate;
+            float dt = 1f / Application.targetFrameRate;
             frameCount++;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
@@ -140,17 +128,15 @@ namespace UnityEngine
             }
             foreach (GameObject go in objects.ToArray())
                 if (!go.destroyed && go.transform.parentValue == null && !go.keep) DestroyNow(go);
-            List<Component> outer = deferred;
             deferred = new List<Component>();
             List<Component> mine;
             try { build(); }
             finally
             {
                 mine = deferred;
-                deferred = outer;
+                deferred = null;
             }
-            if (outer != null) outer.AddRange(mine);
-            else Flush(mine);
+            Flush(mine);
         }
 
         internal static Object LoadAsset(string _path)
@@ -332,7 +318,6 @@ namespace UnityEngine
         {
             if (_o.destroyed) return;
             if (_o is GameObject go) destroyTree(go);
-            else if (_o is Transform t) Debug.LogError("Destroying the transform component is not permitted.");
             else if (_o is Component c)
             {
                 if (c is MonoBehaviour mb)
@@ -388,7 +373,6 @@ namespace UnityEngine
         #region Coroutines
         internal static Coroutine StartRoutine(MonoBehaviour _owner, IEnumerator _routine, string _name)
         {
-            if (_routine == null) return null;
             if (Object.IsNull(_owner) || !_owner.go.live || !_owner.go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + _owner?.name + "' is inactive!");

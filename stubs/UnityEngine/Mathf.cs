@@ -14,14 +14,9 @@ namespace UnityEngine
 
         public static int Min(int _a, int _b) => _a < _b ? _a : _b;
 
-        /// <summary>Largest of the values; 0 when there are none.</summary>
+        /// <summary>Largest of the values.</summary>
         public static int Max(params int[] _values)
         {
-            if (_values.Length == 0)
-            {
-                return 0;
-            }
-
             int max = _values[0];
             for (int i = 1; i < _values.Length; i++)
             {

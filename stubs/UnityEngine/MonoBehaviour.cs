@@ -1,7 +1,6 @@
 // Stand-in for the engine's UnityEngine.MonoBehaviour: the base of scripts, which receive the engine's
 // messages (Awake, OnEnable, Start, Update, ...) by name and run coroutines.
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -20,16 +19,8 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator _routine) => Engine.StartRoutine(this, _routine, null);
 
         /// <summary>Starts the IEnumerator method of that name (any visibility) as a coroutine.</summary>
-        public Coroutine StartCoroutine(string _methodName)
-        {
-            MethodInfo m = Engine.FindMethod(GetType(), _methodName, 0);
-            if (m == null)
-            {
-                Debug.LogError("Coroutine '" + _methodName + "' couldn't be started!");
-                return null;
-            }
-            return Engine.StartRoutine(this, (IEnumerator)m.Invoke(this, null), _methodName);
-        }
+        public Coroutine StartCoroutine(string _methodName) =>
+            Engine.StartRoutine(this, (IEnumerator)Engine.FindMethod(GetType(), _methodName, 0).Invoke(this, null), _methodName);
 
         /// <summary>Stops the coroutines of this script that were started by that method name.</summary>
         public void StopCoroutine(string _methodName)

@@ -68,10 +68,10 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>Clones a GameObject (or a component's GameObject) with its whole hierarchy, at the scene root.</summary>
+        /// <summary>Clones a GameObject with its whole hierarchy, at the scene root.</summary>
         public static T Instantiate<T>(T _original) where T : Object
         {
-            GameObject src = _original as GameObject ?? (_original as Component)?.gameObject;
+            GameObject src = _original as GameObject;
             if (IsNull(src)) throw new ArgumentException("The Object you want to instantiate is null.");
             List<Component> outer = Engine.deferred;
             Engine.deferred = new List<Component>();
@@ -92,7 +92,7 @@ namespace UnityEngine
             }
             if (outer != null) outer.AddRange(mine);
             else Engine.Flush(mine);
-            return _original is GameObject ? (T)(object)clone : (T)map[_original];
+            return (T)(object)clone;
         }
 
         /// <summary>Clones like Instantiate(T) and places the clone at the position and rotation given.</summary>
@@ -104,7 +104,7 @@ namespace UnityEngine
             try
             {
                 clone = Instantiate(_original);
-                Transform t = clone is GameObject g ? g.transform : ((Component)(object)clone).transform;
+                Transform t = ((GameObject)(object)clone).transform;
                 t.position = _position;
                 t.rotation = _rotation;
             }

@@ -2,20 +2,16 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// A rectangle: corner x, y and its width and height.
+    /// A rectangle: only its width and height are kept (nothing reads the corner).
     /// </summary>
     public struct Rect
     {
         public Rect(float _x, float _y, float _width, float _height)
         {
-            x = _x;
-            y = _y;
             width = _width;
             height = _height;
         }
 
-        public float x { get; }
-        public float y { get; }
         public float width { get; }
         public float height { get; }
     }

@@ -8,14 +8,12 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private bool enabledValue = true;
-        private string layer = "Default";
-        private int order;
 
         public bool enabled { get => enabledValue; set => enabledValue = value; }
 
-        public string sortingLayerName { get => layer; set => layer = value; }
+        public string sortingLayerName { get; set; }
 
-        public int sortingOrder { get => order; set => order = value; }
+        public int sortingOrder { get; set; }
 
         /// <summary>Enabled, active, and its position within the main camera's view (plus one 128 px block).</summary>
         public bool isVisible

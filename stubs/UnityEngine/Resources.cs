@@ -10,14 +10,13 @@ namespace UnityEngine
     /// </summary>
     public static class Resources
     {
-        /// <summary>The asset registered under _path (built once), else the file Resources/_path (or _path.txt)
+        /// <summary>The asset registered under _path (built once), else the file Resources/_path
         /// next to the program as a TextAsset, else null.</summary>
         public static Object Load(string _path)
         {
             Object asset = Engine.LoadAsset(_path);
             if (asset != null) return asset;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", _path);
-            if (!File.Exists(file)) file += ".txt";
             if (!File.Exists(file)) return null;
             asset = new TextAsset(File.ReadAllText(file));
             asset.name = Path.GetFileNameWithoutExtension(_path);

@@ -1,4 +1,4 @@
-// Stand-in for the Game Center sign-in service behind UnityEngine.Social: a plain local stand-in
+// Stand-in for the platform's game-service sign-in behind UnityEngine.Social: a plain local stand-in
 // where the player is always signed in and the platform screens only print that they opened.
 using System;
 using UnityEngine.SocialPlatforms;

@@ -25,9 +25,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 _a, float _d) => new Vector2(_a.x * _d, _a.y * _d);
         public static Vector2 operator *(float _d, Vector2 _a) => new Vector2(_a.x * _d, _a.y * _d);
 
-        /// <summary>Drops z, as the engine does.</summary>
-        public static implicit operator Vector2(Vector3 _v) => new Vector2(_v.x, _v.y);
-
         /// <summary>Adds z = 0, as the engine does.</summary>
         public static implicit operator Vector3(Vector2 _v) => new Vector3(_v.x, _v.y, 0f);
 

@@ -12,7 +12,7 @@ using UnityEngine;
 /// </summary>
 public class iTween : MonoBehaviour
 {
-    /// <summary>Robert Penner's easing equations (the ones the game uses).</summary>
+    /// <summary>The easing equations (the ones the game uses).</summary>
     public enum EaseType
     {
         easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInSine, easeInOutSine,
@@ -58,11 +58,6 @@ public class iTween : MonoBehaviour
     /// <summary>Builds the argument table from key, value pairs.</summary>
     public static Hashtable Hash(params object[] _args)
     {
-        if (_args.Length % 2 != 0)
-        {
-            Debug.LogError("Tween Error: Hash requires an even number of arguments!");
-            return null;
-        }
         Hashtable table = new Hashtable(_args.Length / 2);
         for (int i = 0; i < _args.Length; i += 2)
         {
@@ -81,17 +76,8 @@ public class iTween : MonoBehaviour
     public static void MoveFrom(GameObject _target, Hashtable _args)
     {
         _args = cleanArgs(_args);
-        bool local = _args["islocal"] is bool b && b;
-        Vector3 original = local ? _target.transform.localPosition : _target.transform.position;
-        Vector3 from = readVector(_args, "position", original);
-        if (local)
-        {
-            _target.transform.localPosition = from;
-        }
-        else
-        {
-            _target.transform.position = from;
-        }
+        Vector3 original = _target.transform.position;
+        _target.transform.position = readVector(_args, "position", original);
         _args["position"] = original;
         launch(_target, _args, "move", "to");
     }
@@ -283,15 +269,9 @@ public class iTween : MonoBehaviour
 
     private void Start()
     {
-        // A clone made by Instantiate mid-tween goes on as it was; one without arguments has
-        // nothing to do.
+        // A clone made by Instantiate mid-tween goes on as it was.
         if (started)
         {
-            return;
-        }
-        if (args == null)
-        {
-            dispose();
             return;
         }
         started = true;
@@ -402,7 +382,7 @@ public class iTween : MonoBehaviour
     {
         float deltaTime = ignoreTimeScale ? Time.realtimeSinceStartup - lastRealTime : Time.deltaTime;
         lastRealTime = Time.realtimeSinceStartup;
-        if (isPaused || disposed || !started)
+        if (isPaused || disposed)
         {
             return;
         }
@@ -559,7 +539,7 @@ public class iTween : MonoBehaviour
         Destroy(this);
     }
 
-    /// <summary>Progress 0..1 through the ease curve (Penner's equations, as iTween has them).</summary>
+    /// <summary>Progress 0..1 through the ease curve (the standard equations, as iTween has them).</summary>
     private static float ease(EaseType _type, float _t)
     {
         const float back = 1.70158f;

@@ -21,7 +21,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
     /// <summary>The first clip of the library, or null when it is empty.</summary>
     public tk2dSpriteAnimationClip DefaultClip
     {
-        get { return Clips != null && Clips.Length > 0 ? Clips[0] : null; }
+        get { return Clips.Length > 0 ? Clips[0] : null; }
     }
 
     /// <summary>The clip playing or last played; null until one is played.</summary>
@@ -53,13 +53,9 @@ public class tk2dSpriteAnimator : MonoBehaviour
     /// <summary>The clip with that name, or null.</summary>
     public tk2dSpriteAnimationClip GetClipByName(string _name)
     {
-        if (Clips == null)
-        {
-            return null;
-        }
         foreach (tk2dSpriteAnimationClip clip in Clips)
         {
-            if (clip != null && clip.name == _name)
+            if (clip.name == _name)
             {
                 return clip;
             }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.SocialPlatforms interfaces (the Game Center sign-in behind Social).
+// Stand-in for the engine's UnityEngine.SocialPlatforms interfaces (the platform's game-service sign-in behind Social).
 using System;
 
 namespace UnityEngine.SocialPlatforms
@@ -23,10 +23,9 @@ namespace UnityEngine.SocialPlatforms
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
     /// <summary>
-    /// Game Center's own platform type. The game only imports this namespace, so this marker is
-    /// what makes it exist.
+    /// The game only imports this namespace, so this marker is what makes it exist.
     /// </summary>
-    internal static class GameCenterPlatform
+    internal static class NamespaceMarker
     {
     }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine.UI
             public string text { get; set; }
         }
 
-        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public List<OptionData> options { get; } = new List<OptionData>();
 
         /// <summary>Index of the chosen option.</summary>
         public int value { get; set; }

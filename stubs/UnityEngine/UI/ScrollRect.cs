@@ -12,6 +12,6 @@ namespace UnityEngine.UI
         /// <summary>0 shows the left end of the content, 1 the right end.</summary>
         public float horizontalNormalizedPosition { get; set; }
 
-        public Vector2 velocity { get; set; }
+        public Vector2 velocity { get; }
     }
 }
