@@ -47,7 +47,7 @@ public class GameHost
     private string lastClip;
     private HashSet<string> propsShown = new HashSet<string>();
     private HashSet<string> popups = new HashSet<string>();
-    private Dictionary<Text, (string value, int frames, int age, string printed)> popupTexts = new Dictionary<Text, (string, int, int, string)>();
+    private Dictionary<Text, (string value, int frames, int age, string printed, int prints)> popupTexts = new Dictionary<Text, (string, int, int, string, int)>();
     private (string value, int frames, string printed) popupButtons;
     private float lastCurtains = -1f;
     private Dictionary<BreakableBlock, uint> breakables = new Dictionary<BreakableBlock, uint>();
@@ -260,6 +260,10 @@ public class GameHost
     /// and curtains, and each block hit or broken.</summary>
     private void reportWorld()
     {
+        CanvasGroup fade = BSceneManager.Instance == null ? null : BSceneManager.Instance.GetComponent<CanvasGroup>();
+        float faded = fade == null ? 0f : fade.alpha;
+        if ((faded == 0f || faded == 1f) && faded != lastFade) say(faded == 1f ? "[fade] to black" : "[fade] back in");
+        if (faded == 0f || faded == 1f) lastFade = faded;
         World world = World.Instance;
         if (world != lastWorld || world.AllBlocksSet.Count == 0)
         {
@@ -289,12 +293,13 @@ public class GameHost
             }
             breakables = world.AllBlocksSet.OfType<BreakableBlock>().ToDictionary<BreakableBlock, BreakableBlock, uint>(b => b, b => (uint)hitsField.GetValue(b), ReferenceEqualityComparer.Instance);
         }
-        foreach (string prop in new[] { "Crane", "Spinner", "SlimeTrain" })
+        string[] propNames = { "Crane", "Spinner", "SlimeTrain" };
+        HashSet<string> props = new HashSet<string>(liveObjects().Select(g => g.name.Replace("(Clone)", "")).Where(propNames.Contains));
+        foreach (string prop in propNames)
         {
-            GameObject shown = FindLive(prop);
-            if ((shown != null) == propsShown.Contains(prop)) continue;
+            if (props.Contains(prop) == propsShown.Contains(prop)) continue;
             if (!propsShown.Add(prop)) { propsShown.Remove(prop); say("[" + prop.ToLowerInvariant() + "] gone"); }
-            else if (prop == "SlimeTrain") say("[slimetrain] rolls along row " + Math.Round((shown.transform.position.y - PlayerBlock.PlayerToWorldSpace(0, 0).y) / GameplayCameraSettings.BlockSize));
+            else if (prop == "SlimeTrain") say("[slimetrain] rolls along row " + Math.Round((FindLive(prop).transform.position.y - PlayerBlock.PlayerToWorldSpace(0, 0).y) / GameplayCameraSettings.BlockSize));
             else say(prop == "Crane" ? "[crane] comes for the player" : "[spinner] spins for the next world");
         }
         bool shield = p != null && p.ShieldActive;
@@ -327,27 +332,26 @@ public class GameHost
             say(closed == 0f ? "[curtains] open" : "[curtains] shut");
         }
         if (closed == 0f || closed == 1f) lastCurtains = closed;
-        CanvasGroup fade = BSceneManager.Instance == null ? null : BSceneManager.Instance.GetComponent<CanvasGroup>();
-        float faded = fade == null ? 0f : fade.alpha;
-        if ((faded == 0f || faded == 1f) && faded != lastFade) say(faded == 1f ? "[fade] to black" : "[fade] back in");
-        if (faded == 0f || faded == 1f) lastFade = faded;
     }
 
-    /// <summary>What an opened overlay shows: each text once it settles (a ticking one once, a second after
-    /// it appears) and the buttons it offers.</summary>
+    /// <summary>What an opened overlay shows: each text a second after it appears and again once it settles
+    /// on another value (a score tally), and the buttons it offers.</summary>
     private void reportPopups()
     {
-        List<GameObject> roots = liveObjects().Where(g => g.transform.parent == null && popups.Contains(g.name)).ToList();
+        List<GameObject> roots = popups.Count == 0 ? new List<GameObject>()
+            : liveObjects().Where(g => g.transform.parent == null && popups.Contains(g.name)).ToList();
         if (roots.Count == 0) popupTexts.Clear();
         foreach (Text t in roots.SelectMany(r => r.GetComponentsInChildren<Text>())
             .Where(t => !string.IsNullOrEmpty(t.text) && t.transform.parent.GetComponent<Button>() == null))
         {
             popupTexts.TryGetValue(t, out var was);
-            var now = was.value == t.text ? (was.value, was.frames + 1, was.age + 1, was.printed) : (t.text, 0, was.age + 1, was.printed);
-            if (now.Item4 != now.Item1 && (now.Item2 >= 75 || now.Item4 == null && now.Item3 >= 60))
+            var now = (value: t.text, frames: was.value == t.text ? was.frames + 1 : 0, age: was.age + 1, was.printed, was.prints);
+            // A clock ticking in real time settles between its ticks: it is shown at most twice.
+            if (now.printed != now.value && now.prints < 2 && (now.frames >= 75 || now.printed == null && now.age >= 60))
             {
                 say("[text] " + t.name + ": " + t.text.Replace("\n", " / "));
-                now.Item4 = now.Item1;
+                now.printed = now.value;
+                now.prints++;
             }
             popupTexts[t] = now;
         }

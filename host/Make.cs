@@ -90,9 +90,11 @@ public static class Make
     public static GameObject Prefab(System.Func<GameObject> _build) => Engine.BuildAsset(_build);
 
     /// <summary>A 2D box with a body, so it takes part in trigger overlaps.</summary>
-    public static void Box(GameObject _go, float _w, float _h)
+    public static BoxCollider2D Box(GameObject _go, float _w, float _h)
     {
-        _go.AddComponent<BoxCollider2D>().size = new Vector2(_w, _h);
+        BoxCollider2D box = _go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(_w, _h);
         _go.AddComponent<Rigidbody2D>();
+        return box;
     }
 }

@@ -17,7 +17,7 @@ public static class Prefabs
     /// <summary>The registered prefab at that path (built now if it was not yet).</summary>
     public static GameObject Load(string _path) => Resources.Load<GameObject>(_path);
 
-    private static void go(string _path, Func<GameObject> _build) => Engine.RegisterAsset(_path, () => _build());
+    private static void go(string _path, Func<GameObject> _build) => Engine.RegisterAsset(_path, _build);
 
     private static void sound(string _path, float _seconds) =>
         Engine.RegisterAsset(_path, () => Sound(_path.Substring(_path.LastIndexOf('/') + 1), _seconds));
@@ -125,8 +125,7 @@ public static class Prefabs
             // a block tall, so raised spikes reach the player standing on the block.
             GameObject b = SpriteObj(_env + "Spike");
             GameObject s = SpriteObj("Spikes", b);
-            Box(s, block, GameplayCameraSettings.BlockSize);
-            s.GetComponent<BoxCollider2D>().enabled = false; // on only while extended
+            Box(s, block, GameplayCameraSettings.BlockSize).enabled = false; // on only while extended
             Anim(s, Clip("DownHold", 12, 1, true), Clip("Rattle", 12, 6, true), Clip("Extend", 24, 4), Clip("UpHold", 12, 1, true), Clip("Retract", 24, 4));
             BSpikesHazard h = s.AddComponent<BSpikesHazard>();
             h.RattleSound = Sound("sfx_spike_rattle", 1f);
@@ -139,8 +138,7 @@ public static class Prefabs
         {
             GameObject t = SpriteObj(_env + "Turret");
             // A block tall, so the beam reaches the player standing on the turret.
-            Box(t, block, GameplayCameraSettings.BlockSize);
-            t.GetComponent<BoxCollider2D>().enabled = false; // on only while the beam is out
+            Box(t, block, GameplayCameraSettings.BlockSize).enabled = false; // on only while the beam is out
             BTurretHazard h = t.AddComponent<BTurretHazard>();
             h.Beam = SpriteObj("Beam", t);
             h.Cloud = SpriteObj("Cloud", t);

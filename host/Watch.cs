@@ -110,9 +110,9 @@ public class Watch
             Transform child = _cam.transform.GetChild(i);
             if (child.GetComponent<BParallaxWithCamMovement>() == null) continue;
             if (child.GetComponent<BScaffoldingTiler>() != null) scaffolds = child.childCount;
-            else if (child.GetComponent<BParticlesTiler>() != null && child.childCount > 0)
+            else if (child.GetComponent<BParticlesTiler>() != null)
             {
-                particles = child.childCount + " " + child.GetChild(0).name.Replace("(Clone)", "");
+                if (child.childCount > 0) particles = child.childCount + " " + child.GetChild(0).name.Replace("(Clone)", "");
             }
             else
             {

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -89,24 +90,8 @@ public static class OverlayInstantiater
 
         // The removal waits on a script of the overlay itself, never on the tween (tweens are
         // paused under the pause menu and the iTween component leaves when done).
-        MonoBehaviour runner = null;
-        foreach (MonoBehaviour behaviour in overlay.GetComponentsInChildren<MonoBehaviour>())
-        {
-            if (!(behaviour is iTween))
-            {
-                runner = behaviour;
-                break;
-            }
-        }
-
-        if (runner != null)
-        {
-            runner.StartCoroutine(removeAfterTransition(toRemove));
-        }
-        else
-        {
-            Object.Destroy(toRemove);
-        }
+        MonoBehaviour runner = overlay.GetComponentsInChildren<MonoBehaviour>().First(b => !(b is iTween));
+        runner.StartCoroutine(removeAfterTransition(toRemove));
     }
 
     /// <summary>

@@ -4,11 +4,10 @@ using System;
 namespace UnityEngine
 {
     /// <summary>
-    /// Whether a SendMessage without a receiver is an error.
+    /// Whether a SendMessage without a receiver is an error (the game never asks for one).
     /// </summary>
     public enum SendMessageOptions
     {
-        RequireReceiver,
         DontRequireReceiver,
     }
 

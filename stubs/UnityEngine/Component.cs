@@ -30,11 +30,8 @@ namespace UnityEngine
         /// <summary>Calls the method of that name on every MonoBehaviour of this object and of each of its parents.</summary>
         public void SendMessageUpwards(string _methodName, SendMessageOptions _options)
         {
-            bool found = false;
             for (Transform t = transform; t != null; t = t.parentValue)
-                found |= Engine.Send(t.go, _methodName, null);
-            if (!found && _options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + _methodName + " has no receiver!");
+                Engine.Send(t.go, _methodName, null);
         }
     }
 

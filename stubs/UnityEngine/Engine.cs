@@ -198,22 +198,19 @@ namespace UnityEngine
 
         private static void report(Exception _e) => Console.Error.WriteLine("[exception] " + _e);
 
-        /// <summary>SendMessage: calls _name on every script of _go; returns whether any had it.</summary>
-        internal static bool Send(GameObject _go, string _name, object _value)
+        /// <summary>SendMessage: calls _name on every script of _go that has it.</summary>
+        internal static void Send(GameObject _go, string _name, object _value)
         {
-            if (Object.IsNull(_go) || (_go.live && !_go.activeInHierarchy)) return false;
-            bool found = false;
+            if (Object.IsNull(_go) || (_go.live && !_go.activeInHierarchy)) return;
             foreach (Component c in _go.comps.ToArray())
             {
                 if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
                 MethodInfo m1 = FindMethod(mb.GetType(), _name, 1), m0 = FindMethod(mb.GetType(), _name, 0);
                 if (m1 == null && m0 == null) continue;
-                found = true;
                 if (m1 == null) Call(mb, m0);
                 else if (tryConvert(_value, m1.GetParameters()[0].ParameterType, out object arg)) Call(mb, m1, arg);
                 else report(new ArgumentException("Failed to call function " + _name + " of class " + mb.GetType().Name + " with a " + _value.GetType().Name));
             }
-            return found;
         }
 
         private static bool tryConvert(object _value, Type _type, out object _arg)

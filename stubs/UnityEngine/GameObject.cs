@@ -130,11 +130,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the method of that name (any visibility, 0 or 1 parameter) on every MonoBehaviour here.</summary>
-        public void SendMessage(string _methodName, object _value, SendMessageOptions _options)
-        {
-            if (!Engine.Send(this, _methodName, _value) && _options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + _methodName + " has no receiver!");
-        }
+        public void SendMessage(string _methodName, object _value, SendMessageOptions _options) => Engine.Send(this, _methodName, _value);
 
         /// <summary>The first active live GameObject with that name, in creation order.</summary>
         public static GameObject Find(string _name)

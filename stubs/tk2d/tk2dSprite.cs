@@ -15,11 +15,10 @@ public class tk2dSprite : MonoBehaviour
 
     /// <summary>
     /// Switches to the named sprite. A new definition is made each time, so a clone made by
-    /// Instantiate never shares it with its original. Always succeeds.
+    /// Instantiate never shares it with its original.
     /// </summary>
-    public bool SetSprite(string _spriteName)
+    public void SetSprite(string _spriteName)
     {
         CurrentSprite = new tk2dSpriteDefinition { name = _spriteName };
-        return true;
     }
 }
