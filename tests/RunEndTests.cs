@@ -47,6 +47,17 @@ public class RunEndTests
         return t + _h.Do("wait 5");
     }
 
+    /// <summary>A run ends, the player holds 250 coins, opens the prize machine from the results and
+    /// presses its button; returns what that printed.</summary>
+    private static string openPrizeConfirmation(GameHost _h)
+    {
+        dieBehind(_h);
+        Player.CoinCount = 250;
+        _h.Do("wait 0.2");
+        return _h.Do("click WinAPrizeReadyButton PlayWinAPrize") + _h.Do("wait 1.5")
+            + _h.Do("click PrizeButton OnEventButtonPressed") + _h.Do("wait 0.5");
+    }
+
     /// <summary>Taps left and right until the player has climbed a row or two.</summary>
     private static void climb(GameHost _h)
     {
@@ -183,11 +194,9 @@ public class RunEndTests
     public void Job15_PrizeMachineTakes200CoinsShakesAndGivesSomethingNew()
     {
         GameHost h = TestGame.Playing();
-        dieBehind(h);
-        Player.CoinCount = 250;
-        h.Do("wait 0.2");
-        Assert.Contains("[opened] WinAPrizeOverlayCanvas", h.Do("click WinAPrizeReadyButton PlayWinAPrize") + h.Do("wait 1.5"));
-        Assert.Contains("[opened] BuyPrizeConfirmOverlay", h.Do("click PrizeButton OnEventButtonPressed") + h.Do("wait 0.5"));
+        string opened = openPrizeConfirmation(h);
+        Assert.Contains("[opened] WinAPrizeOverlayCanvas", opened);
+        Assert.Contains("[opened] BuyPrizeConfirmOverlay", opened);
         h.Do("click DontAskAgainToggle SetHideOverlay true");
         var skins = Player.UnlockedSkins.ToList();
         var trails = Player.UnlockedTrails.ToList();
@@ -216,12 +225,7 @@ public class RunEndTests
     public void PrizeConfirmation_NoKeepsTheCoins_BackKeyLeavesNoDialogBehind()
     {
         GameHost h = TestGame.Playing();
-        dieBehind(h);
-        Player.CoinCount = 250;
-        h.Do("wait 0.2");
-        h.Do("click WinAPrizeReadyButton PlayWinAPrize");
-        h.Do("wait 1.5");
-        h.Do("click PrizeButton OnEventButtonPressed");
+        openPrizeConfirmation(h);
         Assert.Contains("[closed] BuyPrizeConfirmOverlay", h.Do("click NoButton DismissDialog") + h.Do("wait 0.5"));
         Assert.Equal(250u, Player.CoinCount);
         Assert.True(live("PrizeButton").GetComponent<Button>().interactable);
