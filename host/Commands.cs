@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -57,6 +58,8 @@ public class GameHost
     public static GameHost Boot(string _scene = "Title")
     {
         Engine.Reset();
+        // A program starts in the game's default state (a test's earlier boot may have left another).
+        BGameStateManager.CurrentGameState = GameState.Title;
         Scenes.Register();
         Prefabs.Register();
         GameHost host = new GameHost();
@@ -115,6 +118,7 @@ public class GameHost
             case "right":
                 BGameplayInputCallbackManager input = UnityEngine.Object.FindObjectOfType<BGameplayInputCallbackManager>();
                 if (input == null) { say("no gameplay buttons here"); return; }
+                if (covered(input.gameObject) is string cover) { say(cmd + " (ignored: " + cover + ")"); frames(1); break; }
                 say(cmd + (BGameStateManager.PlayerAllowedToPlay ? "" : " (ignored in " + BGameStateManager.CurrentGameState + ")"));
                 // Each button also stops its tutorial blink.
                 BTutorialButtonBlink blink = UnityEngine.Object.FindObjectOfType<BTutorialButtonBlink>();
@@ -153,35 +157,34 @@ public class GameHost
             case "state":
                 say(State());
                 break;
+            case "look":
+                look();
+                break;
             case "quit":
                 say("bye");
                 Done = true;
                 break;
             default:
-                say("commands: left, right, click <object> <method> [arg], key escape, wait <seconds>, pause, resume, scene <name>, state, quit");
+                say("commands: left, right, click <object> <method> [arg], key escape, wait <seconds>, pause, resume, scene <name>, state, look, quit");
                 break;
         }
     }
 
     private static readonly FieldInfo pingField = typeof(BInternetConnection).GetField("ping", BindingFlags.NonPublic | BindingFlags.Static);
 
-    /// <summary>What a menu button that loads a scene does: the game state its scene expects, then the load.</summary>
+    /// <summary>What a title or menu button that loads a scene does, through the game's own methods. The
+    /// engine opens the program's first title itself; nothing of the game loads the credits but the scene.</summary>
     private void loadScene(string _name)
     {
+        say("loading scene " + _name);
         switch (_name)
         {
-            case "Title": BGameStateManager.CurrentGameState = GameState.Title; break;
-            case "Gameplay":
-                // The loading flag as the last run's clean-up (or the program's start) leaves it: the
-                // scene's loading script checks it before its world sets it.
-                BGameplayLoading.isLoading = true;
-                BGameStateManager.CurrentGameState = GameState.Loading;
-                break;
-            case "Collection": BGameStateManager.CurrentGameState = GameState.Collection; break;
-            case "Story": BGameStateManager.CurrentGameState = GameState.Story; break;
+            case "Title" when lastSceneLoads >= 0: BGameStateManager.GoToTitle(); break;
+            case "Gameplay": BGameStateManager.RestartGame(); break;
+            case "Collection": BGameStateManager.GoToCollection(); break;
+            case "Story": BGameStateManager.GoToStory(); break;
+            default: SceneManager.LoadScene(_name); break;
         }
-        say("loading scene " + _name);
-        SceneManager.LoadScene(_name);
     }
 
     /// <summary>One line: game state, score, best, coins, keys, player cell, environment, time scale.</summary>
@@ -377,15 +380,23 @@ public class GameHost
     private static IEnumerable<GameObject> liveObjects() =>
         UnityEngine.Object.FindObjectsOfType<Component>().Select(c => c.gameObject).Distinct();
 
-    /// <summary>What a button, toggle or dropdown wired to that method does when used: the method is
-    /// looked for on the object's components, then on its parents' (a button wired to its screen's
-    /// script). A control that is not interactable does nothing.</summary>
+    /// <summary>What a button, toggle, dropdown, scroll view or drag handler wired to that method does when
+    /// used: the method is looked for on the object's components, then on its parents' (a button wired to
+    /// its screen's script). A button wired with a value sends that value. Anything else, a control that is
+    /// not interactable, and one the topmost screen does not show do nothing.</summary>
     private void click(string _object, string _method, string _arg)
     {
         GameObject go = FindLive(_object);
         if (go == null) { say("no active object named " + _object); return; }
+        if (!go.GetComponents<Component>().Any(c => c is Selectable || c is ScrollRect || c is IDragHandler || c is IEndDragHandler))
+        {
+            say(go.name + " is not a control a player can press: nothing happens");
+            return;
+        }
         Selectable control = go.GetComponent<Selectable>();
         if (control != null && !control.interactable) { say(go.name + " is not interactable: nothing happens"); return; }
+        if (covered(go) is string cover) { say(go.name + " is out of reach (" + cover + "): nothing happens"); return; }
+        if (Prefabs.Wired.TryGetValue(go.name, out string wired)) _arg = wired;
         for (Transform t = go.transform; t != null; t = t.parent)
         {
             foreach (Component c in t.gameObject.GetComponents<Component>())
@@ -394,6 +405,43 @@ public class GameHost
             }
         }
         say("no component of " + go.name + " or its parents has a public " + _method + (_arg == null ? "()" : "(arg)"));
+    }
+
+    /// <summary>Why a tap on that object cannot reach it, or null when it can: a fade or the curtains cover
+    /// the screen, or an open overlay (the newest one still holding its panel) lies over everything else.</summary>
+    private static string covered(GameObject _target)
+    {
+        CanvasGroup fade = BSceneManager.Instance == null ? null : BSceneManager.Instance.GetComponent<CanvasGroup>();
+        if (fade != null && fade.alpha > 0f) return "the screen is faded";
+        BLoadingScreen curtains = UnityEngine.Object.FindObjectOfType<BLoadingScreen>();
+        if (curtains != null && (float)curtainsField.GetValue(curtains) > 0f) return "the curtains cover the screen";
+        GameObject top = liveObjects().LastOrDefault(g => g.transform.parent == null && g.name.Contains("Overlay") && g.transform.childCount > 0);
+        Transform root = _target.transform;
+        while (root.parent != null) root = root.parent;
+        return top == null || root.gameObject == top ? null : top.name.Replace("(Clone)", "") + " covers it";
+    }
+
+    private static readonly string[] kinds = { "crates", "crystals", "breakable", "coins", "keys", "doors", "portals", "elevators", "spikes", "turrets", "solid" };
+
+    /// <summary>The rows the camera shows, top first, one character a cell (the README has the legend).</summary>
+    private void look()
+    {
+        if (Player.PlayerBlock == null || Camera.main == null) { say("no world to look at"); return; }
+        Vector3 low = Camera.main.ScreenToWorldPoint(Vector3.zero) - Block.BlockSpaceToWorldSpace(0, 0);
+        Vector3 high = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f)) - Block.BlockSpaceToWorldSpace(0, 0);
+        int size = GameplayCameraSettings.BlockSize;
+        int left = (int)Math.Ceiling(low.x / size), right = (int)Math.Floor(high.x / size);
+        for (int y = (int)Math.Floor(high.y / size); y >= Math.Max(0, (int)Math.Ceiling(low.y / size)); y--)
+        {
+            string row = "";
+            for (int x = left; x <= right; x++)
+            {
+                Block b = World.Instance[x, (uint)y];
+                row += b == null ? '.' : b is PlayerBlock ? 'P' : "xcbokDOE^T#"[Array.IndexOf(kinds, kind(b))];
+            }
+            say(string.Format(CultureInfo.InvariantCulture, "{0,3} {1}", y, row));
+        }
+        say("    columns " + left + " to " + right);
     }
 
     private bool invoke(GameObject _clicked, Component _c, string _method, string _arg)

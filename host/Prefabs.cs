@@ -14,6 +14,9 @@ public static class Prefabs
 
     private const int block = 100;
 
+    /// <summary>The value a button sends when clicked, by the button's name (as its scene wires it).</summary>
+    public static readonly System.Collections.Generic.Dictionary<string, string> Wired = new System.Collections.Generic.Dictionary<string, string>();
+
     /// <summary>The registered prefab at that path (built now if it was not yet).</summary>
     public static GameObject Load(string _path) => Resources.Load<GameObject>(_path);
 
@@ -294,7 +297,9 @@ public static class Prefabs
         Btn("FreeGiftButton", r.FreeBanner);
         r.FreeGiftIcon = Ui("FreeGiftIcon", r.FreeBanner, 200f, 200f, false);
         r.WinAPrizeBanner = Ui("WinAPrizeBanner", panel, 900f, 200f);
+        // The script shows one of the two banners once it knows the coins.
         r.ReadyBanner = Btn("WinAPrizeReadyButton", r.WinAPrizeBanner).gameObject;
+        r.ReadyBanner.SetActive(false);
         r.NotReadyBanner = Ui("WinAPrizeNotReady", r.WinAPrizeBanner, 900f, 200f, false);
         Label("CointCountText", r.NotReadyBanner);
         Label("MoreCoinsText", r.NotReadyBanner, "more coins needed");
@@ -350,5 +355,6 @@ public static class Prefabs
         d.ShowSponsorToggle = Switch("ShowSponsorToggle", panel);
         d.AllHazardsToggle = Switch("AllHazardsToggle", panel);
         Ui("CharSelectDropdown", panel).AddComponent<Dropdown>().gameObject.AddComponent<BDebugCharSelectDropdown>();
+        for (int room = 1; room <= 3; room++) Wired[Btn("SpecialRoom" + room + "Button", panel).name] = room.ToString();
     }, "Add100CoinsButton", "ZeroOutGiftWaitButton", "CloseButton");
 }

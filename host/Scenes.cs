@@ -183,6 +183,8 @@ public static class Scenes
         agreement.WidgetPrefab = Prefabs.Load("Prefabs/UI/AgreementOverlay");
         canvas.AddComponent<BTitleCallback>().AgreementWidgetLauncher = agreement;
         canvas.AddComponent<BRandomizeCameraBackgroundColor>();
+        // A tap on the backdrop, behind the title's other buttons.
+        Btn("BackgroundButton", canvas);
         Btn("QuitButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
         Btn("ResetButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
         Btn("DebugButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");

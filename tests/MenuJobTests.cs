@@ -251,7 +251,7 @@ public class MenuJobTests : IDisposable
         Assert.Equal(coins + 10000u, Player.CoinCount);
         Assert.Contains("\"CoinCount\": " + (coins + 10000u), File.ReadAllText(savePath));
         host.Do("click InvulnerableToggle SetInvulnerable true");
-        host.Do("click DebugOverlay GoToSpecialWorld 0");
+        host.Do("click SpecialRoom1Button GoToSpecialWorld");
         host.Do("wait 5");
         Assert.True(World.InSpecial, GameHost.State());
         Assert.NotNull(Player.CurrentJumpMotion.GetComponent<BInvulnerable>());

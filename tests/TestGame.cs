@@ -24,7 +24,8 @@ public static class TestGame
 
     /// <summary>
     /// A new player at the title (which loads the save), then, when _scene is given, the scene a
-    /// title button loads. With _tutorialDone the save says the tutorial was played.
+    /// title button loads. With _tutorialDone the save says the tutorial was played and the
+    /// agreement accepted (before the title asks for it).
     /// </summary>
     public static GameHost Start(string _scene = null, bool _tutorialDone = true)
     {
@@ -34,6 +35,7 @@ public static class TestGame
         if (_tutorialDone)
         {
             ChunkGenerator.GenerateTutorial = false;
+            Player.HasSeenAgreement = true;
             SaveLoadManager.Save();
         }
         if (_scene != null)
@@ -58,6 +60,7 @@ public static class TestGame
         ChunkGenerator.SemanticZeroPoint = 0;
         PrefabCache.ClearCache();
         BGameStateManager.hasSeenReviveThisRound = false;
+        BGameStateManager.hasSeenTitle = false;
     }
 
     /// <summary>A run under way: the Gameplay scene loaded and played until the countdown is over.</summary>

@@ -167,6 +167,7 @@ public class WorldJobTests
             host.Do("click DebugButton LaunchWidget");
             host.Do("click AllHazardsToggle SetAllHazards true");
             host.Do("click CloseButton CloseWidget");
+            host.Do("wait 0.3");
             tk2dSpriteAnimator spikes = spike.TransformHandle.GetComponentInChildren<tk2dSpriteAnimator>();
             Assert.True(me.ShieldActive);
 
@@ -206,7 +207,7 @@ public class WorldJobTests
         GameHost host = TestGame.Start();
         Camera cam = Camera.main;
         Color before = cam.backgroundColor;
-        host.Do("click TitleCanvas RandomizeColorOnClick");
+        host.Do("click BackgroundButton RandomizeColorOnClick");
         Assert.NotEqual(before, cam.backgroundColor);
 
         host.Do("scene Gameplay");
