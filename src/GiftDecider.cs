@@ -11,9 +11,9 @@ public static class GiftDecider
     public static bool AnyTrailsRemaining { get { return remainingTrails.Count > 0; } }
     public static bool AnyBadgesRemaining { get { return remainingBadges.Count > 0; } }
 
-    private static List<Skin> remainingSkins { get { return remaining(Player.UnlockedSkins, BDebugCallback.UnlockCharacters); } }
-    private static List<Trail> remainingTrails { get { return remaining(Player.UnlockedTrails, BDebugCallback.UnlockTrails); } }
-    private static List<BoostBadge> remainingBadges { get { return remaining(Player.UnlockedBadges.Select(b => b.Type), BDebugCallback.UnlockBadges); } }
+    private static List<Skin> remainingSkins { get { return remaining(Player.UnlockedSkins); } }
+    private static List<Trail> remainingTrails { get { return remaining(Player.UnlockedTrails); } }
+    private static List<BoostBadge> remainingBadges { get { return remaining(Player.UnlockedBadges.Select(b => b.Type)); } }
 
     /// <summary>
     /// A random kind among those with something left (Skin, Trail or Badge), or null when
@@ -35,9 +35,9 @@ public static class GiftDecider
     public static Trail RandomRemainingTrail() { return pickRandom(remainingTrails); }
     public static BoostBadge RandomRemainingBadge() { return pickRandom(remainingBadges); }
 
-    private static List<T> remaining<T>(IEnumerable<T> _owned, bool _allOwned)
+    private static List<T> remaining<T>(IEnumerable<T> _owned)
     {
-        return _allOwned ? new List<T>() : EnumUtil.GetValues<T>().Except(_owned).ToList();
+        return EnumUtil.GetValues<T>().Except(_owned).ToList();
     }
 
     private static T pickRandom<T>(List<T> _from)

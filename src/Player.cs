@@ -19,11 +19,14 @@ public static class Player
 
 	private static uint coinCount;
 	private static BJumpMotion currentJumpMotion;
-	private static List<Skin> unlockedSkins = new List<Skin> { default(Skin) };
-	private static List<Trail> unlockedTrails = new List<Trail> { default(Trail) };
-	private static List<BoostBadgeEquipable> unlockedBadges = new List<BoostBadgeEquipable>();
-	private static bool unlockingBadges;
+	private static List<BoostBadgeEquipable> debugBadges;
 
+	/// <summary>
+	/// What was bought or won, which the save keeps; the Unlocked lists' setters set these.
+	/// </summary>
+	public static List<Skin> OwnedSkins { get; private set; } = new List<Skin> { default(Skin) };
+	public static List<Trail> OwnedTrails { get; private set; } = new List<Trail> { default(Trail) };
+	public static List<BoostBadgeEquipable> OwnedBadges { get; private set; } = new List<BoostBadgeEquipable>();
 	public static PlayerBlock PlayerBlock { get; set; }
 	public static BTrailController CurrentTrailController { get; set; }
 	public static int KeyCount { get; set; }
@@ -73,52 +76,36 @@ public static class Player
 	}
 
 	/// <summary>
-	/// While the debug flag UnlockCharacters is on, reading the list unlocks every skin.
+	/// While the debug flag UnlockCharacters is on, every skin counts as owned.
 	/// </summary>
 	public static List<Skin> UnlockedSkins
 	{
-		get
-		{
-			if (BDebugCallback.UnlockCharacters) { addMissing(unlockedSkins, EnumUtil.GetValues<Skin>()); }
-			return unlockedSkins;
-		}
-		set { unlockedSkins = value; }
+		get { return BDebugCallback.UnlockCharacters ? EnumUtil.GetValues<Skin>().ToList() : OwnedSkins; }
+		set { OwnedSkins = value; }
 	}
 
 	/// <summary>
-	/// While the debug flag UnlockTrails is on, reading the list unlocks every trail.
+	/// While the debug flag UnlockTrails is on, every trail counts as owned.
 	/// </summary>
 	public static List<Trail> UnlockedTrails
 	{
-		get
-		{
-			if (BDebugCallback.UnlockTrails) { addMissing(unlockedTrails, EnumUtil.GetValues<Trail>()); }
-			return unlockedTrails;
-		}
-		set { unlockedTrails = value; }
+		get { return BDebugCallback.UnlockTrails ? EnumUtil.GetValues<Trail>().ToList() : OwnedTrails; }
+		set { OwnedTrails = value; }
 	}
 
 	/// <summary>
-	/// While the debug flag UnlockBadges is on, reading the list unlocks every badge. A new badge
-	/// saves from its constructor and saving reads this list again, so that nested read is let
-	/// through without unlocking.
+	/// While the debug flag UnlockBadges is on, every badge counts as owned: a type not owned is
+	/// given a badge kept for the session only.
 	/// </summary>
 	public static List<BoostBadgeEquipable> UnlockedBadges
 	{
 		get
 		{
-			if (BDebugCallback.UnlockBadges && !unlockingBadges)
-			{
-				unlockingBadges = true;
-				foreach (BoostBadge badge in EnumUtil.GetValues<BoostBadge>())
-				{
-					if (!unlockedBadges.Any(b => b.Type == badge)) { unlockedBadges.Add(new BoostBadgeEquipable(badge)); }
-				}
-				unlockingBadges = false;
-			}
-			return unlockedBadges;
+			if (!BDebugCallback.UnlockBadges) { return OwnedBadges; }
+			debugBadges = debugBadges ?? EnumUtil.GetValues<BoostBadge>().Select(b => new BoostBadgeEquipable(b)).ToList();
+			return OwnedBadges.Concat(debugBadges.Where(d => !OwnedBadges.Any(b => b.Type == d.Type))).ToList();
 		}
-		set { unlockedBadges = value; }
+		set { OwnedBadges = value; }
 	}
 
 	/// <summary>
@@ -131,21 +118,21 @@ public static class Player
 
 	public static void UnlockSkin(Skin _skin)
 	{
-		addMissing(UnlockedSkins, new[] { _skin });
+		addMissing(OwnedSkins, new[] { _skin });
 		SaveLoadManager.Save();
 	}
 
 	public static void UnlockTrail(Trail _trail)
 	{
-		addMissing(UnlockedTrails, new[] { _trail });
+		addMissing(OwnedTrails, new[] { _trail });
 		SaveLoadManager.Save();
 	}
 
 	public static void UnlockBadge(BoostBadge _badge)
 	{
-		if (!UnlockedBadges.Any(b => b.Type == _badge))
+		if (!OwnedBadges.Any(b => b.Type == _badge))
 		{
-			UnlockedBadges.Add(new BoostBadgeEquipable(_badge));
+			OwnedBadges.Add(new BoostBadgeEquipable(_badge));
 		}
 		SaveLoadManager.Save();
 	}

@@ -73,9 +73,9 @@ public static class SaveLoadManager
         {
             CoinCount = Player.CoinCount,
             KeyCount = Player.KeyCount,
-            UnlockedSkins = Player.UnlockedSkins,
-            UnlockedTrails = Player.UnlockedTrails,
-            UnlockedBadges = Player.UnlockedBadges,
+            UnlockedSkins = Player.OwnedSkins,
+            UnlockedTrails = Player.OwnedTrails,
+            UnlockedBadges = Player.OwnedBadges,
             CurrentSkin = Player.CurrentSkin,
             CurrentTrail = Player.CurrentTrail,
             CurrentBoostBadge = Player.CurrentBoostBadge != null ? Player.CurrentBoostBadge.Type : (BoostBadge?)null,

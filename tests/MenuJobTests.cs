@@ -247,17 +247,25 @@ public class MenuJobTests : IDisposable
         host.Do("click DebugButton LaunchWidget");
         host.Do("wait 0.5");
         uint coins = Player.CoinCount;
+        host.Do("click UnlockCharactersToggle SetUnlockCharacters true");
         host.Do("click Add100CoinsButton Add100Coins");
         Assert.Equal(coins + 10000u, Player.CoinCount);
         Assert.Contains("\"CoinCount\": " + (coins + 10000u), File.ReadAllText(savePath));
+        // While on, every character counts as owned; the save keeps only what was bought.
+        Assert.Equal(all<Skin>(), Player.UnlockedSkins);
+        Assert.DoesNotContain("Ghost", File.ReadAllText(savePath));
         host.Do("click InvulnerableToggle SetInvulnerable true");
         host.Do("click DebugOverlay GoToSpecialWorld 0");
-        host.Do("wait 5");
+        Assert.DoesNotContain("[invulnerable] off", host.Do("wait 5"));
         Assert.True(World.InSpecial, GameHost.State());
         Assert.NotNull(Player.CurrentJumpMotion.GetComponent<BInvulnerable>());
 
         host.Do("click DebugButton LaunchWidget");
         host.Do("wait 0.5");
+        // Turned off, the flag lets the usual 2 s end apply.
+        host.Do("click InvulnerableToggle SetInvulnerable false");
+        Assert.DoesNotContain("[invulnerable] off", host.Do("wait 1.9"));
+        Assert.Contains("[invulnerable] off", host.Do("wait 0.2"));
         GameEnvironment pick = EnvironmentManager.CurrentEnvironment == GameEnvironment.Lava ? GameEnvironment.Ice : GameEnvironment.Lava;
         host.Do("click EnvironmentDropdown SetEnvironmentTo " + (int)pick);
         string restart = host.Do("wait 10");
@@ -269,8 +277,9 @@ public class MenuJobTests : IDisposable
 
         host.Do("click DebugButton LaunchWidget");
         host.Do("wait 0.5");
-        foreach (string c in new[] { "SkipAdsToggle SetShouldSkipAds true", "AlwaysEarnOppToggle SetShouldAlwaysEarnOpp true", "ZeroOutGiftWaitButton ZeroOutWaitTimeForGift", "CloseButton CloseWidget" })
+        foreach (string c in new[] { "UnlockCharactersToggle SetUnlockCharacters false", "SkipAdsToggle SetShouldSkipAds true", "AlwaysEarnOppToggle SetShouldAlwaysEarnOpp true", "ZeroOutGiftWaitButton ZeroOutWaitTimeForGift", "CloseButton CloseWidget" })
             host.Do("click " + c);
+        Assert.Equal(new[] { default(Skin) }, Player.UnlockedSkins);
         host.Do("wait 65");
         // At the results the free gift is ready now, and the earn offer is there and pays without an ad.
         Assert.True(live("FreeGiftButton").GetComponent<Button>().interactable);
