@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using static Make;
@@ -15,7 +16,7 @@ public static class Prefabs
     private const int block = 100;
 
     /// <summary>The value a button sends when clicked, by the button's name (as its scene wires it).</summary>
-    public static readonly System.Collections.Generic.Dictionary<string, string> Wired = new System.Collections.Generic.Dictionary<string, string>();
+    public static readonly Dictionary<string, string> Wired = new Dictionary<string, string>();
 
     /// <summary>The registered prefab at that path (built now if it was not yet).</summary>
     public static GameObject Load(string _path) => Resources.Load<GameObject>(_path);
