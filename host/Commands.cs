@@ -431,7 +431,8 @@ public class GameHost
         Vector3 high = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f)) - Block.BlockSpaceToWorldSpace(0, 0);
         int size = GameplayCameraSettings.BlockSize;
         int left = (int)Math.Ceiling(low.x / size), right = (int)Math.Floor(high.x / size);
-        for (int y = (int)Math.Floor(high.y / size); y >= Math.Max(0, (int)Math.Ceiling(low.y / size)); y--)
+        // A row half in view is shown.
+        for (int y = (int)Math.Round(high.y / size); y >= Math.Max(0, (int)Math.Round(low.y / size)); y--)
         {
             string row = "";
             for (int x = left; x <= right; x++)
