@@ -63,7 +63,7 @@ public static class Prefabs
         }
         foreach (BoostBadge badge in Enum.GetValues(typeof(BoostBadge)))
         {
-            go("Prefabs/UI/Boosts/" + badge, () => item(badge.ToString(), "A boost for a few runs.", 300, true));
+            go("Prefabs/UI/Boosts/" + badge, () => item(badge.ToString(), "A boost for a few runs.", 300, true, badge == BoostBadge.CoinBoost ? 150u : 0u));
         }
 
         go("Prefabs/UI/CountdownCanvas", countdown);
@@ -199,6 +199,11 @@ public static class Prefabs
         p.XDeltaScalar = 0.05f;
         p.HasVerticalParallax = true;
         p.YDeltaScalar = 0.05f;
+        // The environment's ambient particles come and go with its backdrop.
+        GameObject ambience = Obj("AmbientParticlesRig", b);
+        ambience.AddComponent<BParticlesTiler>();
+        BParallaxWithCamMovement ap = ambience.AddComponent<BParallaxWithCamMovement>();
+        ap.XDeltaScalar = 0.4f;
         GameObject lights = Obj("Lights", b);
         lights.AddComponent<BLightsBlinker>().LightsToBlink = new[] { SpriteObj("LightA", lights), SpriteObj("LightB", lights, null, false) };
         GameObject decor = Obj("Decor", b);
@@ -235,7 +240,7 @@ public static class Prefabs
 
     /// <summary>A collection item with its info: skins and badges fade in by their image, trails by a
     /// CanvasGroup; the UI canvas is added when it is listed.</summary>
-    private static GameObject item(string _name, string _description, uint _cost, bool _image)
+    private static GameObject item(string _name, string _description, uint _cost, bool _image, uint _discounted = 0)
     {
         GameObject i = Ui(_name.Replace(" ", ""), null, 200f, 200f);
         if (_image) i.AddComponent<Image>();
@@ -244,6 +249,7 @@ public static class Prefabs
         info.Name = _name;
         info.Description = _description;
         info.CoinCost = _cost;
+        info.DiscountedCoinCost = _discounted;
         return i;
     }
 

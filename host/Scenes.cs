@@ -94,10 +94,6 @@ public static class Scenes
         sp.XDeltaScalar = 0.2f;
         sp.HasVerticalParallax = true;
         sp.YDeltaScalar = 0.2f;
-        GameObject ambience = Obj("AmbientParticlesRig", main.gameObject);
-        ambience.AddComponent<BParticlesTiler>();
-        BParallaxWithCamMovement ap = ambience.AddComponent<BParallaxWithCamMovement>();
-        ap.XDeltaScalar = 0.4f;
 
         GameObject crane = SpriteObj("Crane", main.gameObject, null, false);
         crane.transform.localPosition = new Vector3(0f, 1300f, 10f);

@@ -99,8 +99,7 @@ public class Watch
     {
         BBackgroundPicker picker = _cam == null ? null : _cam.GetComponent<BBackgroundPicker>();
         if (picker == null) { look("scenery", null, false); return; }
-        string backdrop = "none", lit = "";
-        string particles = "no ambient particles";
+        string backdrop = "none", lit = "", particles = "";
         int scaffolds = 0;
         GameObject backdropObj = null;
         // A new scene's camera shows its scenery anew.
@@ -110,12 +109,12 @@ public class Watch
             Transform child = _cam.transform.GetChild(i);
             if (child.GetComponent<BParallaxWithCamMovement>() == null) continue;
             if (child.GetComponent<BScaffoldingTiler>() != null) scaffolds = child.childCount;
-            else if (child.GetComponent<BParticlesTiler>() != null)
-            {
-                if (child.childCount > 0) particles = child.childCount + " " + child.GetChild(0).name.Replace("(Clone)", "");
-            }
             else
             {
+                // The backdrop holds its environment's particles; it shows once they are laid, a frame after it.
+                Transform tiler = child.GetComponentInChildren<BParticlesTiler>().transform;
+                if (tiler.childCount == 0) continue;
+                particles = tiler.childCount + " " + tiler.GetChild(0).name.Replace("(Clone)", "");
                 backdrop = child.name.Replace("(Clone)", "");
                 backdropObj = child.gameObject;
                 foreach (BLightsBlinker b in child.GetComponentsInChildren<BLightsBlinker>())

@@ -282,7 +282,12 @@ public class MenuJobTests : IDisposable
     [Fact]
     public void Job21_SponsorArtBannerBadgeGiftAndNotifications()
     {
-        GameHost host = TestGame.Start();
+        // Without the sponsor the sale badge costs its price, which a new player cannot pay.
+        GameHost host = TestGame.Start("Collection");
+        host.Do("wait 2.5");
+        Assert.Contains("[item] CoinBoost: A boost for a few runs. - buy for 300 (not enough coins)", host.Do("click BoostsTab SwitchToBoosts BoostsTab"));
+        Assert.Contains("not interactable", host.Do("click PurchaseButton PurchaseItem"));
+        host.Do("scene Title");
         host.Do("wait 1");
         host.Do("click DebugButton LaunchWidget");
         host.Do("wait 0.5");
@@ -299,6 +304,11 @@ public class MenuJobTests : IDisposable
         Assert.True(collection.SponsorContainer.activeSelf);
         Assert.Equal(512, collection.SponsorImage.sprite.texture.width);
         Assert.Equal(256, collection.BoostsContent.transform.GetChild((int)BoostBadge.CoinBoost).GetComponent<Image>().sprite.texture.width);
+        // With it, the sale badge is free.
+        Assert.Contains("[item] CoinBoost: A boost for a few runs. - buy for FREE!", host.Do("click BoostsTab SwitchToBoosts BoostsTab"));
+        host.Do("click PurchaseButton PurchaseItem");
+        Assert.Equal(BoostBadge.CoinBoost, Player.CurrentBoostBadge.Type);
+        Assert.Equal(0u, Player.CoinCount);
 
         // The badge gift is given as the run's countdown ends.
         BSponsorshipManager.RoundsTilCanSeeGameplaySponsorship = 1;

@@ -217,7 +217,7 @@ public class WorldJobTests
         Assert.NotNull(bg);
         Assert.Same(camT, bg.transform.parent);
         Assert.Equal(env + "Normal1", PrefabCache.CurrentCache.Normal1.name);
-        Transform particles = GameHost.FindLive("AmbientParticlesRig").transform;
+        Transform particles = bg.transform.Find("AmbientParticlesRig");
         Assert.Equal(9, particles.childCount);
         Assert.All(Enumerable.Range(0, 9), i => Assert.StartsWith(env + "AmbientParticles", particles.GetChild(i).name));
         Transform scaffolding = GameHost.FindLive("ScaffoldingRig").transform;
@@ -245,6 +245,17 @@ public class WorldJobTests
         Assert.InRange((scaffolding.localPosition.x - scaff0.x) / moved.x, -0.22f, -0.18f);
         Assert.InRange((particles.localPosition.x - part0.x) / moved.x, -0.44f, -0.36f);
         Assert.Equal(part0.y, particles.localPosition.y, 2);
+
+        // A portal's new world brings its backdrop with its own particles; the old ones leave with the old backdrop.
+        groundRightWith(new PortalBlock(me.x + 1, me.y));
+        host.Do("right");
+        host.Do("wait 1");
+        waitUntil(host, () => BGameStateManager.CurrentGameState == GameState.Gameplay, 25f, 0.5f);
+        string env2 = EnvironmentManager.CurrentEnvironment.ToString();
+        Assert.NotEqual(env, env2);
+        Assert.Null(GameHost.FindLive(env + "AmbientParticles"));
+        Transform particles2 = GameHost.FindLive(env2 + "Background").transform.Find("AmbientParticlesRig");
+        Assert.Equal(Enumerable.Repeat(env2 + "AmbientParticles(Clone)", 9), Enumerable.Range(0, particles2.childCount).Select(i => particles2.GetChild(i).name));
     }
 
     [Fact]

@@ -2,14 +2,13 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// Random numbers from one deterministic generator. It starts from a fixed seed, so runs repeat
-    /// unless the game sets <see cref="seed"/>.
+    /// Random numbers from one deterministic generator. As in the engine, it starts from a different
+    /// seed each launch; setting <see cref="seed"/> makes the numbers repeat.
     /// </summary>
     public static class Random
     {
-        private const int defaultSeed = 12345;
-        private static int currentSeed = defaultSeed;
-        private static System.Random generator = new System.Random(defaultSeed);
+        private static int currentSeed = System.Environment.TickCount;
+        private static System.Random generator = new System.Random(currentSeed);
 
         /// <summary>Setting it restarts the sequence from that seed.</summary>
         public static int seed
