@@ -58,7 +58,8 @@ public class RunEndTests
             + _h.Do("click PrizeButton OnEventButtonPressed") + _h.Do("wait 0.5");
     }
 
-    /// <summary>Taps left and right until the player has climbed a row or two.</summary>
+    /// <summary>Taps left and right until the player has climbed a row or two, then lets an elevator
+    /// reached on the way end its ride.</summary>
     private static void climb(GameHost _h)
     {
         for (int i = 0; i < 12 && ScoreManager.CurrentScore < 2; i++)
@@ -66,6 +67,7 @@ public class RunEndTests
             _h.Do(i % 4 < 2 ? "left" : "right");
             _h.Do("wait 0.6");
         }
+        for (int i = 0; i < 20 && Player.InElevator; i++) _h.Do("wait 0.5");
     }
 
     [Fact]
