@@ -151,8 +151,12 @@ public class GameHost
                 break;
             case "scene":
                 if (arg1 == null) { say("usage: scene <name>"); return; }
+                // It stands for a title or menu button, so what covers the screen stops it (not the engine's first load).
+                if (lastSceneLoads >= 0 && covered(null) is string hidden) { say("scene " + arg1 + " (ignored: " + hidden + ")"); frames(1); break; }
+                bool first = lastSceneLoads < 0;
                 loadScene(arg1);
-                frames(1);
+                // The first screen has drawn its second frame (where the title's agreement opens) before a tap can come.
+                frames(first ? 2 : 1);
                 break;
             case "state":
                 say(State());
@@ -380,10 +384,12 @@ public class GameHost
     private static IEnumerable<GameObject> liveObjects() =>
         UnityEngine.Object.FindObjectsOfType<Component>().Select(c => c.gameObject).Distinct();
 
-    /// <summary>What a button, toggle, dropdown, scroll view or drag handler wired to that method does when
-    /// used: the method is looked for on the object's components, then on its parents' (a button wired to
-    /// its screen's script). A button wired with a value sends that value. Anything else, a control that is
-    /// not interactable, and one the topmost screen does not show do nothing.</summary>
+    /// <summary>What a button, toggle, dropdown, scroll view or drag handler does when used: only the one
+    /// method its scene wired it to (a scroll view also takes the drag handlers on its own object). The
+    /// method is looked for on the object's components, then on its parents' (a button wired to its
+    /// screen's script). A button sends only the value it was wired with, or itself to a method that takes
+    /// a component; a toggle or dropdown is set to the typed value before its setter runs. Anything else,
+    /// a control that is not interactable, and one the topmost screen does not show do nothing.</summary>
     private void click(string _object, string _method, string _arg)
     {
         GameObject go = FindLive(_object);
@@ -396,8 +402,15 @@ public class GameHost
         Selectable control = go.GetComponent<Selectable>();
         if (control != null && !control.interactable) { say(go.name + " is not interactable: nothing happens"); return; }
         if (covered(go) is string cover) { say(go.name + " is out of reach (" + cover + "): nothing happens"); return; }
-        if (Prefabs.Wired.TryGetValue(go.name, out string wired)) _arg = wired;
-        for (Transform t = go.transform; t != null; t = t.parent)
+        (string method, string value) wired = default;
+        for (Transform t = go.transform; t != null && wired.method == null; t = t.parent) Prefabs.Wired.TryGetValue(t.name.Replace("(Clone)", "") + "/" + go.name, out wired);
+        bool scroll = go.GetComponent<ScrollRect>() != null;
+        bool handler = scroll && go.GetComponents<Component>().SelectMany(c => c.GetType().GetInterfaces()).Any(i => i.Namespace == typeof(IDragHandler).Namespace && i.GetMethod(_method) != null);
+        if (_method != wired.method && !handler) { say(go.name + " is wired to " + (wired.method ?? "nothing") + ", not " + _method + ": nothing happens"); return; }
+        if (go.GetComponent<Button>() != null) _arg = wired.value;
+        if (_arg != null && go.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = bool.Parse(_arg);
+        if (_arg != null && go.GetComponent<Dropdown>() is Dropdown dropdown) dropdown.value = int.Parse(_arg, CultureInfo.InvariantCulture);
+        for (Transform t = go.transform; t != null; t = scroll ? null : t.parent)
         {
             foreach (Component c in t.gameObject.GetComponents<Component>())
             {
@@ -408,7 +421,8 @@ public class GameHost
     }
 
     /// <summary>Why a tap on that object cannot reach it, or null when it can: a fade or the curtains cover
-    /// the screen, or an open overlay (the newest one still holding its panel) lies over everything else.</summary>
+    /// the screen, or an open overlay (the newest one still holding its panel) lies over everything else
+    /// (over everything, for no object: a scene's own button).</summary>
     private static string covered(GameObject _target)
     {
         CanvasGroup fade = BSceneManager.Instance == null ? null : BSceneManager.Instance.GetComponent<CanvasGroup>();
@@ -416,9 +430,9 @@ public class GameHost
         BLoadingScreen curtains = UnityEngine.Object.FindObjectOfType<BLoadingScreen>();
         if (curtains != null && (float)curtainsField.GetValue(curtains) > 0f) return "the curtains cover the screen";
         GameObject top = liveObjects().LastOrDefault(g => g.transform.parent == null && g.name.Contains("Overlay") && g.transform.childCount > 0);
-        Transform root = _target.transform;
-        while (root.parent != null) root = root.parent;
-        return top == null || root.gameObject == top ? null : top.name.Replace("(Clone)", "") + " covers it";
+        Transform root = _target == null ? null : _target.transform;
+        while (root != null && root.parent != null) root = root.parent;
+        return top == null || root != null && root.gameObject == top ? null : top.name.Replace("(Clone)", "") + " covers it";
     }
 
     private static readonly string[] kinds = { "crates", "crystals", "breakable", "coins", "keys", "doors", "portals", "elevators", "spikes", "turrets", "solid" };
@@ -449,14 +463,17 @@ public class GameHost
     {
         string what = _clicked.name + " -> " + _c.name + "." + _c.GetType().Name + "." + _method;
         MethodInfo[] methods = _c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance);
-        // A handler whose one argument the player does not give (a drag's PointerEventData) gets a blank one.
+        // A handler whose one argument the player does not give (a drag's PointerEventData) gets a blank one,
+        // or the clicked control's own component; a method that takes none reads the control's value.
         MethodInfo m = methods.FirstOrDefault(x => x.Name == _method && x.GetParameters().Length == (_arg == null ? 0 : 1))
             ?? methods.FirstOrDefault(x => x.Name == _method && _arg == null && x.GetParameters().Length == 1
-                && x.GetParameters()[0].ParameterType.GetConstructor(Type.EmptyTypes) != null);
+                && x.GetParameters()[0].ParameterType.GetConstructor(Type.EmptyTypes) != null)
+            ?? methods.FirstOrDefault(x => x.Name == _method && x.GetParameters().Length == 0);
         if (m != null)
         {
             Type p = m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
-            object[] args = p == null ? new object[0] : new[] { _arg == null ? Activator.CreateInstance(p) : convert(_arg, p, _clicked) };
+            object[] args = p == null ? new object[0] : new[] { _arg != null ? convert(_arg, p)
+                : typeof(Component).IsAssignableFrom(p) ? _clicked.GetComponents<Component>().FirstOrDefault(p.IsInstanceOfType) : Activator.CreateInstance(p) };
             say("click " + what + (_arg == null ? "" : "(" + _arg + ")"));
             object result = m.Invoke(_c, args);
             if (m.ReturnType != typeof(void)) say("-> " + result);
@@ -465,18 +482,13 @@ public class GameHost
         // A slider or scroll view sets a value: `click CollectionScrollView horizontalNormalizedPosition 0.5`.
         PropertyInfo prop = _arg == null ? null : _c.GetType().GetProperty(_method, BindingFlags.Public | BindingFlags.Instance);
         if (prop == null || !prop.CanWrite) return false;
-        prop.SetValue(_c, convert(_arg, prop.PropertyType, _clicked));
+        prop.SetValue(_c, convert(_arg, prop.PropertyType));
         say("set " + what + " = " + _arg);
         return true;
     }
 
-    private static object convert(string _arg, Type _type, GameObject _go)
+    private static object convert(string _arg, Type _type)
     {
-        if (_type == typeof(Button))
-        {
-            GameObject named = FindLive(_arg);
-            return (named != null ? named.GetComponent<Button>() : null) ?? _go.GetComponent<Button>();
-        }
         if (_type.IsEnum) return Enum.Parse(_type, _arg, true);
         return Convert.ChangeType(_arg, _type, CultureInfo.InvariantCulture);
     }

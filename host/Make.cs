@@ -44,10 +44,21 @@ public static class Make
     public static Image Picture(string _name, GameObject _parent, bool _active = true) =>
         Ui(_name, _parent, 200f, 200f, _active).AddComponent<Image>();
 
-    /// <summary>A button (its wiring is the `click` command).</summary>
-    public static Button Btn(string _name, GameObject _parent) => Ui(_name, _parent).AddComponent<Button>();
+    /// <summary>A button wired to that method, sending that value when given (the `click` command reads it).</summary>
+    public static Button Btn(string _name, GameObject _parent, string _method, string _value = null) =>
+        Wire(Ui(_name, _parent), _method, _value).AddComponent<Button>();
 
-    public static Toggle Switch(string _name, GameObject _parent) => Ui(_name, _parent).AddComponent<Toggle>();
+    /// <summary>A toggle wired to its setter.</summary>
+    public static Toggle Switch(string _name, GameObject _parent, string _method) => Wire(Ui(_name, _parent), _method).AddComponent<Toggle>();
+
+    /// <summary>Records the one method a control is wired to, under its screen's root and its own name.</summary>
+    public static GameObject Wire(GameObject _control, string _method, string _value = null)
+    {
+        Transform root = _control.transform;
+        while (root.parent != null) root = root.parent;
+        Prefabs.Wired[root.name + "/" + _control.name] = (_method, _value);
+        return _control;
+    }
 
     public static Sprite BlankSprite(int _w, int _h) =>
         Sprite.Create(new Texture2D(_w, _h), new Rect(0, 0, _w, _h), new Vector2(0.5f, 0.5f));

@@ -15,8 +15,9 @@ public static class Prefabs
 
     private const int block = 100;
 
-    /// <summary>The value a button sends when clicked, by the button's name (as its scene wires it).</summary>
-    public static readonly Dictionary<string, string> Wired = new Dictionary<string, string>();
+    /// <summary>The method each control is wired to and the value a button sends, by its screen's root name
+    /// and its own (as its scene wires it).</summary>
+    public static readonly Dictionary<string, (string method, string value)> Wired = new Dictionary<string, (string, string)>();
 
     /// <summary>The registered prefab at that path (built now if it was not yet).</summary>
     public static GameObject Load(string _path) => Resources.Load<GameObject>(_path);
@@ -84,13 +85,14 @@ public static class Prefabs
         go("Prefabs/UI/ResultsOverlayCanvasANDROID", () => results("ResultsOverlayCanvasANDROID"));
         go("Prefabs/UI/WinAPrizeOverlayCanvas", winAPrize);
         go("Prefabs/UI/BuyPrizeConfirmOverlay", () => overlay<BBuyPrizeConfirmCallback>("BuyPrizeConfirmOverlay",
-            (_, panel) => Switch("DontAskAgainToggle", panel), "YesButton", "NoButton"));
-        go("Prefabs/UI/GiftOverlay", () => overlay<BGiftEvent>("GiftOverlay", (g, panel) => g.GiftText = Label("GiftText", panel), "OkButton"));
-        go("Prefabs/UI/QuitConfirmOverlay", () => overlay<BQuitConfirmCallback>("QuitConfirmOverlay", null, "YesButton", "NoButton"));
-        go("Prefabs/UI/ResetConfirmOverlay", () => overlay<BResetConfirmCallback>("ResetConfirmOverlay", null, "YesButton", "NoButton"));
-        go("Prefabs/UI/AgreementOverlay", () => overlay<BFirstTimePPToUCallback>("AgreementOverlay", null, "AcceptButton", "PrivacyPolicyButton", "TermsOfUseButton"));
+            (_, panel) => Switch("DontAskAgainToggle", panel, "SetHideOverlay"), ("YesButton", "BuyPrize"), ("NoButton", "DismissDialog")));
+        go("Prefabs/UI/GiftOverlay", () => overlay<BGiftEvent>("GiftOverlay", (g, panel) => g.GiftText = Label("GiftText", panel), ("OkButton", "Dismiss")));
+        go("Prefabs/UI/QuitConfirmOverlay", () => overlay<BQuitConfirmCallback>("QuitConfirmOverlay", null, ("YesButton", "QuitForReal"), ("NoButton", "DismissDialog")));
+        go("Prefabs/UI/ResetConfirmOverlay", () => overlay<BResetConfirmCallback>("ResetConfirmOverlay", null, ("YesButton", "ResetDataForReal"), ("NoButton", "DismissDialog")));
+        go("Prefabs/UI/AgreementOverlay", () => overlay<BFirstTimePPToUCallback>("AgreementOverlay", null, ("AcceptButton", "Accept"),
+            ("PrivacyPolicyButton", "OpenPrivacyPolicy"), ("TermsOfUseButton", "OpenTermsOfUse")));
         go("Prefabs/UI/DebugOverlay", debug);
-        go("Prefabs/UI/SponsorBadgeOverlay", () => overlay<BSponsorBadgeOverlayCallback>("SponsorBadgeOverlay", null, "AcceptGiftButton"));
+        go("Prefabs/UI/SponsorBadgeOverlay", () => overlay<BSponsorBadgeOverlayCallback>("SponsorBadgeOverlay", null, ("AcceptGiftButton", "AcceptGift")));
     }
 
     private static GameObject persistent()
@@ -258,13 +260,13 @@ public static class Prefabs
     }
 
     /// <summary>An overlay: the root holds the screen script, child 0 the panel that tweens in and out with
-    /// its buttons; _fill, when given, sets the script's fields and adds the rest to the panel.</summary>
-    private static GameObject overlay<T>(string _name, Action<T, GameObject> _fill, params string[] _buttons) where T : MonoBehaviour
+    /// its buttons, each wired to its method; _fill, when given, sets the script's fields and adds the rest to the panel.</summary>
+    private static GameObject overlay<T>(string _name, Action<T, GameObject> _fill, params (string name, string method)[] _buttons) where T : MonoBehaviour
     {
         GameObject o = CanvasObj(_name);
         T script = o.AddComponent<T>();
         GameObject panel = Ui("Panel", o, 900f, 900f);
-        foreach (string b in _buttons) Btn(b, panel);
+        foreach ((string name, string method) b in _buttons) Btn(b.name, panel, b.method);
         _fill?.Invoke(script, panel);
         return o;
     }
@@ -285,27 +287,27 @@ public static class Prefabs
         r.revivePfx = Load("Prefabs/Effects/RevivePfx");
         r.reviveSfx = Sound("sfx_revive", 1f);
         r.AnnouncerReviveVOClips = Sounds("AnnouncerRevive", 3);
-    }, "WatchAdButton", "NoThanksButton");
+    }, ("WatchAdButton", "LaunchAd"), ("NoThanksButton", "DismissDialog"));
 
     private static GameObject pause() => overlay<BPauseCallback>("PauseOverlay", (p, panel) =>
     {
-        p.MusicImage = Btn("MuteMusicButton", panel).gameObject.AddComponent<Image>();
-        p.SfxImage = Btn("MuteSfxButton", panel).gameObject.AddComponent<Image>();
-    }, "ResumeButton", "RestartButton", "QuitButton");
+        p.MusicImage = Btn("MuteMusicButton", panel, "ToggleMuteMusic").gameObject.AddComponent<Image>();
+        p.SfxImage = Btn("MuteSfxButton", panel, "ToggleMuteSfx").gameObject.AddComponent<Image>();
+    }, ("ResumeButton", "ResumeGame"), ("RestartButton", "RestartGame"), ("QuitButton", "QuitGame"));
 
     private static GameObject results(string _name) => overlay<BResultsCallback>(_name, (r, panel) =>
     {
         r.EarnBanner = Ui("EarnBanner", panel, 900f, 200f);
-        Btn("EarnButton", r.EarnBanner);
+        Btn("EarnButton", r.EarnBanner, "PlayEarnAd");
         r.EarnCoinImages = new[] { Picture("EarnCoinImage", r.EarnBanner).gameObject };
         r.EarnGiftImages = new[] { Picture("EarnGiftImage", r.EarnBanner).gameObject };
         r.FreeBanner = Ui("FreeBanner", panel, 900f, 200f);
         Label("FreeGiftTimerText", r.FreeBanner);
-        Btn("FreeGiftButton", r.FreeBanner);
+        Btn("FreeGiftButton", r.FreeBanner, "PlayFreeGift");
         r.FreeGiftIcon = Ui("FreeGiftIcon", r.FreeBanner, 200f, 200f, false);
         r.WinAPrizeBanner = Ui("WinAPrizeBanner", panel, 900f, 200f);
         // The script shows one of the two banners once it knows the coins.
-        r.ReadyBanner = Btn("WinAPrizeReadyButton", r.WinAPrizeBanner).gameObject;
+        r.ReadyBanner = Btn("WinAPrizeReadyButton", r.WinAPrizeBanner, "PlayWinAPrize").gameObject;
         r.ReadyBanner.SetActive(false);
         r.NotReadyBanner = Ui("WinAPrizeNotReady", r.WinAPrizeBanner, 900f, 200f, false);
         Label("CointCountText", r.NotReadyBanner);
@@ -320,7 +322,8 @@ public static class Prefabs
         s.AnnouncerHighScoreVO = Sound("AnnouncerHighScore", 1.5f);
         s.CrowdCheerSound = Sound("CrowdCheer", 3f);
         s.NewRecordPfx = Obj("NewRecordPfx", panel).AddComponent<ParticleSystem>();
-    }, "RestartButton", "HomeButton", "CollectionButton", "AchievementsButton", "LeaderboardsButton");
+    }, ("RestartButton", "RestartGame"), ("HomeButton", "GoHome"), ("CollectionButton", "GoToCollection"),
+        ("AchievementsButton", "OpenAchievements"), ("LeaderboardsButton", "OpenLeaderboards"));
 
     private static GameObject winAPrize()
     {
@@ -328,8 +331,8 @@ public static class Prefabs
         BWinAPrizeEvent w = o.AddComponent<BWinAPrizeEvent>();
         GameObject panel = Ui("Panel", o, 1152f, 2048f);
         panel.AddComponent<Canvas>();
-        w.EventButton = Btn("PrizeButton", panel);
-        w.HomeButton = Btn("HomeButton", panel);
+        w.EventButton = Btn("PrizeButton", panel, "OnEventButtonPressed");
+        w.HomeButton = Btn("HomeButton", panel, "Close");
         w.CoinCount = Label("CoinCountText", panel);
         w.CostText = Label("CostText", panel);
         w.MachineObjectToScaleAndShake = Ui("PrizeMachine", panel, 800f, 1200f);
@@ -351,17 +354,17 @@ public static class Prefabs
 
     private static GameObject debug() => overlay<BDebugCallback>("DebugOverlay", (d, panel) =>
     {
-        d.EnvironmentDropdown = Ui("EnvironmentDropdown", panel).AddComponent<Dropdown>();
+        d.EnvironmentDropdown = Wire(Ui("EnvironmentDropdown", panel), "SetEnvironmentTo").AddComponent<Dropdown>();
         foreach (string n in Enum.GetNames(typeof(GameEnvironment))) d.EnvironmentDropdown.options.Add(new Dropdown.OptionData(n));
-        d.InvulnerableToggle = Switch("InvulnerableToggle", panel);
-        d.AlwaysPlayAdToggle = Switch("SkipAdsToggle", panel);
-        d.AlwaysEarnOppToggle = Switch("AlwaysEarnOppToggle", panel);
-        d.UnlockCharactersToggle = Switch("UnlockCharactersToggle", panel);
-        d.UnlockBadgesToggle = Switch("UnlockBadgesToggle", panel);
-        d.UnlockTrailsToggle = Switch("UnlockTrailsToggle", panel);
-        d.ShowSponsorToggle = Switch("ShowSponsorToggle", panel);
-        d.AllHazardsToggle = Switch("AllHazardsToggle", panel);
-        Ui("CharSelectDropdown", panel).AddComponent<Dropdown>().gameObject.AddComponent<BDebugCharSelectDropdown>();
-        for (int room = 1; room <= 3; room++) Wired[Btn("SpecialRoom" + room + "Button", panel).name] = room.ToString();
-    }, "Add100CoinsButton", "ZeroOutGiftWaitButton", "CloseButton");
+        d.InvulnerableToggle = Switch("InvulnerableToggle", panel, "SetInvulnerable");
+        d.AlwaysPlayAdToggle = Switch("SkipAdsToggle", panel, "SetShouldSkipAds");
+        d.AlwaysEarnOppToggle = Switch("AlwaysEarnOppToggle", panel, "SetShouldAlwaysEarnOpp");
+        d.UnlockCharactersToggle = Switch("UnlockCharactersToggle", panel, "SetUnlockCharacters");
+        d.UnlockBadgesToggle = Switch("UnlockBadgesToggle", panel, "SetUnlockBadges");
+        d.UnlockTrailsToggle = Switch("UnlockTrailsToggle", panel, "SetUnlockTrails");
+        d.ShowSponsorToggle = Switch("ShowSponsorToggle", panel, "SetShouldShowSponsor");
+        d.AllHazardsToggle = Switch("AllHazardsToggle", panel, "SetAllHazards");
+        Wire(Ui("CharSelectDropdown", panel), "UpdateSkin").AddComponent<Dropdown>().gameObject.AddComponent<BDebugCharSelectDropdown>();
+        for (int room = 1; room <= 3; room++) Btn("SpecialRoom" + room + "Button", panel, "GoToSpecialWorld", room.ToString());
+    }, ("Add100CoinsButton", "Add100Coins"), ("ZeroOutGiftWaitButton", "ZeroOutWaitTimeForGift"), ("CloseButton", "CloseWidget"));
 }

@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// The start: loads the scene named on the command line (the title when none is) and reads the
-/// player's commands from standard input, one a line. The game only advances while a command runs.
+/// The start: loads the title, as a build opens its first scene, and reads the player's commands
+/// from standard input, one a line. The game only advances while a command runs.
 /// </summary>
 public static class Program
 {
@@ -10,7 +10,7 @@ public static class Program
     {
         // The player sees what the sign-in, achievement and ad services report (the game hides it by default).
         BDebugCallback.HideSDKLogs = false;
-        GameHost host = GameHost.Boot(_args.Length > 0 ? _args[0] : "Title");
+        GameHost host = GameHost.Boot();
         Console.Write(host.BootText);
         string line;
         while (!host.Done && (line = Console.ReadLine()) != null)

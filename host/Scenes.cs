@@ -123,7 +123,7 @@ public static class Scenes
         im.SpeedLinesObject = speedLines;
 
         GameObject hud = CanvasObj("HUDCanvas", "HUDCanvas");
-        GameObject pause = Btn("PauseButton", hud).gameObject;
+        GameObject pause = Btn("PauseButton", hud, "OpenPauseMenu").gameObject;
         pause.tag = "PauseButton";
         pause.AddComponent<BUICallback>();
         pause.AddComponent<BPauseHelper>();
@@ -131,13 +131,13 @@ public static class Scenes
         GameObject coinHud = Ui("CoinHUD", hud);
         coinHud.tag = "CoinHUD";
         coinHud.transform.position = new Vector3(150f, 1950f, 0f);
-        GameObject debug = Btn("DebugButton", hud).gameObject;
+        GameObject debug = Btn("DebugButton", hud, "LaunchWidget").gameObject;
         debug.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
 
         GameObject input = CanvasObj("GameplayInputCanvas", "InputCanvas");
         input.AddComponent<BGameplayInputCallbackManager>();
-        Btn("LeftButton", input);
-        Btn("RightButton", input);
+        Btn("LeftButton", input, "OnLeftButtonClicked");
+        Btn("RightButton", input, "OnRightButtonClicked");
         // The blink removes its own object outside the tutorial, so it sits apart from the buttons.
         GameObject highlights = Ui("TutorialButtonBlink", input);
         BTutorialButtonBlink blink = highlights.AddComponent<BTutorialButtonBlink>();
@@ -180,11 +180,11 @@ public static class Scenes
         canvas.AddComponent<BTitleCallback>().AgreementWidgetLauncher = agreement;
         canvas.AddComponent<BRandomizeCameraBackgroundColor>();
         // A tap on the backdrop, behind the title's other buttons.
-        Btn("BackgroundButton", canvas);
-        Btn("QuitButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
-        Btn("ResetButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
-        Btn("DebugButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
-        Btn("SponsorBadgeButton", canvas).gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/SponsorBadgeOverlay");
+        Btn("BackgroundButton", canvas, "RandomizeColorOnClick");
+        Btn("QuitButton", canvas, "LaunchWidget").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/QuitConfirmOverlay");
+        Btn("ResetButton", canvas, "LaunchWidget").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/ResetConfirmOverlay");
+        Btn("DebugButton", canvas, "LaunchWidget").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/DebugOverlay");
+        Btn("SponsorBadgeButton", canvas, "LaunchWidget").gameObject.AddComponent<BWidgetLauncher>().WidgetPrefab = Prefabs.Load("Prefabs/UI/SponsorBadgeOverlay");
         GameObject lights = Ui("TitleLights", canvas);
         BLightsBlinker blinker = lights.AddComponent<BLightsBlinker>();
         blinker.LightsToBlink = new[] { Ui("Light1", lights), Ui("Light2", lights, 200f, 100f, false) };
@@ -197,7 +197,7 @@ public static class Scenes
         BLoadingScreen curtains = loading();
         GameObject canvas = CanvasObj("CollectionCanvas");
         BCollectionsCallback cc = canvas.AddComponent<BCollectionsCallback>();
-        ScrollRect scroll = Ui("CollectionScrollView", canvas, 1152f, 600f).AddComponent<ScrollRect>();
+        ScrollRect scroll = Wire(Ui("CollectionScrollView", canvas, 1152f, 600f), "horizontalNormalizedPosition").AddComponent<ScrollRect>();
         scroll.gameObject.AddComponent<BDragEventHandler>();
         cc.CollectionScrollRect = scroll;
         cc.CharactersContent = Ui("CharactersContent", scroll.gameObject, 1152f, 600f);
@@ -208,12 +208,12 @@ public static class Scenes
         cc.BoostInfo.ChargeText = Label("ChargeText", info);
         cc.BoostInfo.UsesText = Label("UsesText", info);
         // The price label sits on the button itself: it is written while the button is hidden.
-        cc.PurchaseButton = Ui("PurchaseButton", canvas);
+        cc.PurchaseButton = Wire(Ui("PurchaseButton", canvas), "PurchaseItem");
         cc.PurchaseButton.AddComponent<Button>();
         cc.PurchaseButton.AddComponent<Text>();
         cc.PurchaseButton.AddComponent<Animator>();
         cc.PurchaseButtonCoinImage = Ui("PurchaseButtonCoinImage", cc.PurchaseButton, 200f, 200f);
-        cc.EquipButton = Btn("EquipButton", canvas).gameObject;
+        cc.EquipButton = Btn("EquipButton", canvas, "EquipItem").gameObject;
         cc.EquipButton.AddComponent<Animator>();
         cc.ScrollSound = Sound("CollectionScroll", 0.2f);
         cc.PurchaseSound = Sound("CollectionPurchase", 1f);
@@ -224,13 +224,13 @@ public static class Scenes
         cc.SponsorImage = Picture("SponsorImage", cc.SponsorContainer);
         cc.TabButtons = new[]
         {
-            Btn("CharactersTab", canvas).gameObject,
-            Btn("TrailsTab", canvas).gameObject,
-            Btn("BoostsTab", canvas).gameObject
+            Btn("CharactersTab", canvas, "SwitchToCharacters").gameObject,
+            Btn("TrailsTab", canvas, "SwitchToTrails").gameObject,
+            Btn("BoostsTab", canvas, "SwitchToBoosts").gameObject
         };
-        cc.PlayButton = Btn("PlayButton", canvas).gameObject;
+        cc.PlayButton = Btn("PlayButton", canvas, "RestartGame").gameObject;
         cc.PlayButton.AddComponent<Animator>();
-        cc.HomeButton = Btn("HomeButton", canvas).gameObject;
+        cc.HomeButton = Btn("HomeButton", canvas, "GoHome").gameObject;
         cc.HomeButton.AddComponent<Animator>();
         cc.RaysObject = Ui("Rays", canvas, 200f, 200f, false);
         cc.PurchasePfx = Obj("PurchasePfx", canvas).AddComponent<ParticleSystem>();

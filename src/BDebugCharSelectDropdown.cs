@@ -40,6 +40,7 @@ public class BDebugCharSelectDropdown : MonoBehaviour
 
     public void UpdateSkin()
     {
+        Player.EquipSkinIfUnlocked((Skin) charSelectDropdown.value);
     }
 
 }

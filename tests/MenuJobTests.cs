@@ -167,6 +167,7 @@ public class MenuJobTests : IDisposable
         GameCenterSaveLoadManager.Save();
         BGameCenterManager.SurvivedIce = false;
         Player.UnlockedSkins = new List<Skin> { Skin.Blocky, Skin.Hopper };
+        Player.HasSeenAgreement = true;
         SaveLoadManager.Save();
 
         GameHost host = GameHost.Boot("Title");
@@ -195,7 +196,8 @@ public class MenuJobTests : IDisposable
         Player.CoinCount = 0;
         GameHost host = GameHost.Boot("Title");
         Assert.Equal(123u, Player.CoinCount);
-        Assert.Contains("[opened] AgreementOverlay", host.Do("wait 0.5"));
+        Assert.Contains("[opened] AgreementOverlay", host.BootText);
+        host.Do("wait 0.5");
         Assert.Contains("[url] https://example.com/privacy", host.Do("click PrivacyPolicyButton OpenPrivacyPolicy"));
         Assert.Contains("[url] https://example.com/terms", host.Do("click TermsOfUseButton OpenTermsOfUse"));
         host.Do("click AcceptButton Accept");
@@ -247,6 +249,9 @@ public class MenuJobTests : IDisposable
         host.Do("click DebugButton LaunchWidget");
         host.Do("wait 0.5");
         uint coins = Player.CoinCount;
+        // The character pick equips only an owned skin; while the flag is on, every one counts as owned.
+        host.Do("click CharSelectDropdown UpdateSkin " + (int)Skin.Ghost);
+        Assert.Equal(default(Skin), Player.CurrentSkin);
         host.Do("click UnlockCharactersToggle SetUnlockCharacters true");
         host.Do("click Add100CoinsButton Add100Coins");
         Assert.Equal(coins + 10000u, Player.CoinCount);
@@ -254,6 +259,8 @@ public class MenuJobTests : IDisposable
         // While on, every character counts as owned; the save keeps only what was bought.
         Assert.Equal(all<Skin>(), Player.UnlockedSkins);
         Assert.DoesNotContain("Ghost", File.ReadAllText(savePath));
+        host.Do("click CharSelectDropdown UpdateSkin " + (int)Skin.Ghost);
+        Assert.Contains("\"CurrentSkin\": \"Ghost\"", File.ReadAllText(savePath));
         host.Do("click InvulnerableToggle SetInvulnerable true");
         host.Do("click SpecialRoom1Button GoToSpecialWorld");
         Assert.DoesNotContain("[invulnerable] off", host.Do("wait 5"));
@@ -271,6 +278,7 @@ public class MenuJobTests : IDisposable
         string restart = host.Do("wait 10");
         Assert.Contains("[scene] Gameplay", restart);
         Assert.Equal(pick, EnvironmentManager.CurrentEnvironment);
+        Assert.Equal(MotionType.Float, Player.CurrentJumpMotion.CharMotionType); // the Ghost floats
         Assert.False(World.InSpecial);
         // The fade-out before the restart is lifted: the new run is not played on a black screen.
         Assert.Equal(0f, BSceneManager.Instance.GetComponent<CanvasGroup>().alpha);
@@ -306,6 +314,7 @@ public class MenuJobTests : IDisposable
         host.Do("click SponsorBadgeButton LaunchWidget");
         host.Do("wait 0.5");
         host.Do("click AcceptGiftButton AcceptGift");
+        host.Do("wait 1");
 
         host.Do("scene Collection");
         host.Do("wait 1");
@@ -435,7 +444,7 @@ public class MenuJobTests : IDisposable
             Assert.Equal(0, GiftSpawner.FreeGiftWaitTier);
             Assert.False(GiftSpawner.TimeSinceLastFreeGift < DateTime.UtcNow.AddMinutes(-1), "a new player waits for the first free gift");
             // The first-run agreement comes up, and sign-in gets past the unreadable achievements file.
-            string title = host.Do("wait 1.5");
+            string title = host.BootText + host.Do("wait 1.5");
             Assert.Contains("[opened] AgreementOverlay", title);
             Assert.Contains("ach_everythingunlocked", title);
         }

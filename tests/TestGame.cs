@@ -25,18 +25,24 @@ public static class TestGame
     /// <summary>
     /// A new player at the title (which loads the save), then, when _scene is given, the scene a
     /// title button loads. With _tutorialDone the save says the tutorial was played and the
-    /// agreement accepted (before the title asks for it).
+    /// agreement accepted; without, the player accepts the agreement first.
     /// </summary>
     public static GameHost Start(string _scene = null, bool _tutorialDone = true)
     {
         NewSaveFolder();
         clearLastRun();
-        GameHost host = GameHost.Boot("Title");
         if (_tutorialDone)
         {
+            SaveLoadManager.Load();
             ChunkGenerator.GenerateTutorial = false;
             Player.HasSeenAgreement = true;
             SaveLoadManager.Save();
+        }
+        GameHost host = GameHost.Boot("Title");
+        if (!_tutorialDone)
+        {
+            host.Do("click AcceptButton Accept");
+            host.Do("wait 1");
         }
         if (_scene != null)
         {
