@@ -392,6 +392,8 @@ public class GameHost
     /// a control that is not interactable, and one the topmost screen does not show do nothing.</summary>
     private void click(string _object, string _method, string _arg)
     {
+        // The tap lands in the next frame, after the Start of what the last one opened.
+        Engine.DeliverStarts();
         GameObject go = FindLive(_object);
         if (go == null) { say("no active object named " + _object); return; }
         if (!go.GetComponents<Component>().Any(c => c is Selectable || c is ScrollRect || c is IDragHandler || c is IEndDragHandler))

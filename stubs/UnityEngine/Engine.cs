@@ -90,6 +90,9 @@ namespace UnityEngine
             keysDown.Clear();
         }
 
+        /// <summary>The Start calls a frame begins with, for a tap that the next frame's event system takes.</summary>
+        public static void DeliverStarts() => deliverStarts();
+
         /// <summary>Destroys every object (DontDestroyOnLoad ones too) and clears registrations, caches, time and input.</summary>
         public static void Reset()
         {
