@@ -77,7 +77,7 @@ namespace UnityEngine
             time += deltaTime;
             keysDown = keysPressed;
             keysPressed = new HashSet<KeyCode>();
-            deliverStarts();
+            DeliverStarts();
             physics();
             for (int i = 0, n = components.Count; i < n; i++)
                 if (components[i] is MonoBehaviour mb && mb.started && mb.enabledState && !mb.destroyed && mb.messages.Update != null)
@@ -89,9 +89,6 @@ namespace UnityEngine
             endOfFrame();
             keysDown.Clear();
         }
-
-        /// <summary>The Start calls a frame begins with, for a tap that the next frame's event system takes.</summary>
-        public static void DeliverStarts() => deliverStarts();
 
         /// <summary>Destroys every object (DontDestroyOnLoad ones too) and clears registrations, caches, time and input.</summary>
         public static void Reset()
@@ -269,7 +266,8 @@ namespace UnityEngine
             foreach (Component c in _list) Refresh(c);
         }
 
-        private static void deliverStarts()
+        /// <summary>The Start calls a frame begins with (the host also runs them before a tap, which the next frame's event system takes).</summary>
+        public static void DeliverStarts()
         {
             List<MonoBehaviour> waiting = new List<MonoBehaviour>();
             for (int guard = 0; pendingStarts.Count > 0 && guard < 100; guard++)
