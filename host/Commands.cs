@@ -174,8 +174,6 @@ public class GameHost
         }
     }
 
-    private static readonly FieldInfo pingField = typeof(BInternetConnection).GetField("ping", BindingFlags.NonPublic | BindingFlags.Static);
-
     /// <summary>What a title or menu button that loads a scene does, through the game's own methods. The
     /// engine opens the program's first title itself; nothing of the game loads the credits but the scene.</summary>
     private void loadScene(string _name)
@@ -211,7 +209,7 @@ public class GameHost
             report();
             // Frames run as fast as they can, but a network check answers in real time: while one is
             // out, frames keep the device's pace so the game's one-second budget is one real second.
-            if (pingField.GetValue(null) is Ping ping && !ping.isDone)
+            if (Engine.PingInFlight)
             {
                 int left = (int)(1000f / Application.targetFrameRate - frame.ElapsedMilliseconds);
                 if (left > 0) System.Threading.Thread.Sleep(left);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -13,12 +14,12 @@ public static class AdHelper
 
     public static void DisableRendering()
     {
-        // Only objects found here are restored, so ones created during the ad keep whatever state
-        // they were given.
-        AllRects = Object.FindObjectsOfType<Renderer>();
-        AllCanvas = Object.FindObjectsOfType<Canvas>();
-        AllCoins = Object.FindObjectsOfType<BCoinPickup>();
-        AllLights = Object.FindObjectsOfType<BLightsBlinker>();
+        // Only objects found enabled here are restored, so ones hidden before the ad stay hidden and
+        // ones created during the ad keep whatever state they were given.
+        AllRects = Object.FindObjectsOfType<Renderer>().Where(r => r.enabled).ToArray();
+        AllCanvas = Object.FindObjectsOfType<Canvas>().Where(c => c.enabled).ToArray();
+        AllCoins = Object.FindObjectsOfType<BCoinPickup>().Where(c => c.enabled).ToArray();
+        AllLights = Object.FindObjectsOfType<BLightsBlinker>().Where(l => l.enabled).ToArray();
 
         for (int i = 0; i < AllRects.Length; i++)
         {

@@ -60,10 +60,11 @@ public class BCreditTextScroll : BUICallback
 	void Start ()
 	{
 		// Throws in Start if the asset is missing, because the failed cast yields null.
-		TextAsset creditTextFile = Resources.Load("Prefabs/UI/credits.txt") as TextAsset;
+		TextAsset creditTextFile = Resources.Load("Prefabs/UI/credits") as TextAsset;
 		//split the file text into lines
-		string[] _lines = creditTextFile.text.Split(new char[] { '\n' });
-		// Split only on newline, so a CRLF file leaves a trailing carriage return in each value.
+		string[] _lines = creditTextFile.text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+		// Split only on newline, so a CRLF file leaves a trailing carriage return in each value; empty
+		// lines, such as the one after a final newline, are dropped.
 		lines = new LinkedList<string>(_lines);
 		//Set the current line to the first line
 		currentLine = lines.First;
@@ -169,7 +170,7 @@ public class BCreditTextScroll : BUICallback
 
 		//get the tag and the value
 		string tag = split[0];
-		// Throws on a line without a tab, such as an empty trailing line.
+		// Throws on a non-empty line without a tab.
 		string value = split[1];
 
 		GameObject newItem = null;

@@ -28,6 +28,8 @@ public class BDepressButton : MonoBehaviour
             yield return null;
             timer += Time.deltaTime;
         }
+        sprite.scale = targetScale;
+        transform.position = targetPos;
 
         // Removes only this component; the button keeps its squashed scale and position.
         Destroy(this);

@@ -715,7 +715,10 @@ public class BInputManager : MonoBehaviour
 										Player.PlayerBlock.UpdateLocationAndTransform(targetBlock.x, targetBlock.y + 1, true);
 									}
 
-									HandleBeforePlayerMoved(Player.PlayerBlock);
+									if (HandleBeforePlayerMoved != null)
+									{
+										HandleBeforePlayerMoved(Player.PlayerBlock);
+									}
 
 				
 									Player.InElevator = false;

@@ -8,9 +8,6 @@ public class BInternetConnection : MonoBehaviour
 	private static readonly string pingAddress	= Environment.GetEnvironmentVariable("PING_ADDRESS") ?? "8.8.8.8";
 	private const float waitingTime				= 1.0f;
 	
-	private static Ping ping;
-	private static float pingStartTime;
-	
 	/// <summary>
 	/// Coroutine that reports once through action whether a ping answers within waitingTime
 	/// seconds.
@@ -38,10 +35,10 @@ public class BInternetConnection : MonoBehaviour
 			yield break;
 		}
 		
-		ping = new Ping (pingAddress);
-		// Ping and its start time are static, so a second check started meanwhile replaces the
-		// first one's ping.
-		pingStartTime = Time.time;
+		Ping ping = new Ping (pingAddress);
+		// Ping and its start time belong to this check, so checks started meanwhile each get
+		// their own answer; the wait is in real time, so it also ends while time is stopped.
+		float pingStartTime = Time.realtimeSinceStartup;
 
 		while (ping != null)
 		{
@@ -60,7 +57,7 @@ public class BInternetConnection : MonoBehaviour
 				}
 			}
 			else
-			if(Time.time - pingStartTime < waitingTime)
+			if(Time.realtimeSinceStartup - pingStartTime < waitingTime)
 			{
 				stopCheck = false;
 			}

@@ -72,8 +72,8 @@ public class BProjectileTrainGenerator : MonoBehaviour
 
         if (!inRange)
         {
-            // Wait for the player to go 8 blocks above our "hazard spawner," then activate
-            if (transform.position.y > Player.PlayerBlock.TransformHandle.position.y + inRangeWorldSpaceDeltaY)
+            // Wait for the player to come within 8 blocks below our "hazard spawner," then activate
+            if (transform.position.y < Player.PlayerBlock.TransformHandle.position.y + inRangeWorldSpaceDeltaY)
             {
                 inRange = true;
 

@@ -8,8 +8,8 @@ using UnityEngine;
 public class BProjectileTrainSpawner : BHazardSpawner
 {
     /// <summary>
-    /// More than the 8 blocks the generator measures, so the train is set going ahead of the
-    /// player and sweeps its row before the player gets there.
+    /// More than the 8 blocks the generator measures, so the train waits above the player and
+    /// sets going once the player climbs within range.
     /// </summary>
     private const uint rowsAbovePlayer = 10;
 

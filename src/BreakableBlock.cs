@@ -97,6 +97,7 @@ public class BreakableBlock : Block
 		{
 			var child = TransformHandle.GetChild(0);
 			CrystalPool.Release(child.gameObject);
+			currentCrystal = null;
 		}
 		return base.ReleaseInPool();
 	}

@@ -23,7 +23,7 @@ public static class DesignedSetGenerator
                 fillChunkWithValley(_ch, getStringChunkForType(types.valley));
                 break;
             case types.random:
-                var allTypes = Enum.GetNames(typeof(types)).Cast<types>().Where(t => t != types.random).ToList();
+                var allTypes = Enum.GetValues(typeof(types)).Cast<types>().Where(t => t != types.random).ToList();
                 fillChunk(_ch, allTypes[UnityEngine.Random.Range(0, allTypes.Count)]);
                 break;
         }
@@ -126,7 +126,7 @@ public static class DesignedSetGenerator
                     else
                     {
                         var fill = UnityEngine.Random.Range(1, oneStreak + 1);
-                        for (var s = 0; s <= fill; s++)
+                        for (var s = 1; s <= fill; s++)
                         {
                             changeValueAtIndex(lines, x, (uint)((int)y - s), '1');
                         }

@@ -97,10 +97,10 @@ public class LineSegment {
         } else if (crsRS == 0 && crsPMP_R != 0) {
             return false; // parralel and non intersecting
         } else {
-            int t = (p - pos).Cross(s) / crsRS;
-            int u = (p - pos).Cross(r) / crsRS;
+            float t = (float)(p - pos).Cross(s) / crsRS;
+            float u = (float)(p - pos).Cross(r) / crsRS;
             if (crsRS != 0 && (0 <= t && t <= 1) && (0 <= u && u <= 1)) {
-                _point = pos + t*r;
+                _point = pos + new IntVector(Mathf.RoundToInt(t * r.x), Mathf.RoundToInt(t * r.y));
                 return true;
             } else { return false; } // non-parralel but non-intersecting
         }

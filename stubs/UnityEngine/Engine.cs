@@ -56,6 +56,9 @@ namespace UnityEngine
             finally { assetDepth--; }
         }
 
+        /// <summary>True while some Ping still waits for its answer.</summary>
+        public static bool PingInFlight => Ping.inFlight > 0;
+
         /// <summary>Makes Input.GetKeyDown(_key) true during the next frame.</summary>
         public static void PressKey(KeyCode _key) => keysPressed.Add(_key);
 

@@ -65,6 +65,9 @@ namespace UnityEngine
 
         public static float Clamp01(float _value) => Clamp(_value, 0f, 1f);
 
+        /// <summary>The nearest int; a half goes to the even one.</summary>
+        public static int RoundToInt(float _f) => (int)Math.Round(_f);
+
         /// <summary>From a to b; t is clamped to 0..1.</summary>
         public static float Lerp(float _a, float _b, float _t) => _a + (_b - _a) * Clamp01(_t);
     }

@@ -12,12 +12,14 @@ namespace UnityEngine
     public sealed class Ping
     {
         private const int timeoutMs = 2000;
+        internal static int inFlight;
         private volatile bool done;
         private volatile int roundTrip = -1;
 
         /// <summary>Starts pinging the address (an IP address or host name).</summary>
         public Ping(string _address)
         {
+            System.Threading.Interlocked.Increment(ref inFlight);
             Task.Run(() => send(_address));
         }
 
@@ -45,6 +47,7 @@ namespace UnityEngine
             finally
             {
                 done = true;
+                System.Threading.Interlocked.Decrement(ref inFlight);
             }
         }
     }

@@ -2,6 +2,7 @@
 // registrations, else from text files in a Resources folder beside the program.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,13 +12,15 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>The asset registered under _path (built once), else the file Resources/_path
-        /// next to the program as a TextAsset, else null.</summary>
+        /// next to the program, whatever its extension, as a TextAsset, else null. As in the engine,
+        /// _path names no extension: "credits.txt" finds no file credits.txt.</summary>
         public static Object Load(string _path)
         {
             Object asset = Engine.LoadAsset(_path);
             if (asset != null) return asset;
-            string file = Path.Combine(AppContext.BaseDirectory, "Resources", _path);
-            if (!File.Exists(file)) return null;
+            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(_path));
+            string file = Directory.Exists(dir) ? Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(_path)) : null;
+            if (file == null) return null;
             asset = new TextAsset(File.ReadAllText(file));
             asset.name = Path.GetFileNameWithoutExtension(_path);
             Engine.assetCache[_path] = asset;
