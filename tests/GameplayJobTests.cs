@@ -106,6 +106,13 @@ public class GameplayJobTests
         TraversableBlock top = put(new TraversableBlock(1, 6));
         CoinBlock coin = put(new CoinBlock(1, 7));
         Assert.Equal(1, crystal.TransformHandle.childCount);
+        // Its visual released and made again, the block leaves alone the crystal another took meanwhile.
+        crystal.ReleaseInPool();
+        BreakableBlock other = put(new BreakableBlock(-3, 30, 3));
+        crystal.CreateVisual();
+        Assert.Equal(1, other.TransformHandle.childCount);
+        Assert.Equal(1, crystal.TransformHandle.childCount);
+        world.RemoveBlock(other);
 
         tap(host, "right");
         Assert.Same(crystal, world[1, 4]);

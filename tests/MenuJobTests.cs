@@ -240,6 +240,12 @@ public class MenuJobTests : IDisposable
 
         host.Do("key escape");
         Assert.Contains("[scene] Title", host.Do("wait 3"));
+
+        // A credits file that ends with a newline runs to its end and starts over.
+        Engine.RegisterAsset("Prefabs/UI/credits", () => new TextAsset("credits_h1\tCredits\n"));
+        string t = host.Do("scene Credits") + host.Do("wait 4");
+        Assert.Contains("[scene] Credits", t);
+        Assert.DoesNotContain("[exception]", t);
     }
 
     [Fact]

@@ -80,13 +80,16 @@ public class RunEndTests
         Assert.Equal("TakeHit", Player.PlayerBlock.PlayerAnimator.CurrentClip.name);
         // A new player's countdown is at zero and 127.0.0.1 answers the network check.
         Assert.Contains("[opened] ReviveOverlay", h.Do("wait 2.5"));
+        Renderer hidden = World.Instance[Player.PlayerBlock.x, Player.PlayerBlock.y - 1].TransformHandle.GetComponent<Renderer>();
+        hidden.enabled = false;
         t = h.Do("click WatchAdButton LaunchAd") + h.Do("wait 4");
         Assert.Contains("[state] Purgatory -> Gameplay", t);
         Assert.NotNull(Player.PlayerBlock.PlayerGameObject.GetComponent<BInvulnerable>());
         Assert.Equal("Idle", Player.PlayerBlock.PlayerAnimator.CurrentClip.name);
-        // What the ad hid is back.
+        // What the ad hid is back; what was hidden before it stays hidden.
         Assert.True(live("HUDCanvas").GetComponent<Canvas>().enabled);
         Assert.True(Player.PlayerBlock.PlayerGameObject.GetComponent<Renderer>().enabled);
+        Assert.False(hidden.enabled);
         Assert.True(Player.HasSeenFirstReviveOpp);
         Assert.InRange(BGameStateManager.RoundsSinceLastReviveOppurtunty, 1, 2);
 
@@ -95,6 +98,14 @@ public class RunEndTests
         t = dieByHazard(h) + h.Do("wait 5");
         Assert.DoesNotContain("[opened] ReviveOverlay", t);
         Assert.Contains("[state] Purgatory -> GameOver", t);
+
+        // Two network checks started together each answer.
+        int answers = 0;
+        MonoBehaviour owner = UnityEngine.Object.FindObjectOfType<BGameStateManager>();
+        owner.StartCoroutine(BInternetConnection.IsInternetAvailable(_ => answers++));
+        owner.StartCoroutine(BInternetConnection.IsInternetAvailable(_ => answers++));
+        h.Do("wait 1.5");
+        Assert.Equal(2, answers);
     }
 
     [Fact]
@@ -208,6 +219,8 @@ public class RunEndTests
 
         string t = h.Do("click YesButton BuyPrize") + h.Do("wait 0.5");
         Assert.Equal(50u, Player.CoinCount);
+        // The back key does not leave the machine before it gives the gift.
+        h.Do("key escape");
         Assert.Contains("[closed] BuyPrizeConfirmOverlay", t);
         bool shook = false;
         for (int i = 0; i < 10; i++) { h.Do("wait 0.05"); shook |= machine.position.x != x; }

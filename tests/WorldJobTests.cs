@@ -157,16 +157,33 @@ public class WorldJobTests
         GameHost host = TestGame.Playing();
         try
         {
+            // Slime trains on from the debug panel. A train comes (the spawner ticks every 3-6 s) ten
+            // rows up; it waits while the player is more than eight rows below and sweeps its row once
+            // the player climbs within range.
+            host.Do("click DebugButton LaunchWidget");
+            host.Do("click AllHazardsToggle SetAllHazards true");
+            host.Do("click CloseButton CloseWidget");
+            GameObject train = null;
+            waitUntil(host, () => (train = GameHost.FindLive("SlimeTrain")) != null && train.transform.childCount == 30, 7f);
+            float trainX = train.transform.position.x;
+            host.Do("wait 0.5");
+            Assert.Equal(trainX, train.transform.position.x);
+            for (int i = 0; i < 3; i++)
+            {
+                for (uint y = me.y; y < me.y + 12; y++) World.Instance.RemoveBlock(World.Instance[me.x + 1, y]);
+                put(new TraversableBlock(me.x + 1, me.y));
+                host.Do("right");
+                host.Do("wait 0.7");
+            }
+            Assert.NotEqual(trainX, train.transform.position.x);
+
             // A spike block one row up, free above, to hop onto, a turret in sight and spikes out of
-            // sight; slime trains on from the debug panel.
+            // sight.
             SpikeBlock spike = put(new SpikeBlock(me.x + 1, me.y));
             World.Instance.RemoveBlock(World.Instance[me.x + 1, me.y + 1]);
             GameObject beam = put(new TurretBlock(me.x - 1, me.y)).TransformHandle.Find("Beam").gameObject;
             bool beamSeen = false;
             tk2dSpriteAnimator farSpikes = put(new SpikeBlock(me.x + 30, me.y)).TransformHandle.GetComponentInChildren<tk2dSpriteAnimator>();
-            host.Do("click DebugButton LaunchWidget");
-            host.Do("click AllHazardsToggle SetAllHazards true");
-            host.Do("click CloseButton CloseWidget");
             host.Do("wait 0.3");
             tk2dSpriteAnimator spikes = spike.TransformHandle.GetComponentInChildren<tk2dSpriteAnimator>();
             Assert.True(me.ShieldActive);
@@ -180,18 +197,14 @@ public class WorldJobTests
             Assert.NotNull(me.PlayerGameObject.GetComponent<BInvulnerable>());
             Assert.Equal(GameState.Gameplay, BGameStateManager.CurrentGameState);
 
-            // Meanwhile a slime train comes (the spawner ticks every 3-6 s) and sweeps its row.
-            HashSet<float> trainXs = new HashSet<float>();
+            // Standing on the spikes, the next hit ends the run.
             waitUntil(host, () =>
             {
-                GameObject train = GameHost.FindLive("SlimeTrain");
-                if (train != null && train.transform.childCount == 30) trainXs.Add(train.transform.position.x);
                 beamSeen |= beam.activeSelf;
                 return BGameStateManager.CurrentGameState != GameState.Gameplay;
             }, 5f);
             Assert.Equal(GameState.Purgatory, BGameStateManager.CurrentGameState);
             Assert.False(BCameraCreepAndFollow.WillPlayerBeOffScreen(me.TransformHandle.position), "fell behind instead");
-            Assert.True(trainXs.Count >= 2, "no slime train swept by");
             Assert.True(beamSeen, "the turret never fired");
             Assert.Null(farSpikes.CurrentClip);
         }
