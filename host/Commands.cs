@@ -304,7 +304,7 @@ public class GameHost
         {
             if (props.Contains(prop) == propsShown.Contains(prop)) continue;
             if (!propsShown.Add(prop)) { propsShown.Remove(prop); say("[" + prop.ToLowerInvariant() + "] gone"); }
-            else if (prop == "SlimeTrain") say("[slimetrain] rolls along row " + Math.Round((FindLive(prop).transform.position.y - PlayerBlock.PlayerToWorldSpace(0, 0).y) / GameplayCameraSettings.BlockSize));
+            else if (prop == "SlimeTrain") say("[slimetrain] on row " + Math.Round((FindLive(prop).transform.position.y - PlayerBlock.PlayerToWorldSpace(0, 0).y) / GameplayCameraSettings.BlockSize));
             else say(prop == "Crane" ? "[crane] comes for the player" : "[spinner] spins for the next world");
         }
         bool shield = p != null && p.ShieldActive;
