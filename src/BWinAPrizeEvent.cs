@@ -58,7 +58,8 @@ public class BWinAPrizeEvent : MonoBehaviour
 	
 	private void Update()
 	{
-		// Escape is the home button, so it does nothing while the prize sequence has that button locked.
+		// Escape is the home button, so it does nothing while the prize sequence has that button
+		// locked.
 		if(Input.GetKeyDown(KeyCode.Escape) && HomeButton.interactable)
 		{
 			// Close ignores repeats, so holding or re-pressing Escape starts only one close.
