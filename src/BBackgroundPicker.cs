@@ -24,7 +24,7 @@ public class BBackgroundPicker : MonoBehaviour
 			// The prefab path comes from the current environment name, so each environment folder
 			// needs a Background prefab.
 			GameObject prefab = Resources.Load<GameObject>("Prefabs/Environments/" + EnvironmentManager.CurrentEnvironment + "/Background");
-			currentBgInstance = Instantiate(prefab) as GameObject;
+			currentBgInstance = Instantiate(prefab);
 			currentBgInstance.transform.parent = transform;
 			currentBgInstance.transform.localPosition = Vector3.zero;
 		}

@@ -278,14 +278,14 @@ public class BCameraCreepAndFollow : MonoBehaviour
     private float worldSpaceFocal
     {
         // The focal point sits two blocks above the target row.
-        get { return targetRow + (FocalPointDeltaY * (long)GameplayCameraSettings.BlockSize); }
+        get { return targetRow + (FocalPointDeltaY * GameplayCameraSettings.BlockSize); }
     }
 
     private bool isPlayerDeadOffScreen(Vector3 _pos)
     {
         // Tests the top edge of the block, half a block above its center; death is reported only
         // when that edge passes below the screen bottom.
-        float playerTop = cam.WorldToScreenPoint(_pos + Vector3.up * (long)GameplayCameraSettings.BlockSize / 2).y;
+        float playerTop = cam.WorldToScreenPoint(_pos + Vector3.up * GameplayCameraSettings.BlockSize / 2).y;
         return playerTop < 0;
     }
 

@@ -183,7 +183,7 @@ public class BGameStateManager : MonoBehaviour
 
         instance.gameObject.AddComponent<AudioListener>();
 
-        BBackgroundPicker bkgPicker = GameObject.FindObjectOfType<BBackgroundPicker>() as BBackgroundPicker;
+        BBackgroundPicker bkgPicker = GameObject.FindObjectOfType<BBackgroundPicker>();
         bkgPicker.DestroyCurrentBackground();
 
         BHazardSpawner.Reset();

@@ -130,7 +130,7 @@ public class BGameplayLoading : MonoBehaviour
         // drop down from the top
         iTween.MoveFrom(Player.PlayerBlock.TransformHandle.gameObject, iTween.Hash
         (
-        "position", PlayerBlock.PlayerToWorldSpace(0, (uint)12),
+        "position", PlayerBlock.PlayerToWorldSpace(0, 12),
         "time", 2f,
         "easeType", iTween.EaseType.easeOutExpo
         ));

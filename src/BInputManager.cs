@@ -179,7 +179,7 @@ public class BInputManager : MonoBehaviour
 		// =============================================================================================
 		// Initial portal spin
 		// =============================================================================================
-		GameObject spinnerInstance = Instantiate(SpinnerPrefab) as GameObject;
+		GameObject spinnerInstance = Instantiate(SpinnerPrefab);
 		BSpinner spinnerScript = spinnerInstance.GetComponent<BSpinner>();
 		BAudioManager.Instance.StopMusic(0.0f);
 		StartCoroutine(spinnerScript.SpinAndDecide());
@@ -195,7 +195,7 @@ public class BInputManager : MonoBehaviour
 		// =============================================================================================
 		
 		// Create dummy player to move around
-		GameObject dummyPlayer = Instantiate(Player.PlayerBlock.TransformHandle.gameObject) as GameObject;
+		GameObject dummyPlayer = Instantiate(Player.PlayerBlock.TransformHandle.gameObject);
 
 		Vector3 pos = dummyPlayer.transform.position;
 		pos.z = -290.0f;

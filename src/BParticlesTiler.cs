@@ -25,7 +25,7 @@ public class BParticlesTiler : MonoBehaviour
 			
 			for (int i = 1; i <= 9; ++i)
 			{
-				GameObject newParticles = Instantiate(particlesPrefab) as GameObject;
+				GameObject newParticles = Instantiate(particlesPrefab);
 				newParticles.transform.parent = transform;
 				newParticles.transform.localPosition = new Vector3(x, y, 400);
 				
@@ -40,7 +40,7 @@ public class BParticlesTiler : MonoBehaviour
 		}
 		else
 		{
-			GameObject newParticles = Instantiate(particlesPrefab) as GameObject;
+			GameObject newParticles = Instantiate(particlesPrefab);
 			newParticles.transform.parent = transform;
 			newParticles.transform.position = transform.position;
 		}

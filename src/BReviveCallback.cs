@@ -78,7 +78,7 @@ public class BReviveCallback : BUICallback
         yield return new WaitForSeconds(0.7f);
 
         // The effect appears 70 units above the player and is parented to follow them.
-        GameObject pfx = (GameObject)Instantiate(revivePfx, new Vector3(Player.PlayerBlock.TransformHandle.position.x, Player.PlayerBlock.TransformHandle.position.y + 70f, Player.PlayerBlock.TransformHandle.position.z), Quaternion.identity);
+        GameObject pfx = Instantiate(revivePfx, new Vector3(Player.PlayerBlock.TransformHandle.position.x, Player.PlayerBlock.TransformHandle.position.y + 70f, Player.PlayerBlock.TransformHandle.position.z), Quaternion.identity);
         pfx.transform.parent = Player.PlayerBlock.TransformHandle;
         BAudioManager.Instance.CreateAndPlayAudio(reviveSfx, false, 1f, AudioType.Sfx, 0);
 

@@ -21,7 +21,7 @@ public class BScaffoldingTiler : MonoBehaviour
 		
 		for (int i = 1; i <= 9; ++i)
 		{
-			GameObject newScaffolding = Instantiate(scaffoldingPrefab) as GameObject;
+			GameObject newScaffolding = Instantiate(scaffoldingPrefab);
 			newScaffolding.transform.parent = transform;
 			newScaffolding.transform.localPosition = new Vector3(x, y, 400);
 			

@@ -141,7 +141,7 @@ public class BWorldRenderer : MonoBehaviour
 	{
 		yield return new WaitForSeconds( 3 );
 		if ( !World.InSpecial && Player.PlayerBlock != null &&  Player.PlayerBlock.y > 10)
-			World.Instance.PruneChunks(  (uint)Player.PlayerBlock.y - 10, currentGenerator );
+			World.Instance.PruneChunks(  Player.PlayerBlock.y - 10, currentGenerator );
 		StartCoroutine(waitToPrune());
 	}
 	

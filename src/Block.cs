@@ -103,7 +103,7 @@ public class Block
 		{
 			instance = poolHandle.Acquire(getPrefab);
 		} else {
-			instance = GameObject.Instantiate(getPrefab) as GameObject;
+			instance = GameObject.Instantiate(getPrefab);
 		}
 		// Tagged so spawned blocks can be found by tag.
 		instance.tag = BlockTag;

@@ -7,8 +7,8 @@ public class BreakableBlock : Block
 	/// </summary>
 	public static readonly ObjectPool BreakablePool = new ObjectPool(createBlock, initBlock);
 	public static readonly ObjectPool CrystalPool = new ObjectPool(createCrystal, initBlock);
-	private static GameObject createBlock()	{ return GameObject.Instantiate(PrefabCache.CurrentCache.RandomNormal(1, 6)) as GameObject; }
-	private static GameObject createCrystal(){ return GameObject.Instantiate(PrefabCache.CurrentCache.Crystal2Hit	) as GameObject; }
+	private static GameObject createBlock()	{ return GameObject.Instantiate(PrefabCache.CurrentCache.RandomNormal(1, 6)); }
+	private static GameObject createCrystal(){ return GameObject.Instantiate(PrefabCache.CurrentCache.Crystal2Hit	); }
 	
 	private uint breakCount;
 	private GameObject currentCrystal;

@@ -484,7 +484,7 @@ public class ChunkGenerator
                     var actualY = (uint)(sy + y);
 
                     // Clamps to 0 below the base so the unsigned subtraction cannot wrap.
-                    var diff = (uint)(actualY < baseRow ? 0 : actualY - baseRow);
+                    var diff = actualY < baseRow ? 0 : actualY - baseRow;
                     BDifficultyManager.Instance.UpdateMicroValues(diff);
 
                     Block toAdd = null;

@@ -6,7 +6,7 @@ public class CrateBlock : BreakableBlock
 	/// Hides the base pool so crates recycle only crate instances.
 	/// </summary>
 	public static new readonly ObjectPool CratePool = new ObjectPool(createBlock, initBlock);
-	private static GameObject createBlock() { return GameObject.Instantiate(PrefabCache.CurrentCache.Crate1	) as GameObject; }
+	private static GameObject createBlock() { return GameObject.Instantiate(PrefabCache.CurrentCache.Crate1	); }
 	
 	public CrateBlock(int _x, uint _y, uint _breakcount = 1) : base(_x, _y, _breakcount)
 	{

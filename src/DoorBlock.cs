@@ -11,7 +11,7 @@ public class DoorBlock : EnterableBlock
 	public static  ObjectPool DoorPool { get; private set; }
 	private bool locked;
 	
-	private static GameObject createBlock() { return GameObject.Instantiate(lockedPrefab) as GameObject; }
+	private static GameObject createBlock() { return GameObject.Instantiate(lockedPrefab); }
 	protected override GameObject getPrefab {	get { return locked ? lockedPrefab : unLockedPrefab; } }
 	
 	public bool HasBeenEntered { get; set; }

@@ -8,9 +8,9 @@ public class ElevatorBlock : TraversableBlock
 	/// <summary>
 	/// No reset callback, so reused mid pieces keep their previous state.
 	/// </summary>
-	public static readonly ObjectPool ElevatorMidPool = new ObjectPool(	() => GameObject.Instantiate(PrefabCache.CurrentCache.ElevatorMid) as GameObject, 
+	public static readonly ObjectPool ElevatorMidPool = new ObjectPool(	() => GameObject.Instantiate(PrefabCache.CurrentCache.ElevatorMid), 
 																null);
-	private static GameObject createBlock() { return GameObject.Instantiate(PrefabCache.CurrentCache.ElevatorIdle) as GameObject; }
+	private static GameObject createBlock() { return GameObject.Instantiate(PrefabCache.CurrentCache.ElevatorIdle); }
 	
 	public ElevatorBlock(int _x, uint _y) : base(_x, _y)
 	{
@@ -45,14 +45,14 @@ public class ElevatorBlock : TraversableBlock
 		
 		// Instantiate two portions of the elevator
 		GameObject elevatorBase = PrefabCache.CurrentCache.ElevatorBase;
-		GameObject elevatorBaseInstance = GameObject.Instantiate(elevatorBase) as GameObject;
+		GameObject elevatorBaseInstance = GameObject.Instantiate(elevatorBase);
 		elevatorBaseInstance.transform.position = BlockSpaceToWorldSpace(x, y);
 		// From here the block refers to the base, not the released idle visual.
 		TransformHandle = elevatorBaseInstance.transform;
 		elevatorBaseInstance.name = this.GetType().ToString();
 		// we want to return the upper part of it so we can animate too. returned gameobject will be added to World.movingOwner.child
 		GameObject holder = new GameObject("Elevator_Moving");
-		GameObject elevatorTop = GameObject.Instantiate(PrefabCache.CurrentCache.ElevatorTop) as GameObject;
+		GameObject elevatorTop = GameObject.Instantiate(PrefabCache.CurrentCache.ElevatorTop);
 		elevatorTop.transform.SetParent(holder.transform);
 		elevatorTop.transform.localPosition = Vector3.zero;
 		

@@ -6,7 +6,7 @@ using UnityEngine;
 public class FloatingBlock : TraversableBlock
 {
 	public static readonly ObjectPool FloatingPool = new ObjectPool(createBlock, initBlock);
-	private static GameObject createBlock() { return GameObject.Instantiate(PrefabCache.CurrentCache.Floating) as GameObject; }
+	private static GameObject createBlock() { return GameObject.Instantiate(PrefabCache.CurrentCache.Floating); }
 	
 	public FloatingBlock(int _x, uint _y) : base(_x, _y)
 	{

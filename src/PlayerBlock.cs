@@ -124,7 +124,7 @@ public sealed class PlayerBlock : Block {
         } else {
             if(Player.CurrentJumpMotion.AltJumpTime == 0) {
                 // Clip length in seconds, for example 9 frames at 18 fps gives 0.5 seconds.
-                float time = PlayerAnimator.GetClipByName("Jump").frames.Length / (float)PlayerAnimator.GetClipByName("Jump").fps;
+                float time = PlayerAnimator.GetClipByName("Jump").frames.Length / PlayerAnimator.GetClipByName("Jump").fps;
                 BBlockMotion.SetBlockInJumpMotion(this.TransformHandle, new JumpMotionPacket(destination, time, Player.CurrentJumpMotion.MotionPath, _onUpdateStart, _onUpdateEnd));
             } else { BBlockMotion.SetBlockInJumpMotion(this.TransformHandle, new JumpMotionPacket(destination, Player.CurrentJumpMotion.AltJumpTime, Player.CurrentJumpMotion.MotionPath, _onUpdateStart, _onUpdateEnd)); }
         }
