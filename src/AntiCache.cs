@@ -17,7 +17,6 @@ public static class AntiCache
 		// Two seven-digit numbers give a 14-digit key such as 12345677654321.
 		myKey += UnityEngine.Random.Range(1000000, 8000000).ToString();
 		
-		string myURL = url + "?p=" + myKey; // append the key as a parameter
-		return myURL;
+		return url + "?p=" + myKey; // append the key as a parameter
 	}
 }

@@ -9,9 +9,7 @@ public class BCreditsScene : MonoBehaviour
 		// Needs a BCreditTextScroll on the same object, otherwise scroll is null.
 		StartCoroutine(BAudioManager.Instance.PlayMusic(BAudioManager.Instance.ResultsSong));
 
-		GameObject gobj = gameObject;
-
-		BCreditTextScroll scroll = gobj.GetComponent<BCreditTextScroll>();
+		BCreditTextScroll scroll = GetComponent<BCreditTextScroll>();
 
 		// Real-time wait, so scrolling starts after 1.5s even if timeScale is 0.
 		yield return StartCoroutine(BCoroutine.WaitForRealSecondsImpl(1.5f));

@@ -25,8 +25,6 @@ public class BGameCenterManager : MonoBehaviour
 
     public static bool SurvivedAll;
 
-    private static Action<bool> ji;
-
     private IEnumerator Start()
     {
         // One-second delay before asking the platform to authenticate.

@@ -58,8 +58,7 @@ public class BResultsCallback : BUICallback
             ? "Prefabs/UI/ResultsOverlayCanvasANDROID"
             : "Prefabs/UI/ResultsOverlayCanvas";
 
-        GameObject resultsScreen = Instantiate(Resources.Load<GameObject>(toLoad));
-        return resultsScreen;
+        return Instantiate(Resources.Load<GameObject>(toLoad));
     }
 
     private void disableEarnBanner()
