@@ -340,14 +340,14 @@ public class BInputManager : MonoBehaviour
 		// The new world starts 3 rows above the highest row reached. The player lands one row
 		// above targetY, and the semantic zero point is set back to targetY - 3, which is the old
 		// highest row.
-		uint targetY = ScoreManager.HighestRow + 3;
+		uint targetY = ScoreManager.HighestRow + ChunkGenerator.OriginYOffset;
 		Vector3 dest = PlayerBlock.PlayerToWorldSpace(0, targetY + 1);
 
 		craneIsShifting = true;
 		StartCoroutine(shiftyCraneMovement(dest, dummyPlayer, 3.0f));
 		
 		BDifficultyManager.Instance.IncreaseBaseDifficulty();
-		ChunkGenerator.SemanticZeroPoint = targetY - 3;
+		ChunkGenerator.SemanticZeroPoint = targetY - ChunkGenerator.OriginYOffset;
 
 		BWorldRenderer instance = renderThing.AddComponent<BWorldRenderer>();
 
@@ -600,9 +600,9 @@ public class BInputManager : MonoBehaviour
 
 
 		// Find the next suitable Y for us to go to
-		uint yOffset = 5;
+		uint yOffset = GeneratorValues.MinElevatorTravelDistance;
 
-		while (yOffset <= 10)
+		while (yOffset <= GeneratorValues.MaxElevatorTravelDistance)
 		{
 			int targetX = currentX;
 			uint targetY = currentY + yOffset;
@@ -992,7 +992,7 @@ public class BInputManager : MonoBehaviour
 			// A new mid segment is added each time the top is more than one segment (133 units)
 			// above the last piece, and it starts on the same animation frame as the top so the
 			// flow lines up.
-			if (distance > 133.0f)
+			if (distance > ElevatorBlock.ElevatorChunkSize)
 			{
 				GameObject go = ElevatorBlock.ElevatorMidPool.Acquire(mid);
 				Renderer r = go.GetComponentInChildren<Renderer>();
@@ -1006,7 +1006,7 @@ public class BInputManager : MonoBehaviour
 				anim.PlayFrom(topFrameAnim.ClipTimeSeconds);
 
 				go.transform.SetParent(_elevatorTop.transform);
-				go.transform.localPosition = Vector3.down * (childCount * 133.0f);
+				go.transform.localPosition = Vector3.down * (childCount * ElevatorBlock.ElevatorChunkSize);
 
 				lastChild = go;
 				childCount++;

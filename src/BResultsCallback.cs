@@ -128,14 +128,14 @@ public class BResultsCallback : BUICallback
     {
         if (GiftDecider.AnyBadgesRemaining || GiftDecider.AnySkinsRemaining || GiftDecider.AnyTrailsRemaining)
         {
-            if (Player.CoinCount < 200)
+            if (Player.CoinCount < BWinAPrizeEvent.CoinsRequired)
             {
                 ReadyBanner.SetActive(false);
                 NotReadyBanner.SetActive(true);
 
                 // Single throws unless exactly one child Text has this name.
                 Text text = NotReadyBanner.GetComponentsInChildren<Text>().Single(ch => ch.name == "CointCountText");
-                text.text = (200 - Player.CoinCount).ToString();
+                text.text = (BWinAPrizeEvent.CoinsRequired - Player.CoinCount).ToString();
             }
             else
             {

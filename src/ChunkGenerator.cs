@@ -186,7 +186,7 @@ public class ChunkGenerator
         foreach (var elev in elevators)
         {
             bool hasPath = false;
-            for (uint i = elev.y + 1 + 5; i <= maxY; i++)
+            for (uint i = elev.y + 1 + GeneratorValues.MinElevatorTravelDistance; i <= maxY; i++)
             {
                 if (world.Exists(elev.x, i))
                 {
@@ -331,7 +331,7 @@ public class ChunkGenerator
 
         // The extra 5 + 1 clears the elevator's travel so the path starts above it. With
         // OriginYOffset 3 and space ending at 8, this returns 17.
-        return space + OriginYOffset + 5 + 1;
+        return space + OriginYOffset + GeneratorValues.MinElevatorTravelDistance + 1;
     }
 
     private Chunk createNewChunk(Chunk _parent, int _dir, float _forceSlope = -1)
