@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class AdHelper
 {
-    private static Renderer[] AllRects;
+    private static Renderer[] AllRenderers;
     private static Canvas[] AllCanvas;
     private static BCoinPickup[] AllCoins;
     private static BLightsBlinker[] AllLights;
@@ -16,14 +16,14 @@ public static class AdHelper
     {
         // Only objects found enabled here are restored, so ones hidden before the ad stay hidden and
         // ones created during the ad keep whatever state they were given.
-        AllRects = Object.FindObjectsOfType<Renderer>().Where(r => r.enabled).ToArray();
+        AllRenderers = Object.FindObjectsOfType<Renderer>().Where(r => r.enabled).ToArray();
         AllCanvas = Object.FindObjectsOfType<Canvas>().Where(c => c.enabled).ToArray();
         AllCoins = Object.FindObjectsOfType<BCoinPickup>().Where(c => c.enabled).ToArray();
         AllLights = Object.FindObjectsOfType<BLightsBlinker>().Where(l => l.enabled).ToArray();
 
-        for (int i = 0; i < AllRects.Length; i++)
+        for (int i = 0; i < AllRenderers.Length; i++)
         {
-            AllRects[i].enabled = false;
+            AllRenderers[i].enabled = false;
         }
 
         for (int i = 0; i < AllCanvas.Length; i++)
@@ -45,17 +45,17 @@ public static class AdHelper
     public static void EnableRendering()
     {
         // Without a preceding DisableRendering there is nothing to restore.
-        if (AllRects == null)
+        if (AllRenderers == null)
         {
             return;
         }
 
-        for (int i = 0; i < AllRects.Length; i++)
+        for (int i = 0; i < AllRenderers.Length; i++)
         {
             // Objects destroyed during the ad compare equal to null and are skipped.
-            if (AllRects[i] != null)
+            if (AllRenderers[i] != null)
             {
-                AllRects[i].enabled = true;
+                AllRenderers[i].enabled = true;
             }
         }
 
@@ -84,7 +84,7 @@ public static class AdHelper
         }
 
         // Cleared so a second call does nothing.
-        AllRects = null;
+        AllRenderers = null;
         AllCanvas = null;
         AllCoins = null;
         AllLights = null;

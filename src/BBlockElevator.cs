@@ -24,8 +24,8 @@ public class BBlockElevator : MonoBehaviour
         // A block already riding an elevator ignores new requests.
         if (!_target.GetComponent<BBlockElevator>())
         {
-            var breakMotion = _target.gameObject.AddComponent<BBlockElevator>();
-            breakMotion.elevatorPacket = _elevatorPacket;
+            var elevatorMotion = _target.gameObject.AddComponent<BBlockElevator>();
+            elevatorMotion.elevatorPacket = _elevatorPacket;
         }
     }
 

@@ -81,15 +81,15 @@ public class BBlockMotion : MonoBehaviour
 
         bool jumpDown = (end.y < start.y);
         float t = timer / totalTime;
-        float transform0 = start.y;
+        float fromY = start.y;
         // Upward jumps read the second half of the curve, downward ones the first; either half is
         // rescaled to 0 to 1 below. For t = 0.5 going up, the curve is sampled at 0.75.
-        float transform1 = curve.Evaluate(t / 2 + (jumpDown ? 0f : 1f / 2));
-        transform1 = jumpDown ? transform1 / (1f / 2) : (transform1 - (1f / 2)) / (1f / 2);
-        float transform2 = end.y;
+        float progress = curve.Evaluate(t / 2 + (jumpDown ? 0f : 1f / 2));
+        progress = jumpDown ? progress / (1f / 2) : (progress - (1f / 2)) / (1f / 2);
+        float toY = end.y;
 
         // if traveling down to the same height, add a floating point
-        if (Mathf.Approximately(transform0, transform2))
+        if (Mathf.Approximately(fromY, toY))
         {
             // A jump between rows of the same height rises 0.3 block: linear toward the raised
             // point in the first half, then from it down to the end.
@@ -97,18 +97,18 @@ public class BBlockMotion : MonoBehaviour
 
             if (t <= 0.5f)
             {
-                transform2 += floatPercentage;
+                toY += floatPercentage;
             }
             else
             {
-                transform0 += floatPercentage;
+                fromY += floatPercentage;
             }
 
-            transform1 = t;
+            progress = t;
         }
 
         Vector3 newPos = new Vector3(lerp(start.x, end.x, t),
-                        lerp(transform0, transform2, transform1),
+                        lerp(fromY, toY, progress),
                         start.z);
 
         transform.position = newPos;

@@ -62,10 +62,10 @@ public class BCreditTextScroll : BUICallback
 		// Throws in Start if the asset is missing, because the failed cast yields null.
 		TextAsset creditTextFile = Resources.Load("Prefabs/UI/credits") as TextAsset;
 		//split the file text into lines
-		string[] _lines = creditTextFile.text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] splitLines = creditTextFile.text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 		// Split only on newline, so a CRLF file leaves a trailing carriage return in each value; empty
 		// lines, such as the one after a final newline, are dropped.
-		lines = new LinkedList<string>(_lines);
+		lines = new LinkedList<string>(splitLines);
 		//Set the current line to the first line
 		currentLine = lines.First;
 	}

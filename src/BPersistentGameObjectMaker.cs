@@ -25,8 +25,8 @@ public class BPersistentGameObjectMaker : MonoBehaviour
 		if(count == 0)
 		{
 			// Does not exist; spawn it in!
-			GameObject instance = Resources.Load<GameObject>("Prefabs/" + NameToCheck);
-			Instantiate(instance);
+			GameObject prefab = Resources.Load<GameObject>("Prefabs/" + NameToCheck);
+			Instantiate(prefab);
 		}
 		
 		Destroy(gameObject);

@@ -78,19 +78,19 @@ public class BResultsScoreTexts : MonoBehaviour
 
     private void updateScoreText(float _value)
     {
-        int _score = (int)_value;
+        int score = (int)_value;
         // ValueTo reports the same integer over several frames; only changes update the label and
         // tick.
-        if (oldScoreLabelValue != _score)
+        if (oldScoreLabelValue != score)
         {
-            ScoreText.text = "SCORE: " + _score;
+            ScoreText.text = "SCORE: " + score;
 
             if (currentScore <= threshholdToPlaySingleTick)
             {
                 BAudioManager.Instance.CreateAndPlayAudio(ScoreTickSingleSound, false, 0.6f, AudioType.Sfx, 0);
             }
 
-            oldScoreLabelValue = _score;
+            oldScoreLabelValue = score;
         }
     }
 }

@@ -170,11 +170,11 @@ public class BWorldRenderer : MonoBehaviour
 					
 					if (xOkay && yOkay && bl.TransformHandle == null)
 					{
-						GameObject temp = bl.CreateVisual(false);
+						GameObject visual = bl.CreateVisual(false);
 						
-						if (temp)
+						if (visual)
 						{
-							temp.transform.parent = BlockParent;
+							visual.transform.parent = BlockParent;
 						}
 						else
 						{

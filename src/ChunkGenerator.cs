@@ -203,18 +203,18 @@ public class ChunkGenerator
 
         // Places one portal on top of each column's highest block, at most one per chunk, and
         // keeps portals apart by PortalConstraints.
-        var handle = new HashSet<Chunk>();
-        foreach (var x in World.Instance.Blocks)
+        var chunksWithPortal = new HashSet<Chunk>();
+        foreach (var column in World.Instance.Blocks)
         {
-            var max = x.Value.Max(bl => bl.Key);
-            var block = World.Instance[x.Key, max];
-            if (!handle.Contains(block.ChunkHandle))
+            var max = column.Value.Max(bl => bl.Key);
+            var block = World.Instance[column.Key, max];
+            if (!chunksWithPortal.Contains(block.ChunkHandle))
             {
                 if (!blocksOfTypeInBuffer<PortalBlock>(_world, block.x, block.y + 1, GeneratorValues.PortalConstraints))
                 {
                     if (block.isBase<TraversableBlock>() || block is FloatingBlock)
                     {
-                        handle.Add(block.ChunkHandle);
+                        chunksWithPortal.Add(block.ChunkHandle);
                         World.Instance.AddBlock(new PortalBlock(block.x, block.y + 1));
                     }
                 }
@@ -286,14 +286,14 @@ public class ChunkGenerator
     {
         if (depth <= 0) return;
 
-        var next = _cur.NextLeft;
-        if (next != null) createForkInTheWorldAt(next, _world);
+        var left = _cur.NextLeft;
+        if (left != null) createForkInTheWorldAt(left, _world);
 
-        var nextNext = _cur.NextRight;
-        if (nextNext != null) createForkInTheWorldAt(nextNext, _world);
+        var right = _cur.NextRight;
+        if (right != null) createForkInTheWorldAt(right, _world);
 
-        fillRecursiveLeftRight(next, _world, depth - 1);
-        fillRecursiveLeftRight(nextNext, _world, depth - 1);
+        fillRecursiveLeftRight(left, _world, depth - 1);
+        fillRecursiveLeftRight(right, _world, depth - 1);
     }
 
     /// <summary>
